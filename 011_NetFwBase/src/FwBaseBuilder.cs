@@ -1,0 +1,42 @@
+using System.Linq;
+using System.Xml.Linq;
+
+namespace NetFwBase {
+  /// <summary>
+  /// Splits the document into its description and markup parts and hands both to XmlBaseReader.
+  /// </summary>
+  public class FwBaseBuilder {
+    private readonly XmlBaseReader _xmlBaseReader;
+    public FwBaseBuilder (XContainer doc) {
+      var docElement = doc;
+      // Nodes() counts comments and text as well as elements, so the first node must be the root
+      // element. Otherwise the cast throws.
+      var mainElement = (XContainer)docElement.Nodes ().ToList ()[0];
+      var descriptionElement = (XContainer)mainElement.Nodes ().ToList ()[0];
+      // The description must be the first child and the markup the second.
+      var markoupElement = (XContainer)mainElement.Nodes ().ToList ()[1];
+      _xmlBaseReader = new XmlBaseReader (markoupElement, descriptionElement);
+    }
+    /// <summary>
+    /// Each access builds a new tree, so keep the result if you need it more than once.
+    /// </summary>
+    public Data RulesTree => _xmlBaseReader.GetRulesTree ();
+    public FwPath DesctiptionTree
+    {
+      get
+      {
+        var tree = _xmlBaseReader.GetDescriptionTree ();
+        return tree;
+      }
+    }
+
+    public FwPath FullTree
+    {
+      get
+      {
+        var tree = _xmlBaseReader.GetFullTree ();
+        return tree;
+      }
+    }
+  }
+}

@@ -1,0 +1,11 @@
+namespace NetInterfaces
+{
+    /// <summary>
+    /// Output message formats; Telneren is zero and Rtcm3 is one by declaration order.
+    /// </summary>
+    public enum OutputMessages
+    {
+        Telneren,
+        Rtcm3,
+    }
+}

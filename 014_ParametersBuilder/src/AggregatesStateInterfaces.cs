@@ -1,0 +1,17 @@
+namespace ParametersBuilder
+{
+    /// <summary>
+    /// Access rights; the checkbox selectors treat only Rw as editable.
+    /// </summary>
+    public enum Access
+    {
+        R,
+        W,
+        Rw
+    }
+
+    public interface IAggregateControl
+    {
+        AllBoolValues AggregateValue { get; }
+    }
+}

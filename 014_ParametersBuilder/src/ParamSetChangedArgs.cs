@@ -1,0 +1,10 @@
+namespace ParametersBuilder
+{
+    /// <summary>
+    /// Holds the parameter set that changed.
+    /// </summary>
+    public class ParamSetChangedArgs
+    {
+        public IControlContainer ParamSet { get; set; }
+    }
+}

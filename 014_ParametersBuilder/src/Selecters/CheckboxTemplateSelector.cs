@@ -1,0 +1,28 @@
+using System.Windows;
+using System.Windows.Controls;
+
+namespace ParametersBuilder.Selecters
+{
+    public class CheckboxTemplateSelector : DataTemplateSelector
+    {
+        public override DataTemplate SelectTemplate(object item,
+            DependencyObject container)
+        {
+
+            var ctrl = container as FrameworkElement;
+
+            if (ctrl == null) return null;
+
+            var booleanHelper = item as BooleanHelper;
+
+            // Anything not BooleanHelper, including null, gets the default template.
+            if (booleanHelper == null) return ctrl.FindResource("DefaultCheckBoxTemplate") as DataTemplate;
+
+            // Only Rw is editable; R and W both get the read-only template.
+            return booleanHelper.Access == Access.Rw
+                    ? ctrl.FindResource("ActiveCheckBox") as DataTemplate
+                    : ctrl.FindResource("ReadOnlyCheckBox") as DataTemplate;
+
+        }
+    }
+}
