@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.IO.Ports;
 using NetInterfaces;
-using NetInterfaces.CanXmlUtilities;
+using static NetInterfaces.CanXmlUtilities;
 using Utilities;
 
 namespace Communication {
@@ -69,7 +69,7 @@ namespace Communication {
         }
 
 	    public override EditedSettings CopySettings() {
-	        return CopySettingProperties(new ConnectionSet()) as ConnectionSet;
+	        return CopySettingProperties((ConnectionSet) System.Activator.CreateInstance(GetType())) as ConnectionSet;
 	    }
 
 	    /// <summary>

@@ -58,8 +58,8 @@ namespace Communication {
 
         /// <summary>
         /// "Login timed out" is checked first, so it wins over a prompt that arrives in the same
-        /// answer. Otherwise the result is the last whitespace-separated token, which is empty when
-        /// the answer ends in whitespace.
+        /// answer, and "Login incorrect" wins over the login prompt that follows it. Otherwise the
+        /// result is the last non-empty line, trimmed, e.g. "jlink3g login:".
         /// </summary>
         protected virtual string GetSymbolFromAnswer(ModemAnswer result) {
             if (result.Answer.Contains("Login timed out"))
@@ -73,7 +73,11 @@ namespace Communication {
                 Lte = true;
                 return "root@jlink:~#";
             }
-            return result.Answer.Split(new char[] {}).LastOrDefault();
+            if (result.Answer.Contains("Login incorrect"))
+            {
+                return "Login incorrect";
+            }
+            return result.Answer.Trim().Split('\n').Last().Trim();
         }
 
         public LoginState GetInitialState(ModemAnswer result) {

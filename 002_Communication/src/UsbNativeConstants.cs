@@ -52,6 +52,8 @@ namespace Communication
 
         public const uint FileAttributeNormal = 0x00000080;
         public const Int32 FileFlagOverlapped = 0x40000000;
+        /// <summary>Device share mode: file cannot be shared</summary>
+        public const UInt16 FileShareNone = 0x00000000;
         /// <summary>Device share mode: file can be shared to read</summary>
         public const UInt16 FileShareRead = 0x00000001;
         /// <summary>Device share mode: file can be shared to write</summary>

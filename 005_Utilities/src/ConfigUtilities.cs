@@ -133,8 +133,11 @@ namespace Utilities
                 }
                 // A file with protected access rules is opened without AutoSave, so changes stay
                 // in memory and are not written back.
-                var fileinfo = File.GetAccessControl(configFile);
-                var source = new XmlConfigSource(configFile) { AutoSave = !fileinfo.AreAccessRulesProtected };
+                // Where access rules cannot be read (Mono throws PlatformNotSupportedException),
+                // the file counts as not protected.
+                FileSecurity fileinfo = null;
+                try { fileinfo = File.GetAccessControl(configFile); } catch (System.PlatformNotSupportedException) { }
+                var source = new XmlConfigSource(configFile) { AutoSave = !(fileinfo?.AreAccessRulesProtected ?? false) };
                 // Adds a missing section so callers always get a config object back, never null,
                 // when the read succeeds.
                 if (source.Configs[configSectionName] == null) source.Configs.Add(configSectionName);

@@ -37,7 +37,7 @@ namespace Utilities
             }
         }
 
-        public static void JsonSerializeToFile(object obj, string path)
+        public static void JsonSerializeToFile(this object obj, string path)
         {
             if (obj == null)
                 throw new ArgumentNullException("obj");

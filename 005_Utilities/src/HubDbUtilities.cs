@@ -128,7 +128,7 @@ namespace Utilities
         public static SQLiteParameter CreateParameter(string columnName, DbType dbType, int length)
         {
             if (string.IsNullOrEmpty(columnName)) throw new ArgumentNullException("columnName");
-            return new SQLiteParameter(string.Format(CultureInfo.CurrentCulture, "@{0}", columnName), DbType.String, 100, columnName);
+            return new SQLiteParameter(string.Format(CultureInfo.CurrentCulture, "@{0}", columnName), dbType, length, columnName);
         }
 
 

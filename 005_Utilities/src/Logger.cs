@@ -32,9 +32,9 @@ namespace Utilities
             // write, not here.
             _path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DRAVIRIX NET\\Logs");
 
-            // GetEntryAssembly is null when called from unmanaged hosts, which would throw in this
-            // static constructor.
-            var appName = Assembly.GetEntryAssembly().GetName().Name + ".log";
+            // GetEntryAssembly is null in some hosts (unmanaged callers, test runners); the log is
+            // then named after this assembly.
+            var appName = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name + ".log";
             var file = System.IO.Path.Combine(_path, appName);
             // Deletes the previous run's log, so each process start begins a new file.
             if (File.Exists(file))

@@ -104,7 +104,7 @@ namespace Utilities
                     parser.Age = double.Parse(parts[13], CultureInfo.InvariantCulture);
 
                 if (parts.Length > 15 && string.IsNullOrEmpty(parts[15]) == false)
-                    parser.Diff = int.Parse(parts[14], CultureInfo.InvariantCulture);
+                    parser.Diff = int.Parse(parts[15], CultureInfo.InvariantCulture);
 
                 return parser;
             }

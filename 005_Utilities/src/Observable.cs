@@ -67,7 +67,7 @@ namespace Utilities
                 if (!observers.Contains(observer))
                     observers.Add(observer);
             }
-            return new Unsubscriber(observers, observer);
+            return new Unsubscriber(observers, observer, _locker);
         }
 
         private class Unsubscriber : IDisposable
@@ -75,15 +75,15 @@ namespace Utilities
             private List<IObserver<T>> _observers;
             private readonly  IObserver<T> _observer;
             /// <summary>
-            /// This lock belongs to the unsubscriber itself and is not the observable's lock, so
-            /// removal does not wait on a notification in progress.
+            /// The observable's lock, so removal waits for a notification in progress.
             /// </summary>
-            private readonly object _locker = new object();
+            private readonly object _locker;
 
-            public Unsubscriber(List<IObserver<T>> observers, IObserver<T> observer)
+            public Unsubscriber(List<IObserver<T>> observers, IObserver<T> observer, object locker)
             {
                 this._observers = observers;
                 this._observer = observer;
+                this._locker = locker;
             }
 
             public void Dispose()

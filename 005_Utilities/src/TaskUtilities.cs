@@ -80,7 +80,7 @@ namespace Utilities
         /// Null is ignored. The source is cancelled only if not already cancelled, then disposed,
         /// so callers must not use it afterwards. Any exception is logged and not rethrown.
         /// </summary>
-        public static void CancelToken(CancellationTokenSource cancellationTokenSource)
+        public static void CancelToken(this CancellationTokenSource cancellationTokenSource)
         {
             try
             {

@@ -148,7 +148,7 @@ namespace Gnss
         /// </summary>
         public double RmsPos => PosVelRMsErrors != null ? Math.Sqrt(Math.Pow(PosVelRMsErrors.HPos, 2) + Math.Pow(PosVelRMsErrors.VPos, 2)) : 0;
 
-        public double RmsVel => PosVelRMsErrors != null ? Math.Sqrt(Math.Pow(PosVelRMsErrors.HVel, 2) + Math.Pow(PosVelRMsErrors.HVel, 2)) : 0;
+        public double RmsVel => PosVelRMsErrors != null ? Math.Sqrt(Math.Pow(PosVelRMsErrors.HVel, 2) + Math.Pow(PosVelRMsErrors.VVel, 2)) : 0;
 
         public double HRms => PosVelRMsErrors?.HPos ?? 0;
         public double VRms => PosVelRMsErrors?.VPos ?? 0;

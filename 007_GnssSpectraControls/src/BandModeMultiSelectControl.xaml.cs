@@ -45,7 +45,8 @@ namespace GnssSpectraControls
         private void InitModes(bool isAjmSupported, bool isChanSupported, bool ajmMode)
         {
             SelectedModes.Clear();
-            foreach (CollectBandMode mode in Enum.GetValues(typeof(CollectBandMode)))
+            // Distinct: the enum's alias names (Signal, Panorama, ...) repeat its three values.
+            foreach (CollectBandMode mode in Enum.GetValues(typeof(CollectBandMode)).Cast<CollectBandMode>().Distinct())
             {
                 var sm = new CollectBandThreeStateModeItem {CollectMode = mode};
                 if (mode == CollectBandMode.Signal)

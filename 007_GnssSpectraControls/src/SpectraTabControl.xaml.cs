@@ -871,6 +871,7 @@ namespace GnssSpectraControls
                     if (item.Control == null)
                     {
                         _summControl = new SummaryControl();
+                        _summControl.Loaded += SummaryControl_Loaded;
                         item.Control = _summControl;
                         _summControl.LoadData(item.DataPath);
                     }

@@ -63,6 +63,7 @@ namespace DorvoTor
           case "ar": return DecodeHeadingPitchRollMessage(message.Body, message.MessType);
           case "AR": return DecodeRotationAngelMessage(message.Body, message.MessType);
           case "BL": return DecodeBaselineMessage(message.Body, message.MessType);
+          case "bL": return DecodeQuaBaselinesMessage(message.Body, message.MessType);
           case "mr": return DecodeRotationMatrixVectorsMessage(message.Body, message.MessType);
           case "MR": return DecodeRotationMatrixMessage(message.Body, message.MessType);
           case "sP": return DecodeGnssSpecMessage(message.Body, message.MessType);
@@ -703,8 +704,8 @@ namespace DorvoTor
     {
       var values = new List<Int32>();
       int CrcPos = 0;
-      // The loop advances 4 bytes per value, but its bound only requires two bytes to remain.
-      while (CrcPos <= rawData.Length - 2)
+      // Four bytes are read per value while at least four remain, so the checksum byte is left out.
+      while (CrcPos <= rawData.Length - 4)
       {
         values.Add(BitConverter.ToInt32(rawData.Skip(CrcPos).Take(4).ToArray(), 0));
         CrcPos += 4;
@@ -1102,6 +1103,7 @@ namespace DorvoTor
       if ((errorFlags & (ushort)(1 << 2)) == 4) { errorList.Add(error_flags_e.ERR_NO_GNSS_POS); }
       if ((errorFlags & (ushort)(1 << 4)) == 16) { errorList.Add(error_flags_e.ERR_NO_INIT); }
       if ((errorFlags & (ushort)(1 << 5)) == 32) { errorList.Add(error_flags_e.ERR_NO_CONVERGENCE); }
+      if ((errorFlags & (ushort)(1 << 9)) == 0x200) { errorList.Add(error_flags_e.ERR_NO_STATIC_ALIGN); }
       return errorList.ToArray();
 
     }

@@ -1,3 +1,5 @@
+using DorvoTor.Messages;
+
 namespace DorvoTor
 {
     /// <summary>

@@ -20,9 +20,9 @@ namespace DorvoTor
             // A checksum that does not parse as hex leaves cs at 0, so such sentences fail unless
             // the computed checksum is also 0.
             UInt16.TryParse(mess.Substring(mess.Length - 2), System.Globalization.NumberStyles.HexNumber, System.Globalization.CultureInfo.InvariantCulture, out cs);
-            // Skips the leading character and leaves out the last four characters, which hold the
-            // separator and the two hex digits before the end.
-            var checkSum = CRC8_SHA1.ComputeChecksum(Encoding.UTF8.GetBytes(mess).Skip(1).ToArray(), mess.Length - 4);
+            // Skips the leading character and leaves out the last three characters, which hold the
+            // separator and the two hex digits before the end. NMEA XORs those characters together.
+            var checkSum = Encoding.UTF8.GetBytes(mess).Skip(1).Take(mess.Length - 4).Aggregate(0, (acc, b) => acc ^ b);
             return cs == checkSum;
         }
     }

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Diagnostics;
 using System.Linq;
+using DorvoTor.Enums;
 using Utilities;
 
 namespace DorvoTor
@@ -83,7 +84,7 @@ namespace DorvoTor
                 }
             },
             {
-                SatSystem.IRNSS, new Dictionary<int, SignalFreq>()
+                SatSystem.NavIC, new Dictionary<int, SignalFreq>()
                 {
                     { 4, new SignalFreq {Name=Signal.L5.ToString() } }
                 }

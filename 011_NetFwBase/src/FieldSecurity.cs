@@ -11,7 +11,8 @@ namespace NetFwBase
     public enum ConditionLevel
     {
         Block = 0,
-        Confirmation = 1
+        Confirmation = 1,
+        Root = 2
     };
 
     public interface IContainer

@@ -13,7 +13,8 @@ namespace NetFwBase {
       // element. Otherwise the cast throws.
       var mainElement = (XContainer)docElement.Nodes ().ToList ()[0];
       var descriptionElement = (XContainer)mainElement.Nodes ().ToList ()[0];
-      // The description must be the first child and the markup the second.
+      // The first child holds the replace rules and the second the parameter description; the
+      // reader takes the description first.
       var markoupElement = (XContainer)mainElement.Nodes ().ToList ()[1];
       _xmlBaseReader = new XmlBaseReader (markoupElement, descriptionElement);
     }

@@ -28,7 +28,7 @@ namespace NetFwBase {
 
     public GroupItem () { }
     /// <summary>
-    /// The arrays are shared with the source item, not copied. ToolTip is not carried over.
+    /// The arrays are shared with the source item, not copied.
     /// </summary>
     protected GroupItem (GroupItem groupItem) {
       Path = groupItem.Path;
@@ -36,6 +36,7 @@ namespace NetFwBase {
       Reset = groupItem.Reset;
       ResetExclude = groupItem.ResetExclude;
       Label = groupItem.Label;
+      ToolTip = groupItem.ToolTip;
       Column = groupItem.Column;
       Row = groupItem.Row;
       ColumnSpan = groupItem.ColumnSpan;

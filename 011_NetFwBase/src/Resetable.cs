@@ -1,3 +1,4 @@
+using System;
 using System.Linq;
 
 namespace NetFwBase {
@@ -14,9 +15,8 @@ namespace NetFwBase {
     /// </summary>
     public  bool ResetRequired(string model, string asiq) {
       bool reset;
-      // Both inputs are lowercased but the entries are not, so an entry "X1" never matches. A null
-      // model or asiq throws.
-      if (!string.IsNullOrEmpty(Reset) && bool.TryParse(Reset, out reset)) return reset && !ResetExclude.Contains(model.ToLower()) && !ResetExclude.Contains(asiq.ToLower());
+      // Entries match the model or asiq in any letter case.
+      if (!string.IsNullOrEmpty(Reset) && bool.TryParse(Reset, out reset)) return reset && !ResetExclude.Contains(model, StringComparer.OrdinalIgnoreCase) && !ResetExclude.Contains(asiq, StringComparer.OrdinalIgnoreCase);
       return false;
     }
 

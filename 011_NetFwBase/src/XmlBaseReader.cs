@@ -116,8 +116,8 @@ namespace NetFwBase
         }
 
         /// <summary>
-        /// The attribute is read as "ReplaseRule", so a Path item spelled "ReplaceRule" in the XML
-        /// yields an empty rule.
+        /// The rule is read from "ReplaceRule", as for parameters and paths, or from the older
+        /// spelling "ReplaseRule".
         /// </summary>
         private static PathRuleItem GetPathRuleItem(XElement parameterRule)
         {
@@ -125,13 +125,14 @@ namespace NetFwBase
             {
                 Name = GetNodeAttribute(parameterRule, "Name"),
                 ReplaceString = GetNodeAttribute(parameterRule, "ReplaceString"),
-                ReplaceRule = GetNodeAttribute(parameterRule, "ReplaseRule"),
+                ReplaceRule = GetNodeAttribute(parameterRule, "ReplaceRule"),
                 RuleItems = new List<PathRuleItem>()
             };
-            // The filter tests the outer element's name, which is always "Path" here, so every
-            // child element is turned into a nested item whatever its name.
+            if (string.IsNullOrEmpty(res.ReplaceRule))
+                res.ReplaceRule = GetNodeAttribute(parameterRule, "ReplaseRule");
+            // Only child Path elements become nested items.
             var paths = from ruleItem in parameterRule.Nodes().ToList().Cast<XElement>()
-                        where parameterRule.Name == "Path"
+                        where ruleItem.Name == "Path"
                         select GetPathRuleItem(ruleItem);
 
             foreach (var path in paths)

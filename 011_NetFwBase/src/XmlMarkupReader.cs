@@ -319,6 +319,7 @@ namespace NetFwBase {
         bool.TryParse (getResStr, out getRecParam);
       }
       var groupReset = XmlBaseReader.GetNodeAttribute (node, "Reset");
+      var groupResetExc = XmlBaseReader.GetNodeAttribute (node, "ResetExclude");
       var groupHandler = XmlBaseReader.GetNodeAttribute (node, "Handler");
       if (string.IsNullOrEmpty (groupHandler)) {
         groupHandler = "DefaultHandler";
@@ -334,7 +335,8 @@ namespace NetFwBase {
         Reset = groupReset,
         Handler = groupHandler,
         Items = childParams,
-        Develop =  !string.IsNullOrEmpty(devPar) ? devPar.Split(new [] { ',' }) : null
+        Develop =  !string.IsNullOrEmpty(devPar) ? devPar.Split(new [] { ',' }) : null,
+        ResetExclude = !string.IsNullOrEmpty (groupResetExc) ? groupResetExc.Split (new[] { ' ' }) : new string[] { }
       };
     }
     /// <summary>

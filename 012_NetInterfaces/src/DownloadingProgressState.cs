@@ -57,12 +57,9 @@ namespace NetInterfaces
         public void UpdateProgress(long bytesReceived, long totalBytesToReceive, int progressPercentage)
         {
             var bytes = ConvertUtils.ConvertBytes(bytesReceived);
-            // The total is converted on the first call only; later totals are ignored, so a reused
-            // instance keeps showing the first download's size.
-            if (_tot == null)
-            {
-                _tot = ConvertUtils.ConvertBytes(totalBytesToReceive);
-            }
+            // The total is converted on every call, so a reused instance shows the current
+            // download's size.
+            _tot = ConvertUtils.ConvertBytes(totalBytesToReceive);
 
             Progress = progressPercentage;
             // The percentage is written without a percent sign; both byte amounts use two

@@ -23,6 +23,29 @@ namespace NetInterfaces
         [LocalizedEnum("Started", NameResourceType = typeof(Resources))]
         Started,
         [LocalizedEnum("Fld command", NameResourceType = typeof (Resources))]
-        FldError
+        FldError,
+        /// <summary>
+        /// Stopped without a result to report.
+        /// </summary>
+        [LocalizedEnum("")]
+        Break,
+
+        // Names callers use for the values above; each carries the same label.
+        [LocalizedEnum("", NameResourceType = typeof (Resources))]
+        Ok = Sucsess,
+        [LocalizedEnum("", NameResourceType = typeof (Resources))]
+        Success = Sucsess,
+        [LocalizedEnum("", NameResourceType = typeof (Resources))]
+        Complete = Sucsess,
+        [LocalizedEnum("", NameResourceType = typeof (Resources))]
+        Completed = Sucsess,
+        [LocalizedEnum("CanceledString", NameResourceType = typeof (Resources))]
+        Cancel = Canceled,
+        [LocalizedEnum("CanceledString", NameResourceType = typeof (Resources))]
+        Cancelled = Canceled,
+        [LocalizedEnum("ErrorString", NameResourceType = typeof (Resources))]
+        Fail = Error,
+        [LocalizedEnum("ErrorString", NameResourceType = typeof (Resources))]
+        Failed = Error
     }
 }

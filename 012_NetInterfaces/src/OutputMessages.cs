@@ -7,5 +7,9 @@ namespace NetInterfaces
     {
         Telneren,
         Rtcm3,
+        /// <summary>
+        /// No output messages; last, so the values above stay.
+        /// </summary>
+        None,
     }
 }

@@ -23,6 +23,6 @@ namespace NetInterfaces
         [LocalizedEnum("Hours24", NameResourceType = typeof (Resources))] 
         Hours24,
         [LocalizedEnum("Other", NameResourceType = typeof (Resources))] 
-        Other
+        Custom
     }
 }

@@ -36,6 +36,24 @@ namespace NetInterfaces
         [LocalizedEnum("DmAllString", NameResourceType = typeof (Resources))] 
         DmAll,
         [LocalizedEnum("EmString", NameResourceType = typeof (Resources))] 
-        Em
+        Em,
+        [LocalizedEnum("Reading")]
+        Get,
+        [LocalizedEnum("Applying")]
+        Set,
+
+        // Names callers use for the values above; each carries the same label.
+        [LocalizedEnum("ParamsReceivingString", NameResourceType = typeof (Resources))]
+        Loading = ParamsReceiving,
+        [LocalizedEnum("RefreshReadonlyString", NameResourceType = typeof (Resources))]
+        Updating = ParamsRefresh,
+        [LocalizedEnum("Saving", NameResourceType = typeof (Resources))]
+        Saving = ParamsSave,
+        [LocalizedEnum("SaveConfigurationString", NameResourceType = typeof (Resources))]
+        SavingConf = SaveConfig,
+        [LocalizedEnum("LoadConfigurationString", NameResourceType = typeof (Resources))]
+        LoadingConf = LoadConfig,
+        [LocalizedEnum("IPhoneAdHockString", NameResourceType = typeof (Resources))]
+        SettingWifi = IPhoneAdHocConfig
     }
 }

@@ -21,5 +21,7 @@ namespace NetInterfaces
         Error,
         [LocalizedEnum("LockedString", NameResourceType = typeof (Resources))] 
         Locked,
+        [LocalizedEnum("ReceiverBusyString", NameResourceType = typeof (Resources))]
+        Busy,
     }
 }

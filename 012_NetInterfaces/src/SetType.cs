@@ -80,7 +80,10 @@ namespace NetInterfaces
         rtk_rtcm3_gps_glo_bds_gal,
 
         [LocalizedEnum("GGA")]
-        nmea_gga
+        nmea_gga,
+
+        [LocalizedEnum("None")]
+        None = none
         
     }
 

@@ -18,6 +18,9 @@ namespace NetInterfaces
         JAVADGNSS,
 
         [LocalizedEnum("TOPCON", NameResourceType = typeof(Resources))]
-        TOPCON
+        TOPCON,
+
+        [LocalizedEnum("")]
+        None = unknown
     }
 }

@@ -12,7 +12,13 @@ namespace SpectraInterfaces
 		ajm,
 
 		[Description("chan")]
-		chan
+		chan,
+
+		Signal = filt,
+		Panorama = filt,
+		Ajm = ajm,
+		Calibration = ajm,
+		Channel = chan
 	}
 	public class SpectrumInitParams : INotifyPropertyChanged
 	{

@@ -138,8 +138,7 @@ namespace Communication.Gnss
             // header was found, advance the state machine to the next state
             var headerByte = _bytesToParse[lastPacketHeaderIndex];
 
-            // Bytes that are neither LAST nor ORDINAL leave the index unchanged, so the loop only
-            // ends when the other index runs out.
+            // Bytes that are neither LAST nor ORDINAL are skipped.
             if (headerByte == LAST || headerByte == ORDINAL)
               {
               _currentState = States.ReceiverBlockNumSearch;
@@ -155,6 +154,7 @@ namespace Communication.Gnss
               // continue to while() loop since there is more data to search in the _bytesToParse byte array 
               continue;
               }          // End of search for header
+            lastPacketHeaderIndex++;
             }     // End of looking for ReceiverHeaderSearch
 
             // Harvest the two block number bytes

@@ -259,7 +259,7 @@ namespace Communication.Transport
                 // Any nonzero code other than UsbioErrAlreadyBound gives the generic message
                 // naming the id.
                 var errStr = string.Format(Resources.UsbConnectionError, _id);
-                if (result == UsbNativeConstants.UsbioErrAlreadyBound)
+                if (result == (long) UsbNativeConstants.UsbioErrAlreadyBound)
                     errStr = Resources.PortBusyString;
 
                 Dispose();
@@ -425,7 +425,7 @@ namespace Communication.Transport
                 result = Marshal.GetLastWin32Error();
             }
 
-            if (result == UsbNativeConstants.ErrAlreadyConfigured)
+            if (result == unchecked((int) UsbNativeConstants.ErrAlreadyConfigured))
             {
                 result = UsbNativeConstants.UsbioErrSuccess;
             }

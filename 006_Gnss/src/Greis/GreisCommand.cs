@@ -80,6 +80,8 @@ namespace Gnss.Greis
                         return $"\n%{Comment}%out,{_param},{_arg}\r\n";
                     case GreisCommandType.re:
                         return $"\n%%\r\n";
+                    case GreisCommandType.Param:
+                        return $"\n%{Comment}%set,/par/{_param},{_arg}\r\n";
                     default:
                         return $"\n%{Comment}%{_param}\r\n";
                 }

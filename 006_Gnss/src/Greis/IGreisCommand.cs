@@ -103,7 +103,27 @@ namespace Gnss.Greis
         /// <summary>
         /// re
         /// </summary>
-        re
+        re,
+
+        /// <summary>
+        /// set of a /par/ parameter named without its "/par/" prefix
+        /// </summary>
+        Param,
+
+        /// <summary>
+        /// Other spellings used by callers.
+        /// </summary>
+        Em = em,
+        Dm = dm_port,
+        Set = set,
+        SET = set,
+        Sso = set,
+        List = list,
+        LIST = list,
+        Empty = print,
+        Mode = em,
+        PacketCommand = em,
+        RemoveCommand = remove_msg
         }
 
     /// <summary>

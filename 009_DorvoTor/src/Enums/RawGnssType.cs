@@ -21,6 +21,15 @@ namespace DorvoTor.Enums
 
         MfMess,
 
-        NonStdMess
+        NonStdMess,
+
+        /// <summary>
+        /// Names the 006 chunk handler and session use: replies (RE/ER) and wrapped (&gt;&gt;) epoch
+        /// messages.
+        /// </summary>
+        Reply = ReEr,
+        TYMGNSS = ReEr,
+        Epochs = WrapMes,
+        RTK = WrapMes
     }
 }

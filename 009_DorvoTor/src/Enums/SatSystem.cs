@@ -7,6 +7,10 @@ namespace DorvoTor.Enums
     /// </summary>
     public enum SatSystem
     {
+        // Names other parts use (NAVSTAR, GLONASS and BEIDOU stand at the end). Where each alias
+        // stands keeps ToString() on the original name.
+        GALILEO = GAL,
+        L_BAND = LBAND,
         [Description("GPS")]
         GPS = 1,
         [Description("GLONASS")]
@@ -31,6 +35,9 @@ namespace DorvoTor.Enums
         [Description("UNKNWN_0")]
         UNKN_0 = 0,
         [Description("UNKNWN_255")]
-        UNKN_255 = 255
+        UNKN_255 = 255,
+        NAVSTAR = GPS,
+        GLONASS = GLO,
+        BEIDOU = BDS
     }
 }

@@ -86,6 +86,13 @@ namespace DorvoTor.Enums
 
         L1PD,
 
-        L2PD
+        L2PD,
+
+        /// <summary>
+        /// Other names the callers use for NA, the "no signal" value.
+        /// </summary>
+        NoData = NA,
+        UNKN = NA,
+        None = NA
     }
 }

@@ -6,6 +6,7 @@ namespace DorvoTor.Enums
     public enum SignalCode
     {
         ca,
-        p
+        p,
+        P = p
     };
 }

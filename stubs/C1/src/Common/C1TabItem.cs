@@ -1,0 +1,10 @@
+// Stand-in for ComponentOne C1.WPF, written from the project's calls: the WPF TabItem does the
+// work.
+using System.Windows.Controls;
+
+namespace C1.WPF
+{
+    public class C1TabItem : TabItem
+    {
+    }
+}

@@ -1,0 +1,304 @@
+// A stand-in for the GNSS receiver device: one client connection, its commands and message streams.
+using System;
+using System.Collections.Generic;
+using System.Globalization;
+using System.IO;
+using System.Linq;
+using System.Net.Sockets;
+using System.Text;
+using System.Threading;
+
+namespace ReceiverStandIn
+{
+    /// <summary>
+    /// Answers print, set, list, em and dm lines (and a bare "%comment%") with RE/ER replies that
+    /// carry the sender's comment, and sends the messages ordered with "em,/wrap/ID,..." as
+    /// "&gt;&gt;" wrap frames with that ID. Other ports are accepted but stream nothing here.
+    /// </summary>
+    internal class ReceiverConnection
+    {
+        private class Ordered
+        {
+            public string Name;
+            public double Period;
+            public DateTime Next;
+        }
+
+        private readonly Receiver _receiver;
+        private readonly TcpClient _client;
+        private readonly NetworkStream _stream;
+        private readonly object _writeLock = new object();
+        private readonly Dictionary<byte, List<Ordered>> _channels = new Dictionary<byte, List<Ordered>>();
+        private DateTime _lastCommand = DateTime.UtcNow;
+        private volatile bool _closed;
+
+        public ReceiverConnection(Receiver receiver, TcpClient client)
+        {
+            _receiver = receiver;
+            _client = client;
+            _stream = client.GetStream();
+        }
+
+        public void Start()
+        {
+            new Thread(ReadLoop) { IsBackground = true, Name = "receiver read" }.Start();
+            new Thread(StreamLoop) { IsBackground = true, Name = "receiver streams" }.Start();
+        }
+
+        public void Close()
+        {
+            if (_closed) return;
+            _closed = true;
+            _client.Close();
+            _receiver.Forget(this);
+        }
+
+        private void ReadLoop()
+        {
+            var buffer = new byte[4096];
+            var line = new List<byte>();
+            try
+            {
+                int read;
+                while (!_closed && (read = _stream.Read(buffer, 0, buffer.Length)) > 0)
+                {
+                    for (var i = 0; i < read; i++)
+                    {
+                        if (buffer[i] != '\n')
+                        {
+                            line.Add(buffer[i]);
+                            continue;
+                        }
+                        _lastCommand = DateTime.UtcNow;
+                        Execute(Encoding.UTF8.GetString(line.ToArray()).Trim());
+                        line.Clear();
+                    }
+                }
+            }
+            catch (IOException)
+            {
+            }
+            catch (ObjectDisposedException)
+            {
+            }
+            Close();
+        }
+
+        private void Execute(string line)
+        {
+            // Escape sequences such as "#", "##OFF##" and "||" get no answer.
+            if (line.Length == 0 || line[0] == '#' || line[0] == '|') return;
+            string comment = null;
+            var text = line;
+            if (line[0] == '%')
+            {
+                var end = line.IndexOf('%', 1);
+                if (end > 0)
+                {
+                    comment = line.Substring(1, end - 1);
+                    text = line.Substring(end + 1).Trim();
+                }
+            }
+            if (text.Length == 0)
+            {
+                Reply(false, comment, string.Empty);
+                return;
+            }
+
+            var parts = text.Split(new[] { ',' }, 3);
+            var first = parts.Length > 1 ? parts[1].Trim() : string.Empty;
+            var second = parts.Length > 2 ? parts[2].Trim() : string.Empty;
+            switch (parts[0].Trim().ToLowerInvariant())
+            {
+                case "print":
+                    if (_receiver.TryGet(first, out var value)) Reply(false, comment, value);
+                    else Reply(true, comment, "{1,,unknown parameter}");
+                    break;
+                case "set":
+                    var error = _receiver.TrySet(first, second);
+                    Reply(error != null, comment, error ?? string.Empty);
+                    break;
+                case "list":
+                    var list = _receiver.List(first);
+                    Reply(list == null, comment, list ?? "{1,,unknown parameter}");
+                    break;
+                case "em":
+                    if (second.Length == 0)
+                    {
+                        Reply(true, comment, "{2,,wrong 2nd parameter}");
+                        break;
+                    }
+                    Order(WrapId(first), second);
+                    Reply(false, comment, string.Empty);
+                    break;
+                case "dm":
+                    Disable(parts.Length > 1 ? first : null, second);
+                    Reply(false, comment, string.Empty);
+                    break;
+                default:
+                    Reply(true, comment, "{0,,unknown command}");
+                    break;
+            }
+        }
+
+        /// <summary>
+        /// ID of a "/wrap/ID" port; null for any other port.
+        /// </summary>
+        private static byte? WrapId(string port)
+        {
+            const string prefix = "/wrap/";
+            if (port.StartsWith(prefix) && byte.TryParse(port.Substring(prefix.Length), out var id)) return id;
+            return null;
+        }
+
+        /// <summary>
+        /// "/msg/vendor/{A,B}:period", "/msg/vendor/A:{period,...}" or "A" to names and period
+        /// (seconds, 1 when absent).
+        /// </summary>
+        private static string[] Messages(string spec, out double period)
+        {
+            period = 1;
+            var depth = 0;
+            var colon = -1;
+            for (var i = 0; i < spec.Length && colon < 0; i++)
+            {
+                if (spec[i] == '{') depth++;
+                else if (spec[i] == '}') depth--;
+                else if (spec[i] == ':' && depth == 0) colon = i;
+            }
+            var names = colon < 0 ? spec : spec.Substring(0, colon);
+            if (colon >= 0)
+            {
+                var periodText = spec.Substring(colon + 1).Trim('{', '}').Split(',')[0];
+                if (double.TryParse(periodText, NumberStyles.Float, CultureInfo.InvariantCulture, out var p) && p > 0)
+                    period = Math.Max(p, 0.01);
+            }
+            var brace = names.IndexOf('{');
+            names = brace >= 0 ? names.Substring(brace).Trim('{', '}') : names.Substring(names.LastIndexOf('/') + 1);
+            return names.Split(',').Select(n => n.Trim()).Where(n => n.Length > 0).ToArray();
+        }
+
+        private void Order(byte? id, string spec)
+        {
+            var names = Messages(spec, out var period);
+            if (id == null) return;
+            lock (_channels)
+            {
+                if (!_channels.TryGetValue(id.Value, out var channel)) _channels[id.Value] = channel = new List<Ordered>();
+                channel.RemoveAll(o => names.Contains(o.Name));
+                var now = DateTime.UtcNow;
+                channel.AddRange(names.Select(n => new Ordered { Name = n, Period = period, Next = now }));
+            }
+        }
+
+        /// <summary>
+        /// "dm" stops all, "dm,port" one channel, "dm,,msgs" / "dm,port,msgs" those messages.
+        /// </summary>
+        private void Disable(string port, string spec)
+        {
+            lock (_channels)
+            {
+                if (string.IsNullOrEmpty(port) && spec.Length == 0)
+                {
+                    _channels.Clear();
+                    return;
+                }
+                var id = string.IsNullOrEmpty(port) ? null : WrapId(port);
+                if (!string.IsNullOrEmpty(port) && id == null) return;
+                if (spec.Length == 0)
+                {
+                    if (id != null) _channels.Remove(id.Value);
+                    return;
+                }
+                var names = Messages(spec, out _);
+                foreach (var pair in _channels.Where(c => id == null || c.Key == id.Value))
+                    pair.Value.RemoveAll(o => names.Contains(o.Name));
+            }
+        }
+
+        private void StreamLoop()
+        {
+            while (!_closed)
+            {
+                Thread.Sleep(5);
+                var now = DateTime.UtcNow;
+                if (_receiver.IdleTimeout > TimeSpan.Zero && now - _lastCommand > _receiver.IdleTimeout)
+                {
+                    Close();
+                    return;
+                }
+                var due = new List<KeyValuePair<byte, string>>();
+                lock (_channels)
+                {
+                    foreach (var channel in _channels)
+                        foreach (var o in channel.Value.Where(o => o.Next <= now))
+                        {
+                            due.Add(new KeyValuePair<byte, string>(channel.Key, o.Name));
+                            o.Next = o.Next.AddSeconds(o.Period);
+                            if (o.Next <= now) o.Next = now.AddSeconds(o.Period);
+                        }
+                }
+                foreach (var d in due)
+                {
+                    var message = Encode(d.Value, now);
+                    if (message != null) Write(GreisFrames.Wrap(d.Key, message), false);
+                }
+            }
+        }
+
+        /// <summary>
+        /// RT ([~~]) and ET ([::]) carry the time of day, PG the reference position; others are
+        /// not produced.
+        /// </summary>
+        private byte[] Encode(string name, DateTime now)
+        {
+            var tod = BitConverter.GetBytes((uint)now.TimeOfDay.TotalMilliseconds);
+            switch (name)
+            {
+                case "RT":
+                    return GreisFrames.Message("~~", tod);
+                case "ET":
+                    return GreisFrames.Message("::", tod);
+                case "PG":
+                    _receiver.TryGet("/par/ref/pos//geo", out var geo);
+                    var pos = GreisFrames.ParseGeo(geo);
+                    return GreisFrames.Message("PG", BitConverter.GetBytes(pos[0]), BitConverter.GetBytes(pos[1]),
+                        BitConverter.GetBytes(pos[2]), BitConverter.GetBytes(0.01f), new byte[] { 1 });
+                default:
+                    return null;
+            }
+        }
+
+        private void Reply(bool error, string comment, string text)
+        {
+            Write(GreisFrames.Reply(error, comment, text), _receiver.SplitReplies);
+        }
+
+        private void Write(byte[] bytes, bool split)
+        {
+            try
+            {
+                lock (_writeLock)
+                {
+                    if (split && bytes.Length > 1)
+                    {
+                        _stream.Write(bytes, 0, bytes.Length / 2);
+                        _stream.Flush();
+                        Thread.Sleep(30);
+                        _stream.Write(bytes, bytes.Length / 2, bytes.Length - bytes.Length / 2);
+                    }
+                    else
+                        _stream.Write(bytes, 0, bytes.Length);
+                }
+            }
+            catch (IOException)
+            {
+                Close();
+            }
+            catch (ObjectDisposedException)
+            {
+                Close();
+            }
+        }
+    }
+}

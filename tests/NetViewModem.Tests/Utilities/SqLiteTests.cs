@@ -1,0 +1,128 @@
+using System.Collections.Generic;
+using System.Collections.ObjectModel;
+using System.Data;
+using System.Data.SQLite;
+using System.Globalization;
+using Utilities;
+using Xunit;
+
+namespace NetViewModem.Tests.UtilitiesTests
+{
+    public class SqLiteTests
+    {
+        public class Receiver
+        {
+            [Db]
+            public UUID Uuid { get; set; }
+
+            [Db]
+            public string Name { get; set; }
+
+            [Db]
+            public int Port { get; set; }
+
+            [Db]
+            public string[] Bands { get; set; }
+
+            [Db]
+            [XmlField]
+            public List<string> Commands { get; set; }
+
+            public string NotStored { get; set; }
+        }
+
+        private static readonly Collection<Field> ReceiverFields = new Collection<Field>
+        {
+            new Field("Uuid", "TEXT", true, true, false),
+            new Field("Name", "TEXT", false, false, false),
+            new Field("Port", "INTEGER", false, false, false),
+            new Field("Bands", "TEXT", false, false, false),
+            new Field("Commands", "TEXT", false, false, false),
+        };
+
+        private static void Insert(SQLiteConnection connection, object obj)
+        {
+            var fields = HubDbUtilities.GetDbFieldsFromProperties(obj);
+            var query = string.Format(CultureInfo.InvariantCulture, "INSERT INTO [Receivers] ({0}) VALUES ({1})",
+                string.Join(",", System.Array.ConvertAll(fields, f => f.Name)),
+                string.Join(",", System.Array.ConvertAll(fields, f => "@" + f.Name)));
+            HubDbUtilities.ExecuteParamQuery(connection, query, System.Array.ConvertAll(fields, f => new FieldValue("@" + f.Name, f.Value)));
+        }
+
+        [Fact]
+        public void ObjectsAreStoredAndReadBack()
+        {
+            using (var temp = new TempFolder())
+            {
+                var dbPath = temp.File("test.db3");
+                HubDbUtilities.CreateDb(dbPath);
+
+                using (var connection = new SQLiteConnection(string.Format(CultureInfo.InvariantCulture, Constants.SqLiteConnectString, dbPath)))
+                {
+                    Assert.False(HubDbUtilities.IsTableExists(connection, "Receivers"));
+                    HubDbUtilities.AddTable(connection, "Receivers", ReceiverFields);
+                    Assert.True(HubDbUtilities.IsTableExists(connection, "Receivers"));
+
+                    var first = new Receiver { Uuid = UUID.Random(), Name = "Base", Port = 8002, Bands = new[] { "L1", "L2" }, Commands = new List<string> { "em,,def" }, NotStored = "x" };
+                    var second = new Receiver { Uuid = UUID.Random(), Name = "Rover", Port = 8003, Bands = new string[0], Commands = new List<string>() };
+                    Insert(connection, first);
+                    Insert(connection, second);
+
+                    Assert.Equal(2L, HubDbUtilities.ExecuteCountQuery(connection, "Receivers", ""));
+                    Assert.Equal(1L, HubDbUtilities.ExecuteCountQuery(connection, "Receivers", "WHERE Port > 8002"));
+
+                    var table = HubDbUtilities.SelectRecordsFromTable(connection, "SELECT * FROM [Receivers] ORDER BY Port", "Receivers");
+                    var read = (List<Receiver>)HubDbUtilities.GetObjectsFromTable(typeof(Receiver), table);
+
+                    Assert.Equal(2, read.Count);
+                    Assert.Equal(first.Uuid, read[0].Uuid);
+                    Assert.Equal("Base", read[0].Name);
+                    Assert.Equal(8002, read[0].Port);
+                    Assert.Equal(new[] { "L1", "L2" }, read[0].Bands);
+                    Assert.Equal(new[] { "em,,def" }, read[0].Commands);
+                    Assert.Null(read[0].NotStored);
+                    Assert.Equal(second.Uuid, read[1].Uuid);
+                    Assert.Empty(read[1].Bands);
+
+                    HubDbUtilities.DeleteRecord(connection, "Receivers", "Name = 'Base'");
+                    Assert.Equal(1L, HubDbUtilities.ExecuteCountQuery(connection, "Receivers", ""));
+                    HubDbUtilities.DeleteTable(connection, "Receivers");
+                    Assert.False(HubDbUtilities.IsTableExists(connection, "Receivers"));
+                }
+            }
+        }
+
+        [Fact]
+        public void BadSqlIsReportedAsDravirixNetException()
+        {
+            using (var temp = new TempFolder())
+            {
+                var dbPath = temp.File("bad.db3");
+                HubDbUtilities.CreateDb(dbPath);
+                using (var connection = new SQLiteConnection(string.Format(CultureInfo.InvariantCulture, Constants.SqLiteConnectString, dbPath)))
+                {
+                    Assert.Throws<DravirixNetException>(() => HubDbUtilities.ExecuteNonQuery(connection, "CREATE TABLE"));
+                    Assert.Throws<DravirixNetException>(() => HubDbUtilities.SelectRecordsFromTable(connection, "SELECT * FROM [Missing]", "Missing"));
+                }
+            }
+        }
+
+        [Fact]
+        public void CreateParameterKeepsTheGivenTypeAndLength()
+        {
+            var parameter = HubDbUtilities.CreateParameter("Port", DbType.Int32, 4);
+
+            Assert.Equal("@Port", parameter.ParameterName);
+            Assert.Equal(DbType.Int32, parameter.DbType);
+            Assert.Equal(4, parameter.Size);
+            Assert.Equal("Port", parameter.SourceColumn);
+        }
+
+        [Fact]
+        public void AValueThatDoesNotFitTheTypeIsRefused()
+        {
+            Assert.Throws<DravirixNetException>(() => HubDbUtilities.StringToObject("12a", typeof(int)));
+            Assert.Throws<DravirixNetException>(() => HubDbUtilities.StringToObject("not-a-uuid", typeof(UUID)));
+        }
+    }
+}

@@ -1,0 +1,29 @@
+using System;
+using System.IO;
+
+namespace NetViewModem.Tests.UtilitiesTests
+{
+    /// <summary>
+    /// A fresh folder under the system temp folder, removed on dispose.
+    /// </summary>
+    internal sealed class TempFolder : IDisposable
+    {
+        public TempFolder()
+        {
+            Path = System.IO.Path.Combine(System.IO.Path.GetTempPath(), "nvm-utilities-" + Guid.NewGuid().ToString("N"));
+            Directory.CreateDirectory(Path);
+        }
+
+        public string Path { get; private set; }
+
+        public string File(string name)
+        {
+            return System.IO.Path.Combine(Path, name);
+        }
+
+        public void Dispose()
+        {
+            try { Directory.Delete(Path, true); } catch (IOException) { }
+        }
+    }
+}
