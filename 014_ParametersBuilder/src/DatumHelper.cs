@@ -12,7 +12,7 @@ namespace ParametersBuilder
         /// Datum codes, one per line. GetDatumIds returns them in this order, so "USER" is always
         /// first.
         /// </summary>
-        private const string Datums =
+        internal const string Datums =
 @"USER
 P90
 W84

@@ -83,7 +83,7 @@ namespace ParametersBuilder
                     ApcGroup.Content = ct;
                 }
                 // Datum lines may end with CR, LF or both, and blank lines are dropped.
-                ct.InitDatums(Constants.Datums.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList());
+                ct.InitDatums(DatumHelper.Datums.Split(new[] { '\r', '\n' }, StringSplitOptions.RemoveEmptyEntries).ToList());
                 _items.Add(ct);
                 // The back-reference lets the handler's buttons call the conversions below.
                 ct.RefPosition = this;
