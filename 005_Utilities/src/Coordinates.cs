@@ -9,7 +9,9 @@ namespace Utilities
         public enum CoordinateType
         {
             Longitude,
-            Latitude
+            Latitude,
+            Lon = Longitude,
+            Lat = Latitude
         }
 
         public class CoordinateStruct

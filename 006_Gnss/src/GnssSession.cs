@@ -14,6 +14,7 @@ using DorvoTor;
 using DorvoTor.Enums;
 using DorvoTor.Interfaces;
 using Utilities;
+using Constants = Communication.Constants;
 
 namespace Gnss
 {
@@ -28,12 +29,14 @@ namespace Gnss
         private readonly IDisposable _selfLinker;
         private readonly IDisposable _mesDecoderLinker;
         private readonly IDisposable _messLinker;
+        private readonly IDisposable _unclaimedLinker;
 
         #region pipelines
 
         private readonly ISourceBlock<RawGnss> _rawGnss;
         private readonly TransformBlock<IGnssMessage, IGnssMessage> _messTransformBlock;
         private readonly TransformBlock<RawGnss, WrapGnssMessage> _messTransformer;
+        private readonly StreamerSourceBlock _streamerSource;
 
         private readonly GnssChunkHandler _chankHandler;
 
@@ -65,7 +68,7 @@ namespace Gnss
         public ObservableCollection<IDisposable> NonEpochLinks { get; } = new ObservableCollection<IDisposable>();
         public ObservableCollection<IDisposable> SpecLinks { get; } = new ObservableCollection<IDisposable>();
         
-        public ISourceBlock<IGnssMessage> TelnerenRawSource => _messTransformer;
+        public ISourceBlock<IGnssMessage> TelnerenRawSource => _streamerSource;
         public ChannelParams ChannelParams { get; private set; }
 
         public IGreisCommand[] BeforeCloseCommand { get; set; }
@@ -146,13 +149,18 @@ namespace Gnss
             _messLinker = _rawGnss.LinkTo(_messTransformer, new DataflowLinkOptions{PropagateCompletion = true}, x => x.Type == RawGnssType.Epochs);
             _messTransformBlock = new TransformBlock<IGnssMessage, IGnssMessage>(x => x.GetWrappedMessage());
 
-            // Only wrapped messages with an Id below 50 go on to the subscriber block. Others stay
-            // on TelnerenRawSource for its own links.
+            // Only wrapped messages with an Id below 50 go on to the subscriber block. Links made on
+            // TelnerenRawSource come before this one, so a streamer takes what its filter accepts.
             _mesDecoderLinker = _messTransformer.LinkTo(_messTransformBlock, new DataflowLinkOptions { PropagateCompletion = true }, x =>
             {
                 var message = x as WrapGnssMessage;
                 return message != null && message.Id < 50;
             });
+            // What no link takes is dropped, so it cannot hold up the messages behind it.
+            _unclaimedLinker = _messTransformer.LinkTo(DataflowBlock.NullTarget<WrapGnssMessage>());
+            _streamerSource = new StreamerSourceBlock(_messTransformer);
+            // Decoded messages with no subscriber yet are dropped too, not kept for a later link.
+            _nullLinker = _messTransformBlock.LinkTo(DataflowBlock.NullTarget<IGnssMessage>());
 
 
             InitActionBlock();
@@ -608,8 +616,10 @@ namespace Gnss
             // 86,398,900.
             if (Math.Abs(DateTime.UtcNow.TimeOfDay.TotalMilliseconds - ComnSession.Transport.LastDataTod) > 2900)
             {
-                // No ping is queued while a command batch is still waiting for replies.
-                if (_waitingReplies.Count > 0) return;
+                // No ping is queued while a command batch is still waiting for replies, nor before
+                // the session has a manager.
+                if (_waitingReplies != null && _waitingReplies.Count > 0) return;
+                if (_manager == null) return;
                 var taskWork = new PingGnssTask(this);
                 _manager.AddTask(taskWork);
             }
@@ -641,6 +651,7 @@ namespace Gnss
             _selfLinker?.Dispose();
             _messLinker?.Dispose();
             _mesDecoderLinker?.Dispose();
+            _unclaimedLinker?.Dispose();
             _nullLinker?.Dispose();
             _session?.Dispose();
             _pipelineDestroyed = true;

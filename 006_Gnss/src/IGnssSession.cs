@@ -12,7 +12,7 @@ namespace Gnss
     /// A receiver session: it handles GREIS command and reply exchange, mode locking and links to
     /// the message stream.
     /// </summary>
-    public interface IGnssSession : IDeviceSession
+    public interface IGnssSession : IDeviceSession, IDisposable
     {
         UUID Uuid { get; }
         ICommunicationSession ComnSession { get; }

@@ -18,6 +18,7 @@ namespace ReceiverStandIn
         private readonly Dictionary<string, string> _params = new Dictionary<string, string>();
         private readonly HashSet<string> _readOnly = new HashSet<string>();
         private readonly List<ReceiverConnection> _connections = new List<ReceiverConnection>();
+        private readonly List<string> _commands = new List<string>();
         private TcpListener _listener;
 
         /// <summary>
@@ -50,6 +51,24 @@ namespace ReceiverStandIn
         /// Writes each reply in two parts with a pause between, as a slow link would.
         /// </summary>
         public bool SplitReplies { get; set; }
+
+        /// <summary>
+        /// Reads (and logs) commands but answers none, as a receiver that has stopped talking.
+        /// </summary>
+        public bool Silent { get; set; }
+
+        /// <summary>
+        /// Every command line received so far, from all connections, in order.
+        /// </summary>
+        public string[] Commands
+        {
+            get { lock (_commands) return _commands.ToArray(); }
+        }
+
+        internal void Log(string command)
+        {
+            lock (_commands) _commands.Add(command);
+        }
 
         public void Start(int port)
         {

@@ -87,7 +87,9 @@ namespace ReceiverStandIn
         private void Execute(string line)
         {
             // Escape sequences such as "#", "##OFF##" and "||" get no answer.
-            if (line.Length == 0 || line[0] == '#' || line[0] == '|') return;
+            if (line.Length == 0) return;
+            _receiver.Log(line);
+            if (line[0] == '#' || line[0] == '|' || _receiver.Silent) return;
             string comment = null;
             var text = line;
             if (line[0] == '%')
@@ -111,6 +113,8 @@ namespace ReceiverStandIn
             switch (parts[0].Trim().ToLowerInvariant())
             {
                 case "print":
+                    // "print,path:on" lists what is on (e.g. the messages a port outputs).
+                    if (first.EndsWith(":on")) first = first.Substring(0, first.Length - 3);
                     if (_receiver.TryGet(first, out var value)) Reply(false, comment, value);
                     else Reply(true, comment, "{1,,unknown parameter}");
                     break;
@@ -247,8 +251,8 @@ namespace ReceiverStandIn
         }
 
         /// <summary>
-        /// RT ([~~]) and ET ([::]) carry the time of day, PG the reference position; others are
-        /// not produced.
+        /// RT ([~~]) and ET ([::]) carry the time of day, RD the date, PG the reference position,
+        /// SI, NN, EL, AZ and EC the satellites of "/sim/sky"; others are not produced.
         /// </summary>
         private byte[] Encode(string name, DateTime now)
         {
@@ -264,8 +268,37 @@ namespace ReceiverStandIn
                     var pos = GreisFrames.ParseGeo(geo);
                     return GreisFrames.Message("PG", BitConverter.GetBytes(pos[0]), BitConverter.GetBytes(pos[1]),
                         BitConverter.GetBytes(pos[2]), BitConverter.GetBytes(0.01f), new byte[] { 1 });
+                case "RD":
+                    return GreisFrames.Message("RD", BitConverter.GetBytes((ushort)now.Year), new[] { (byte)now.Month, (byte)now.Day, (byte)0 });
+                case "SI":
+                case "NN":
+                case "EL":
+                case "AZ":
+                case "EC":
+                    return GreisFrames.Message(name, Satellites(name));
                 default:
                     return null;
+            }
+        }
+
+        /// <summary>
+        /// One value per satellite of "/sim/sky" ("index:elevation:azimuth:C/N0[:slot]" items): SI
+        /// the indexes, EL the elevations, AZ the azimuths in 2-degree units, EC the C/N0, NN the
+        /// slots of the GLONASS satellites (indexes 38..70) only.
+        /// </summary>
+        private byte[] Satellites(string name)
+        {
+            _receiver.TryGet("/sim/sky", out var sky);
+            var sats = (sky ?? string.Empty).Trim('{', '}').Split(',').Where(i => i.Trim().Length > 0)
+                .Select(i => i.Split(':').Select(v => int.Parse(v.Trim(), CultureInfo.InvariantCulture)).ToArray())
+                .Where(v => v.Length >= 4).ToArray();
+            switch (name)
+            {
+                case "SI": return sats.Select(v => (byte)v[0]).ToArray();
+                case "EL": return sats.Select(v => (byte)(sbyte)v[1]).ToArray();
+                case "AZ": return sats.Select(v => (byte)(v[2] / 2)).ToArray();
+                case "EC": return sats.Select(v => (byte)v[3]).ToArray();
+                default: return sats.Where(v => v[0] >= 38 && v[0] <= 70).Select(v => (byte)(v.Length > 4 ? v[4] : 0)).ToArray();
             }
         }
 

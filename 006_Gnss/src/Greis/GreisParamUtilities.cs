@@ -2,7 +2,6 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
-using Gnss.Calib;
 using Gnss.Greis;
 
 namespace Gnss
@@ -14,7 +13,7 @@ namespace Gnss
     /// them as "&gt;&gt;" wrap messages whose first body byte is ID. IDs: 1 epoch, 2 compass and
     /// orientation, 3 spectrum, 4 gyro rates, 50 raw levels, 60 NMEA.
     /// </summary>
-    public static class GreisParamUtilities
+    public static partial class GreisParamUtilities
     {
         private const string MsgPath = "/msg/telneren/";
 
@@ -273,21 +272,6 @@ namespace Gnss
         };
 
         /// <summary>
-        /// Null when the orientation or the percentages are missing.
-        /// </summary>
-        public static CalibAccelProgress ParseAccelProgressReply(IGreisReply[] replies)
-        {
-            var orient = Value(replies, "lvl_orient");
-            var progress = Value(replies, "lvl_progress");
-            if (orient == null || progress == null) return null;
-            return new CalibAccelProgress
-            {
-                Orient = ToInt(orient),
-                Progress = Items(progress).Select(ToInt).ToArray()
-            };
-        }
-
-        /// <summary>
         /// Raw accelerometer messages on wrap channel 50 at 20 Hz, and at 100 Hz.
         /// </summary>
         public static GreisCommand LevelsRawEm => Em("lvl_raw_em", LevelsRawWrap, "RT,lA,tA", 0.05);
@@ -322,17 +306,6 @@ namespace Gnss
             Print("mag_progress", "/par/mag/calib/progress")
         };
 
-        public static CalibCompassProgress ParseCompassProgressReply(IGreisReply[] replies)
-        {
-            if (replies == null) return null;
-            return new CalibCompassProgress
-            {
-                IsCollected = GetBool(Value(replies, "mag_collected")),
-                IsChecked = GetBool(Value(replies, "mag_checked")),
-                Progress = ToFloat(Value(replies, "mag_progress"))
-            };
-        }
-
         public static GreisCommand CompassEpoch => Em("compass_em", OrientWrap, "RT,ha,MA,ET");
 
         public static GreisCommand DuoCompassEpoch => Em("compass_em", OrientWrap, "RT,ha,BL,MA,ET");
@@ -366,11 +339,6 @@ namespace Gnss
 
         public static IGreisCommand[] GyroSendPackProgr => new IGreisCommand[] { Print("gyro_progress", "/par/gyro/calib/progress") };
 
-        public static CalibGyroProgress ParseGyroProgressReply(IGreisReply[] replies)
-        {
-            if (replies == null) return null;
-            return new CalibGyroProgress { Progress = ToFloat(Value(replies, "gyro_progress")) };
-        }
 
         /// <summary>
         /// Angular-rate messages on wrap channel 4 every 20 ms.
@@ -414,17 +382,6 @@ namespace Gnss
             Print("imu_state", "/par/imu/calib/state"),
             Print("imu_progress", "/par/imu/calib/progress")
         };
-
-        public static CalibImuProgress ParseImuProgressReply(IGreisReply[] replies)
-        {
-            if (replies == null) return null;
-            var progress = Value(replies, "imu_progress");
-            return new CalibImuProgress
-            {
-                StateRaw = Value(replies, "imu_state"),
-                ProgressRaw = progress == null ? null : Items(progress).Select(ToInt).ToArray()
-            };
-        }
 
         #endregion
 
@@ -477,16 +434,6 @@ namespace Gnss
             Print("bl_state", "/par/bl/calib/state"),
             Print("bl_progress", "/par/bl/calib/progress")
         };
-
-        public static CalibBlProgress ParseBlProgressReply(IGreisReply[] replies)
-        {
-            if (replies == null) return null;
-            return new CalibBlProgress
-            {
-                StateRaw = Value(replies, "bl_state"),
-                ProgressPercent = ToInt(Value(replies, "bl_progress"))
-            };
-        }
 
         public static GreisCommand SetFixedBaseLineSetPack(float length)
         {

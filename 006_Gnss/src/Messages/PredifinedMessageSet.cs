@@ -55,6 +55,14 @@ namespace Gnss.Messages
         }
 
         /// <summary>
+        /// Orders the whole set on port every period seconds.
+        /// </summary>
+        public IEnumerable<IGreisCommand> BuildEm(string port, string period)
+        {
+            return new[] { new GreisCommand(GreisCommandType.em, $"em_{Name}", port, $"{Name}:{period}") };
+        }
+
+        /// <summary>
         /// Number of messages carrying any pending flag; zero means the apply packet would be
         /// empty.
         /// </summary>

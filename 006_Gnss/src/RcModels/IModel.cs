@@ -308,6 +308,11 @@ namespace Gnss.RcModels
         Tr3Si,
         PulserOne,
         TrDiHda,
-        DeltaSm
+        DeltaSm,
+        Taunus,
+        AT2,
+        R2,
+        Modem6Ardu,
+        ArduRTK
         }
     }

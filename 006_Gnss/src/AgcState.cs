@@ -1,0 +1,9 @@
+namespace Gnss
+{
+    /// <summary>
+    /// AGC parameters of the receiver (IRcModel.GetAgcParamsAsync, GetAgcMultiParamsAsync).
+    /// </summary>
+    public class AgcState
+    {
+    }
+}

@@ -1,0 +1,4 @@
+// Namespace imported by AbstractDmiDecorator; it holds no types.
+namespace Gnss.Greis.FromCu
+{
+}
