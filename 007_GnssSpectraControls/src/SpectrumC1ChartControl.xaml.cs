@@ -850,8 +850,8 @@ namespace GnssSpectraControls
 
         public static Brush SetFilteredColor(SpectrumMode mode)
         {
-            return new SolidColorBrush(mode == SpectrumMode.Max ?
-                Colors.Firebrick : mode == SpectrumMode.Min ? Colors.DarkGreen : Colors.Sienna);
+            return new SolidColorBrush(mode == SpectrumMode.max ?
+                Colors.Firebrick : mode == SpectrumMode.min ? Colors.DarkGreen : Colors.Sienna);
         }
 
         /// <summary>
@@ -899,9 +899,9 @@ namespace GnssSpectraControls
         {
             switch (mode)
             {
-                case SpectrumMode.Max:
+                case SpectrumMode.max:
                     return buf.Select(s => s.Spec).Max();
-                case SpectrumMode.Min:
+                case SpectrumMode.min:
                     return buf.Select(s => s.Spec).Min();
                 default:
                     return buf.Select(s => s.Spec).Average();
@@ -911,12 +911,12 @@ namespace GnssSpectraControls
         {
             switch (mode)
             {
-                case SpectrumMode.Max:
+                case SpectrumMode.max:
                     // NaN AGC samples are left out. DefaultIfEmpty(NaN) keeps Max/Min/Average from
                     // throwing on an all-NaN block, and the resulting NaN shows as a gap because
                     // the series use SeriesDisplay.SkipNaN.
                     return buf.Select(s => s.AgcMax).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Max();
-                case SpectrumMode.Min:
+                case SpectrumMode.min:
                     return buf.Select(s => s.AgcMax).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Min();
                 default:
                     return buf.Select(s => s.AgcMax).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Average();
@@ -926,9 +926,9 @@ namespace GnssSpectraControls
         {
             switch (mode)
             {
-                case SpectrumMode.Max:
+                case SpectrumMode.max:
                     return buf.Select(s => s.AgcMin).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Max();
-                case SpectrumMode.Min:
+                case SpectrumMode.min:
                     return buf.Select(s => s.AgcMin).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Min();
                 default:
                     return buf.Select(s => s.AgcMin).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Average();
