@@ -13,7 +13,7 @@ namespace ReceiverStandIn
     /// The receiver: a parameter store shared by all connections, and a TCP listener that gives
     /// each client its own <see cref="ReceiverConnection"/>.
     /// </summary>
-    public class Receiver
+    public partial class Receiver
     {
         private readonly Dictionary<string, string> _params = new Dictionary<string, string>();
         private readonly HashSet<string> _readOnly = new HashSet<string>();
@@ -117,7 +117,11 @@ namespace ReceiverStandIn
         /// </summary>
         public bool TryGet(string path, out string value)
         {
-            lock (_params) return _params.TryGetValue(path, out value);
+            lock (_params)
+            {
+                UpdateCalibrations();
+                return _params.TryGetValue(path, out value);
+            }
         }
 
         /// <summary>
@@ -129,6 +133,8 @@ namespace ReceiverStandIn
             {
                 if (!_params.ContainsKey(path)) return "{1,,unknown parameter}";
                 if (_readOnly.Contains(path)) return "{2,,read only parameter}";
+                var error = SetCalibration(path, ref value);
+                if (error != null) return error;
                 _params[path] = value;
                 return null;
             }
