@@ -586,7 +586,7 @@ namespace ReceiverControls
         return;
       await model.CompassLevelsUpdate();
       var epoch = model.HasBl
-        ? GreisParamUtilities.DmOrientDmiEpoch
+        ? GreisParamUtilities.OrientDmiEpoch
         : model.IsDuo ? GreisParamUtilities.DuoCompassEpoch : GreisParamUtilities.CompassEpoch;
       await model.StartNonEpochStream(new[] { epoch }, 0);
       StartUpdateParams(model, delay);
@@ -700,7 +700,7 @@ namespace ReceiverControls
         {
           _curModel = model;
           // Outside development mode the levels column is hidden.
-          if (!Config.Instance.Development)
+          if (!Controllers.Config.Instance.Development)
           {
             levelSP.Visibility = Visibility.Collapsed;
             mainGrid.ColumnDefinitions[0].Width = new GridLength(0);

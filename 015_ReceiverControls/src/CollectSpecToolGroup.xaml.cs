@@ -128,6 +128,13 @@ namespace ReceiverControls
             if (SpecModel == null || SpecModel.InitParams == null)
                 return OperationResult.Error;
 
+            // The band selectors are built on the first start when nothing has built them yet.
+            if (_bands == null && model.IsNewSpectrum)
+            {
+                await model.GetSpecParams();
+                InitBands(model);
+            }
+
             if (model.IsNewSpectrum)
             {
                 // New-format collection needs at least one checked band with a mode that is
@@ -156,7 +163,7 @@ namespace ReceiverControls
 
                 SpecModel.IsAvail = false;
 
-                result = await Start(model, CollectMode.Panorama);
+                result = await Start(model, CollectBandMode.Panorama);
             }
 
             // Availability comes back before the plots are saved and before the loop wait, so the
@@ -265,7 +272,7 @@ namespace ReceiverControls
             return OperationResult.Cancel;
         }
 
-        private async Task<OperationResult> Start(IGnssViewModel model, CollectMode mode)
+        private async Task<OperationResult> Start(IGnssViewModel model, CollectBandMode mode)
         {
             model.CreateSpecProc();
             model.StartAction(ReceiverAction.InitCollect);
@@ -301,7 +308,7 @@ namespace ReceiverControls
                 model.EpochStream.PropertyChanged += EpochUpdateAsync;
             }
 
-            var res = await Collect(rcSpec, model);
+            var res = await CollectBands(rcSpec, model);
 
             // The epoch handler is detached and the stream completed before the result is checked,
             // so a failed collection also releases them.
@@ -326,7 +333,7 @@ namespace ReceiverControls
             return OperationResult.Ok;
         }
 
-        private async Task CollectBands(RcSpectrum rcSpec, IGnssViewModel model)
+        private async Task<bool> CollectBands(RcSpectrum rcSpec, IGnssViewModel model)
         {
             try
             {
@@ -362,6 +369,7 @@ namespace ReceiverControls
                         rcSpec.Ants = antSel.ToArray();
 
                         var isCaptured = await CollectBandByMode(bandToCollect, bandControl, rcSpec, specParams, model, b);
+                        res |= isCaptured;
 
                         // Each band is written to its folder as soon as it has been collected, and
                         // its in-memory data is then cleared. notAvail marks a band that was not
@@ -386,10 +394,31 @@ namespace ReceiverControls
                     model.FinishError(rcSpec.Error);
 
                 model.FinishAction(OperationResult.Ok);
+                return res;
             }
             catch (Exception)
             {
+                return false;
             }
+        }
+
+        /// <summary>
+        /// Collects the band once for each of its modes that is checked, enabled and supported,
+        /// setting the receiver's log point to the mode first; true when any mode was captured.
+        /// </summary>
+        private async Task<bool> CollectBandByMode(BandToSelect band, ISpectrumDynControl bandControl, RcSpectrum rcSpec, SpectrumParams specParams, IGnssViewModel model, string b)
+        {
+            var captured = false;
+            foreach (var mode in band.AvailableModes.Where(k => k.IsChecked && k.Enabled && k.IsSupported))
+            {
+                if (rcSpec.IsCanceled)
+                    break;
+
+                SpecModel.SetCollectMode(mode.CollectMode);
+                var logPoint = mode.CollectMode == CollectBandMode.ajm ? "ajm" : mode.CollectMode == CollectBandMode.chan ? "chan" : "filt";
+                captured |= await CollectBandModeSpectra(rcSpec, model, bandControl, logPoint, band.Index, b);
+            }
+            return captured;
         }
 
         private void CashBand(ISpectrumDynControl bandControl, string b, bool notAvail)
@@ -547,9 +576,9 @@ namespace ReceiverControls
                 foreach (var a in ants)
                     Antennas.Add(new TemplateOption<char>()
                     {
-                        Value = (char)(ch++),
+                        Value = ch,
                         Checked = a,
-                        Description = LocalResources.Properties.Resources.AboutString + " " + ch.ToString()
+                        Description = LocalResources.Properties.Resources.AboutString + " " + (ch++).ToString()
                     });
             }
         }

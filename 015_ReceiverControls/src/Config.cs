@@ -45,7 +45,7 @@ namespace ReceiverControls
         private readonly string KeyLastPathLoadedFirmware = "LastPathLoadedFirmware";
         private readonly string KeyLastPathUploadFile = "LastPathUploadFile";
         private readonly string KeyLastPathOptionsFile = "LastPathOptionsFile";
-        private readonly string KeyLastPathLogFile = "LastPathOptionsFile";
+        private readonly string KeyLastPathLogFile = "LastPathLogFile";
         private readonly string KeyLastGreisCommands = "KeyLastGreisCommands";
         private readonly string KeyCustomMessageSets = "CustomMessageSets";
         private readonly List<CustomMessageSet> DefaultCustomMessageSets = new List<CustomMessageSet>();

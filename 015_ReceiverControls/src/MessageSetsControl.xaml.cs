@@ -171,6 +171,8 @@ namespace ReceiverControls
 				foreach (var c in Config.Instance.CustomMessageSets)
 				{
 					if (s.Uid != c.Uid) continue;
+					s.Messages = c.Messages;
+					s.Name = c.Name;
 				}
 			}
 

@@ -14,7 +14,7 @@ namespace ReceiverControls
         {
             InitializeComponent();
             // The clock offsets panel is shown only when the configuration is in development mode.
-            clockOffsets.Visibility = Config.Instance.Development ? Visibility.Visible : Visibility.Collapsed;
+            clockOffsets.Visibility = Controllers.Config.Instance.Development ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private void UserControl_DataContextChanged(object sender, DependencyPropertyChangedEventArgs e)

@@ -59,7 +59,7 @@ namespace ReceiverControls
             innerControl.HideSetRoutePanel();
             innerControl.SetOemIcon();
             modemHeadControl.SetOemIcon();
-            var isDev = Config.Instance.Development;
+            var isDev = Controllers.Config.Instance.Development;
             // The dev panel is shown only when Config.Development is set.
             dev.Visibility = isDev ? Visibility.Visible : Visibility.Collapsed;
         }

@@ -52,7 +52,7 @@ namespace ReceiverControls
                     new CommandBinding(cmd, async (s, e) => await Execute(keyStr), (s, e) => { e.CanExecute = true; }));
             }
 
-            devVersion.Visibility = Config.Instance.Development ? Visibility.Visible : Visibility.Collapsed;
+            devVersion.Visibility = Controllers.Config.Instance.Development ? Visibility.Visible : Visibility.Collapsed;
         }
 
         private async Task Execute(string key)
@@ -66,9 +66,9 @@ namespace ReceiverControls
             if (!model.Connected && key != "cmdCancelFileTransfer" && key != "cmdCancelFileDownloads")
             {
                 if (model.HasLocked)
-                    model.FinishError(Properties.Resources.ReceiverLockedString);
+                    model.FinishError(global::LocalResources.Properties.Resources.ReceiverLockedString);
                 else
-                    model.FinishError(Properties.Resources.ReceiverDisconnectedString);
+                    model.FinishError(global::LocalResources.Properties.Resources.ReceiverDisconnectedString);
                 return;
             }
 
@@ -88,7 +88,7 @@ namespace ReceiverControls
                         result = await ProvideOptions(model);
                         break;
                     case "cmdOptCheck":
-                        result = await CheckOptions(model);
+                        result = await LoadOptionsFromWeb(model);
                         break;
                     case "cmdParams":
                         result = await ProvideParameters(model);
@@ -207,14 +207,14 @@ namespace ReceiverControls
             if (model.InnerModem != null)
             {
                 UIUtilities.ShowWarningMessageBox(
-                    string.Format(CultureInfo.CurrentCulture, Properties.Resources.DisconnectInnerModemFirstString, deviceName), 
-                    Properties.Resources.DeviceLockedString);
+                    string.Format(CultureInfo.CurrentCulture, global::LocalResources.Properties.Resources.DisconnectInnerModemFirstString, deviceName), 
+                    global::LocalResources.Properties.Resources.DeviceLockedString);
                 return false;
             }
             if (model.HasLocked)
             {
-                UIUtilities.ShowWarningMessageBox(string.Format(CultureInfo.CurrentCulture, Properties.Resources.DisconnectFirstString, deviceName), 
-                    Properties.Resources.DeviceLockedString);
+                UIUtilities.ShowWarningMessageBox(string.Format(CultureInfo.CurrentCulture, global::LocalResources.Properties.Resources.DisconnectFirstString, deviceName), 
+                    global::LocalResources.Properties.Resources.DeviceLockedString);
                 return false;
             }
             return true;
@@ -223,7 +223,7 @@ namespace ReceiverControls
         public static bool DisconnectPrompt(string promptString, string deviceString, string header)
         {
             return UIUtilities.ShowConfirmationMessageBox(string.Format(CultureInfo.CurrentCulture, promptString, deviceString),
-                           Properties.Resources.RemovingDeviceString) == MessageBoxResult.Yes;
+                           global::LocalResources.Properties.Resources.RemovingDeviceString) == MessageBoxResult.Yes;
         }
 
         // disconnect
@@ -238,14 +238,14 @@ namespace ReceiverControls
             if (!model.CanClose)
             {
                 UIUtilities.ShowWarningMessageBox(
-                    string.Format(CultureInfo.CurrentCulture, Properties.Resources.CannotDisconnectString, string.IsNullOrEmpty(model.CustomName) 
-                                                                                                               ? Properties.Resources.ReceiverDefaultString : model.CustomName));
+                    string.Format(CultureInfo.CurrentCulture, global::LocalResources.Properties.Resources.CannotDisconnectString, string.IsNullOrEmpty(model.CustomName) 
+                                                                                                               ? global::LocalResources.Properties.Resources.ReceiverDefaultString : model.CustomName));
                 return;
             }
 
             // Trim drops the trailing space when CustomName is empty.
-            var deviceString = $"{Properties.Resources.ReceiverString} {model.CustomName}".Trim();
-            if (DisconnectPrompt(Properties.Resources.DisconnectFromString, deviceString, Properties.Resources.DisconnectingString))
+            var deviceString = $"{global::LocalResources.Properties.Resources.ReceiverString} {model.CustomName}".Trim();
+            if (DisconnectPrompt(global::LocalResources.Properties.Resources.DisconnectFromString, deviceString, global::LocalResources.Properties.Resources.DisconnectingString))
                 await model.DisconnectAsync();
         }
 
@@ -279,10 +279,10 @@ namespace ReceiverControls
             var uri = GetDevFwUriFromWeb(model);
             if (string.IsNullOrEmpty(uri))
             {
-                model.ActivityStatus.ActionError = Properties.Resources.FwVersionUnavailable;
+                model.ActivityStatus.ActionError = global::LocalResources.Properties.Resources.FwVersionUnavailable;
                 return OperationResult.Fail;
             }
-            var versionString = await DownoadFwFromWeb(uri, model,Properties.Resources.DevVersionString);
+            var versionString = await DownoadFwFromWeb(uri, model,global::LocalResources.Properties.Resources.DevVersionString);
             // DownoadFwFromWeb returns an empty string both on cancel and on failure. The cancel
             // state is checked first so a user cancel is reported as Cancel, not Fail.
             if (model.ActivityStatus.Result == OperationResult.Cancel)
@@ -301,10 +301,10 @@ namespace ReceiverControls
             var uri = GetFwUriFromWeb(model, release, stable);
             if (string.IsNullOrEmpty(uri))
             {
-                model.ActivityStatus.ActionError = Properties.Resources.FwVersionUnavailable;
+                model.ActivityStatus.ActionError = global::LocalResources.Properties.Resources.FwVersionUnavailable;
                 return OperationResult.Fail;
             }
-            var status = stable ? Properties.Resources.StableVersionString : Properties.Resources.LatestVersionString;
+            var status = stable ? global::LocalResources.Properties.Resources.StableVersionString : global::LocalResources.Properties.Resources.LatestVersionString;
             var versionString = await DownoadFwFromWeb(uri, model, status);
             // Here an empty version string, such as a firmware check that does not pass, is
             // reported as Cancel, not Fail.
@@ -352,7 +352,7 @@ namespace ReceiverControls
             catch(UriFormatException ex)
             {
                 Logger.TraceError(ex);
-                throw new DravirixNetException(Properties.Resources.FwVersionUnavailable);
+                throw new DravirixNetException(global::LocalResources.Properties.Resources.FwVersionUnavailable);
             }
             catch (Exception ex)
             {
@@ -386,12 +386,12 @@ namespace ReceiverControls
             var opts = await model.CheckOptions(web);
             // This exception is caught in Execute and shown through FinishError.
             if (!opts)
-                throw new DravirixNetException(Properties.Resources.NoOptionsAvailableString);
+                throw new DravirixNetException(global::LocalResources.Properties.Resources.NoOptionsAvailableString);
             var res = MessageBoxResult.None;
             // Invoke runs the box on the UI thread and blocks until it is answered, so res is set
             // before it is read.
-            Dispatcher.Invoke(() => res = UIUtilities.ShowConfirmationMessageBox(Properties.Resources.UpdateOptionsFromServerString, 
-                Properties.Resources.OptionUploadingString));
+            Dispatcher.Invoke(() => res = UIUtilities.ShowConfirmationMessageBox(global::LocalResources.Properties.Resources.UpdateOptionsFromServerString, 
+                global::LocalResources.Properties.Resources.OptionUploadingString));
             if (res == MessageBoxResult.Yes)
             {
                 // The options download is given at most two minutes.
@@ -404,15 +404,15 @@ namespace ReceiverControls
 
         private async Task<OperationResult> LoadOptionsFromFile(IGnssViewModel model)
         {
-            var path = UIUtilities.OpenFile(Config.Instance.LastPathLoadedOptions, Properties.Resources.FilterOptionsFileString,
-                                            Properties.Resources.OpenOptionsFileString, Path.ChangeExtension(model.Id, "jpo"));
+            var path = UIUtilities.OpenFile(Config.Instance.LastPathLoadedOptions, global::LocalResources.Properties.Resources.FilterOptionsFileString,
+                                            global::LocalResources.Properties.Resources.OpenOptionsFileString, Path.ChangeExtension(model.Id, "jpo"));
             if (string.IsNullOrEmpty(path))
                 return OperationResult.Fail;
 
             // The user is asked only when the file name differs from the receiver Id, ignoring
             // case. Answering No cancels without touching the receiver.
             if (!string.Equals(Path.GetFileNameWithoutExtension(path), model.Id, StringComparison.CurrentCultureIgnoreCase) &&
-                UIUtilities.ShowConfirmationMessageBox(Properties.Resources.OptionsLoadConfirmation) == MessageBoxResult.No)
+                UIUtilities.ShowConfirmationMessageBox(global::LocalResources.Properties.Resources.OptionsLoadConfirmation) == MessageBoxResult.No)
                 return OperationResult.Cancel;
 
             // The folder is remembered only after the user has accepted the file.
@@ -446,13 +446,13 @@ namespace ReceiverControls
             else
                 model.FinishAction(OperationResult.Success);
 
-            var message = string.Format(CultureInfo.CurrentCulture, "{0} - {1}", result.Loaded, Properties.Resources.OptinsLoadedString);
+            var message = string.Format(CultureInfo.CurrentCulture, "{0} - {1}", result.Loaded, global::LocalResources.Properties.Resources.OptinsLoadedString);
             message += Environment.NewLine;
             if (result.Errors.Length > 0)
             {
                 message += string.Format(CultureInfo.CurrentCulture, "{0}: {1} - ",
-                                         Properties.Resources.NotLoadedString, string.Join(", ", result.Errors.ToArray()));
-                message += Properties.Resources.FirmwareVersionString;
+                                         global::LocalResources.Properties.Resources.NotLoadedString, string.Join(", ", result.Errors.ToArray()));
+                message += global::LocalResources.Properties.Resources.FirmwareVersionString;
                 message += Environment.NewLine;
             }
 
@@ -469,8 +469,8 @@ namespace ReceiverControls
 
         private bool ConfirmOptClearNVRam(string question)
         {
-            question += Properties.Resources.ActionOptionsClearNvString;
-            var caption = Properties.Resources.ActionOptionsComplete;
+            question += global::LocalResources.Properties.Resources.ActionOptionsClearNvString;
+            var caption = global::LocalResources.Properties.Resources.ActionOptionsComplete;
             var res = MessageBoxResult.None;
             Dispatcher.Invoke(() => res = UIUtilities.ShowConfirmationMessageBox(question, caption));
             return res == MessageBoxResult.Yes;
@@ -481,7 +481,7 @@ namespace ReceiverControls
             // This sets the UI culture of the current thread to the configured locale, and the
             // change stays on that thread after the box closes.
             Thread.CurrentThread.CurrentUICulture = new CultureInfo(Config.Instance.CurrentLocale);
-            return UIUtilities.ShowConfirmationMessageBox(confirmString, Properties.Resources.ActionQuestionString) == MessageBoxResult.Yes;
+            return UIUtilities.ShowConfirmationMessageBox(confirmString, global::LocalResources.Properties.Resources.ActionQuestionString) == MessageBoxResult.Yes;
         }
 
         private OperationResult GetActionResult(IGnssViewModel model, string reply)
@@ -495,7 +495,7 @@ namespace ReceiverControls
         // init param
         private async Task<OperationResult> InitParReceiver(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ActionInitParString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ActionInitParString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.InitParameters);
             var reply = await model.InitParam();
@@ -504,7 +504,7 @@ namespace ReceiverControls
         // ClearNVRam
         private async Task<OperationResult> ClearNVRam(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ActionClearNvString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ActionClearNvString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ClearNVRam);
             var reply = await model.ClearNVRam();
@@ -513,7 +513,7 @@ namespace ReceiverControls
         // ClearApList
         private async Task<OperationResult> ClearApList(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ActionClearApListString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ActionClearApListString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ClearApList);
             var reply = await model.ClearApList();
@@ -523,7 +523,7 @@ namespace ReceiverControls
         // ResetImu
         private async Task<OperationResult> ResetImu(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ResetImuString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ResetImuString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ResetImu);
             var reply = await model.ResetImu();
@@ -533,7 +533,7 @@ namespace ReceiverControls
         // ResetTilt
         private async Task<OperationResult> ResetTilt(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ResetTiltString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ResetTiltString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ResetTilt);
             var reply = await model.ResetTilt();
@@ -543,7 +543,7 @@ namespace ReceiverControls
         // ResetIns
         private async Task<OperationResult> ResetIns(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ResetInsString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ResetInsString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ResetIns);
             var reply = await model.ResetIns();
@@ -554,7 +554,7 @@ namespace ReceiverControls
         private async Task<OperationResult> InitFileSystem(IGnssViewModel model)
         {
             // The confirmation text includes the receiver's current file count.
-            var initConfirmation = string.Format(CultureInfo.CurrentUICulture, Properties.Resources.FileSystemInitConfirmation, model.InfoParams.FileCount);
+            var initConfirmation = string.Format(CultureInfo.CurrentUICulture, global::LocalResources.Properties.Resources.FileSystemInitConfirmation, model.InfoParams.FileCount);
             if (!GetConfirmation(initConfirmation))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.InitFileSystem);
@@ -569,7 +569,7 @@ namespace ReceiverControls
         // reset RTK
         private async Task<OperationResult> ResetRtk(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ResetRtkConfirmString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ResetRtkConfirmString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ResetRtk);
             var reply = await model.ResetRtk();
@@ -581,7 +581,7 @@ namespace ReceiverControls
         {
             // The PPP prompt is the RTK prompt with the literal "RTK" replaced. A localized text
             // without "RTK" is shown unchanged.
-            if (!GetConfirmation(Properties.Resources.ResetRtkConfirmString.Replace("RTK", "PPP")))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ResetRtkConfirmString.Replace("RTK", "PPP")))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.ResetRtk);
             var reply = await model.ResetPpp();
@@ -591,7 +591,7 @@ namespace ReceiverControls
         // reset receiver
         private async Task<OperationResult> ResetReceiver(IGnssViewModel model)
         {
-            if (!GetConfirmation(Properties.Resources.ResetString))
+            if (!GetConfirmation(global::LocalResources.Properties.Resources.ResetString))
                 return OperationResult.Cancel;
             model.StartAction(ReceiverAction.Reset);
             var reply = await model.ResetReceiver();
@@ -602,7 +602,7 @@ namespace ReceiverControls
         {
             Dispatcher.Invoke(() =>
             {
-                UIUtilities.ShowReportErrorMessageBox(Properties.Resources.ReportErrorQuesttion);
+                UIUtilities.ShowReportErrorMessageBox(global::LocalResources.Properties.Resources.ReportErrorQuesttion);
             });
         }
 
@@ -619,7 +619,7 @@ namespace ReceiverControls
             {
                 // A null stream means the save dialog was dismissed and gives Cancel. The finally
                 // block closes the stream on every exit.
-                file = GetReportFile(Properties.Resources.OptionsString, model.Id);
+                file = GetReportFile(global::LocalResources.Properties.Resources.OptionsString, model.Id);
                 if (file == null)
                     return OperationResult.Cancel;
 
@@ -664,7 +664,7 @@ namespace ReceiverControls
             model.StartAction(ReceiverAction.InformationReport);
             try
             {
-                file = GetReportFile(Properties.Resources.ReceiverInfoString, model.Id);
+                file = GetReportFile(global::LocalResources.Properties.Resources.ReceiverInfoString, model.Id);
 
                 if (file == null)
                     return OperationResult.Cancel;
@@ -692,18 +692,18 @@ namespace ReceiverControls
             model.StartAction(ReceiverAction.ParameterReport);
             try
             {
-                file = GetReportFile(Properties.Resources.ParametersString, model.Id);
+                file = GetReportFile(global::LocalResources.Properties.Resources.ParametersString, model.Id);
                 if (file == null)
                     return OperationResult.Cancel;
 
                 var report = string.Empty;
                 report += ReportHeader();
                 report += await model.GetTotalInfo();
-                report = report + "\r\n --" + Properties.Resources.ParametersInfoString + " \r\n";
+                report = report + "\r\n --" + global::LocalResources.Properties.Resources.ParametersInfoString + " \r\n";
                 // The blocking overlay covers only the parameter read. It is reset in both catch
                 // and finally so it never stays on after a failure.
                 model.BlockingProgress = true;
-                model.BlockingText = Properties.Resources.ReportGeneratingSrting;
+                model.BlockingText = global::LocalResources.Properties.Resources.ReportGeneratingSrting;
                 report += await model.GetAllParameters();
                 model.BlockingProgress = false;
                 return MakeReport(report, file);
@@ -728,14 +728,14 @@ namespace ReceiverControls
             model.StartAction(ReceiverAction.GetFileList);
             try
             {
-                file = GetReportFile(Properties.Resources.FileSystemString, model.Id);
+                file = GetReportFile(global::LocalResources.Properties.Resources.FileSystemString, model.Id);
                 if (file == null)
                     return OperationResult.Cancel;
 
                 var report = string.Empty;
                 report += ReportHeader();
                 report += await model.GetTotalInfo();
-                report = report + "\r\n --" + Properties.Resources.FileSystemString + " \r\n";
+                report = report + "\r\n --" + global::LocalResources.Properties.Resources.FileSystemString + " \r\n";
                 report += await model.GetFileListRaw();
 
                 return MakeReport(report, file);
@@ -754,10 +754,10 @@ namespace ReceiverControls
         private string ReportHeader()
         {
             var name = Assembly.GetEntryAssembly().GetName();
-            var vers = name.Name + " -- " + Properties.Resources.VersionString + name.Version.Major.ToString() + "." +
+            var vers = name.Name + " -- " + global::LocalResources.Properties.Resources.VersionString + name.Version.Major.ToString() + "." +
                        name.Version.Minor.ToString() + "." + name.Version.Build.ToString() + "." + name.Version.Revision.ToString() +
                        "(" + Utils.GetTimestamp().ToString("yyyy-MM") + ")";
-            return " -- " + Properties.Resources.ReceiverReportString + " -- " + vers + " --\r\n";
+            return " -- " + global::LocalResources.Properties.Resources.ReceiverReportString + " -- " + vers + " --\r\n";
         }
 
         private FileStream GetReportFile(string reportName, string receiverId)
@@ -771,13 +771,13 @@ namespace ReceiverControls
                 // "<report>_<Report>_ABCD".
                 if (receiverId.Length >= 4)
                     idPart = receiverId.Substring(0, 4);
-                defName = reportName + "_" + Properties.Resources.ReportString + "_" + idPart;
+                defName = reportName + "_" + global::LocalResources.Properties.Resources.ReportString + "_" + idPart;
             }
 
             var saveFileDialog1 = new System.Windows.Forms.SaveFileDialog
             {
-                Filter = Properties.Resources.TextFileString,
-                Title = Properties.Resources.SavingFileReportString,
+                Filter = global::LocalResources.Properties.Resources.TextFileString,
+                Title = global::LocalResources.Properties.Resources.SavingFileReportString,
                 InitialDirectory = Config.Instance.LastPathReportFile,
                 FileName = defName
             };

@@ -81,7 +81,7 @@ namespace ReceiverControls
         {
             if (model == null)
                 throw new ArgumentNullException("model");
-            if (Config.Instance.Development)
+            if (Controllers.Config.Instance.Development)
             {
                 rtkTab.Visibility = System.Windows.Visibility.Visible;
                 raimPanel.Visibility = System.Windows.Visibility.Visible;

@@ -34,7 +34,7 @@ namespace SpectraControls
 		/// If assigning either context throws, the exception is dropped and the panel's visibility
 		/// is left as it was.
 		/// </summary>
-		internal void SetStatus(SpectrumCondition spectrumConditions, DorvoTor.Device[] devices)
+		internal void SetStatus(SpectrumCondition spectrumConditions, Device[] devices)
 		{
 			try
 			{

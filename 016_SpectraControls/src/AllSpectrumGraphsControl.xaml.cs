@@ -16,7 +16,7 @@ namespace SpectraControls
 	/// <summary>
 	/// Interaction logic for AllSpectrumGraphsControl.xaml
 	/// </summary>
-	public partial class AllSpectrumGraphsControl : UserControl, ISpectrumDynControl, IFilter
+	public partial class AllSpectrumGraphsControl : UserControl, ISpectrumDynControl, IFilter, ISpectrumBandsControl
 	{
 		public SpectraInterfaces.CollectBandMode CollectMode 
 		{
@@ -93,7 +93,7 @@ namespace SpectraControls
 			addControl.SetDate(date);
 		}
 
-		public void SetStatus(SpectrumCondition spectrumConditions, DorvoTor.Device[] devices)
+		public void SetStatus(SpectrumCondition spectrumConditions, Device[] devices)
 		{
 			addControl.SetStatus(spectrumConditions, devices);
 		}
@@ -126,6 +126,10 @@ namespace SpectraControls
             InitStat(spectrumData);
         }
 
+        void ISpectrumBandsControl.Init(SpectrumData[] spectrumData, int nAver) => Init(spectrumData, nAver);
+
+        void ISpectrumBandsControl.InitDyn(SpectrumData[] spectrumData, int nAver) => InitDyn(spectrumData, nAver);
+
 
 		/// <summary>
 		/// Fills only the info panel; FileLoaded also passes the spectrum to the plots.
@@ -137,7 +141,7 @@ namespace SpectraControls
 
             // Starts as an empty array, so the devices panel gets an empty list rather than null
             // when receiver_info is not a ReceiverSpectrumInfo.
-            var devices = new DorvoTor.Device[0];
+            var devices = new Device[0];
 
             var rep = receiverSpectrum.receiver_info as ReceiverSpectrumInfo;
             if (rep != null)
@@ -150,7 +154,7 @@ namespace SpectraControls
         /// Both SetDate and SetStatus make the status panel visible, so the panel is shown after
         /// this call even if it was cleared before.
         /// </summary>
-        public void InitAdditional(SpectrumCondition conditions, DorvoTor.Device[] devices,
+        public void InitAdditional(SpectrumCondition conditions, Device[] devices,
             DateTime date, string title = "GNSS spectrum")
         {
             SetDate(date);

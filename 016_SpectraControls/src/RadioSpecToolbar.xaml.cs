@@ -84,9 +84,7 @@ namespace SpectraControls
             if(UIUtilities.DeleteFileWithConfirmation(filePath) == false) return;
             if(model.Navigation == null) model.ClearAll();
 
-            // NavigateUpdate is raised without a null check and throws when no handler is
-            // attached; Execute swallows that.
-            NavigateUpdate(null, null);
+            NavigateUpdate?.Invoke(null, null);
         }
 
         public void DeleteAll(SpectraViewModelBase model)
@@ -100,7 +98,7 @@ namespace SpectraControls
 
             model.ClearAll();
 
-            NavigateUpdate(null, null);
+            NavigateUpdate?.Invoke(null, null);
         }
 
         public void SavePlots(SpectraViewModelBase model)

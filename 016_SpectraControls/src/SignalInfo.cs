@@ -11,7 +11,7 @@ namespace SpectraControls
         public sbyte El { get; set; }
         public double SnLoss { get; set; }
 
-        public SignalInfo(byte sn, sbyte el, SatSystem sys, SignalCode code)
+        public SignalInfo(byte sn, sbyte el, SatSystem sys, SignalCode code = SignalCode.ca)
         {
             Sys = sys;
             Sn = sn;

@@ -4,6 +4,7 @@ namespace ReceiverControls.Converters
     using System.Globalization;
     using System.Windows.Data;
     using ReceiverControls.Calibrate;
+    using Config = ReceiverControls.Calibrate.CalibConfig;
     using System.Windows.Media;
 
     /// <summary>

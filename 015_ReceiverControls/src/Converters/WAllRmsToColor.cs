@@ -8,6 +8,7 @@ namespace ReceiverControls.Converters
     using System.Windows.Media;
     using Gnss.Calib;
     using ReceiverControls.Calibrate;
+    using Config = ReceiverControls.Calibrate.CalibConfig;
 
     /// <summary>
     /// Converter of up-to-date w value of sensor to color for rms matrix front-end representation.

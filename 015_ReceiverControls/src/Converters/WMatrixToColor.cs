@@ -7,6 +7,7 @@ namespace ReceiverControls.Converters
     using System.Windows.Media;
     using Gnss.Calib;
     using ReceiverControls.Calibrate;
+    using Config = ReceiverControls.Calibrate.CalibConfig;
 
     /// <summary>
     /// Converter of up-to-date w value of sensor to color for matrix front-end representation.

@@ -104,7 +104,7 @@ namespace ReceiverControls.ManualConsole {
 
             var identifier = new CmdStatementIdentifier();
 
-            if (String.IsNullOrEmpty( commandText )) {
+            if (!String.IsNullOrEmpty( commandText )) {
                 identifier.Parse( commandText );
             }
             

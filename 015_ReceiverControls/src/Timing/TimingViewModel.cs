@@ -766,6 +766,7 @@ namespace ReceiverControls.Timing
             var hlabDict = LabData.GetHeaders();
             // Written with the invariant culture so that UpdateDelays can parse the value back.
             hlabDict.Add("INTDLY_GPS", IntDelays[0].Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
+            hlabDict.Add("INTDLY_GPSP2", IntDelays[1].Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             hlabDict.Add("CABDLY", CabDly.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             hlabDict.Add("REFDLY", RefDly.Value.ToString(System.Globalization.CultureInfo.InvariantCulture));
             _headers.SetValuesFromDict(hlabDict);
@@ -907,7 +908,7 @@ namespace ReceiverControls.Timing
                 new DoubleChangableValue("GPSL1"), 
                 new DoubleChangableValue("GPSL2"), 
                 new DoubleChangableValue("GLOL1"), 
-                new DoubleChangableValue("GLOL1"), 
+                new DoubleChangableValue("GLOL2"), 
                 new DoubleChangableValue("GALE1"), 
                 new DoubleChangableValue("GALE5a"), 
                 new DoubleChangableValue("BDSB1I"), 
