@@ -37,7 +37,14 @@ namespace Communication
         [LocalizedEnum("RemoteString", NameResourceType = typeof(Resources))]
         Remote,
         [LocalizedEnum("TerminalString", NameResourceType = typeof(Resources))]
-        Direct
+        Direct,
+
+        /// <summary>
+        /// Main window choices: Auto is its Connect button's protocol; Offline is compared there
+        /// but nothing sets it. Neither has a connect strategy of its own.
+        /// </summary>
+        Auto,
+        Offline
     }
 
     public enum LoginState

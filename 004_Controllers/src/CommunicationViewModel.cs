@@ -62,7 +62,7 @@ namespace Controllers
         {
             ConnectionTypes = connectionTypes;
             ConnectionProtocols = protocols;
-            // With no protocols, the field default ForGnss stays current.
+            // With no protocols, the field default GNSS stays current.
             if (ConnectionProtocols != null && ConnectionProtocols.Count > 0)
             {
                 CurrentProtocol = ConnectionProtocols[0];
@@ -74,14 +74,14 @@ namespace Controllers
             {
                 switch (channelType)
                 {
-                    case ConnectionChannelType.ForTerminal:
-                        UpdatePorts(ConnectionChannelType.ForTerminal);
+                    case ConnectionChannelType.SER:
+                        UpdatePorts(ConnectionChannelType.SER);
                         break;
-                    case ConnectionChannelType.ForTcp:
+                    case ConnectionChannelType.TCP:
                         Ports.Add(new ConnectionChannel(new TcpPort()));
                         break;
-                    case ConnectionChannelType.ForUsb:
-                        UpdatePorts(ConnectionChannelType.ForUsb);
+                    case ConnectionChannelType.USB:
+                        UpdatePorts(ConnectionChannelType.USB);
                         break;
                 }
             }
@@ -119,10 +119,10 @@ namespace Controllers
 
                 // Only sets that carry an address key are taken as network links.
                 IEnumerable<ConnectionSet> tcpSets =
-                    obj.Where(c => c.Properties.Count > 0 && c.Properties.Keys.Contains(Constants.AddressProperty));
+                    obj.Where(c => c.Properties.Count > 0 && c.Properties.Keys.Contains(Communication.Constants.AddressProperty));
                 foreach (ConnectionSet set in tcpSets)
                 {
-                    if (string.IsNullOrEmpty(set.Properties[Constants.AddressProperty]))
+                    if (string.IsNullOrEmpty(set.Properties[Communication.Constants.AddressProperty]))
                     {
                         continue;
                     }
@@ -132,10 +132,10 @@ namespace Controllers
                     // added so far.
                     TcpPort port = new TcpPort
                     {
-                        Address = set.Properties[Constants.AddressProperty],
-                        Port = set.Properties[Constants.PortProperty],
-                        Password = set.Properties[Constants.PasswordProperty],
-                        LogicalPort = set.Properties[Constants.LogicalPortProperty],
+                        Address = set.Properties[Communication.Constants.AddressProperty],
+                        Port = set.Properties[Communication.Constants.PortProperty],
+                        Password = set.Properties[Communication.Constants.PasswordProperty],
+                        LogicalPort = set.Properties[Communication.Constants.LogicalPortProperty],
                         Name = set.Name
                     };
                     TcpPorts.Add(port);
@@ -150,17 +150,17 @@ namespace Controllers
         // инициализаия модели по умолчанию : com порты + tcp подключения
         public CommunicationViewModel()
             : this(
-                new List<ConnectionProtocolType> { ConnectionProtocolType.ForGnss,
-                    ConnectionProtocolType.ForModem,
-                    ConnectionProtocolType.ForAdvanced },
-                new List<ConnectionChannelType> { ConnectionChannelType.ForTcp,
-                    ConnectionChannelType.ForTerminal,
-                    ConnectionChannelType.ForUsb })
+                new List<ConnectionProtocolType> { ConnectionProtocolType.GNSS,
+                    ConnectionProtocolType.Modem,
+                    ConnectionProtocolType.Direct },
+                new List<ConnectionChannelType> { ConnectionChannelType.TCP,
+                    ConnectionChannelType.SER,
+                    ConnectionChannelType.USB })
         {
         }
 
         // токол подключения из ListBox со списком протоколов
-        private ConnectionProtocolType _currentProtocol = ConnectionProtocolType.ForGnss;
+        private ConnectionProtocolType _currentProtocol = ConnectionProtocolType.GNSS;
 
         public ObservableCollection<TcpPort> TcpPorts { get; private set; }
 
@@ -175,7 +175,7 @@ namespace Controllers
         }
 
         /// <summary>
-        /// A new strategy object is created on every read. ForAdvanced and any other protocol get
+        /// A new strategy object is created on every read. Direct and any other protocol get
         /// the terminal strategy.
         /// </summary>
         public IConnectStrategy CurrentStrategy
@@ -184,9 +184,9 @@ namespace Controllers
             {
                 switch (CurrentProtocol)
                 {
-                    case ConnectionProtocolType.ForGnss:
+                    case ConnectionProtocolType.GNSS:
                         return new GnssConnectStrategy();
-                    case ConnectionProtocolType.ForModem:
+                    case ConnectionProtocolType.Modem:
                         return new ModemConnectStrategy();
                     default:
                         return new TerminalConnectStrategy();
@@ -212,12 +212,12 @@ namespace Controllers
         {
             switch (type)
             {
-                case ConnectionChannelType.ForTerminal:
+                case ConnectionChannelType.SER:
                     {
                         List<ComPort> newPorts = ConnectionUtils.GetSerPorts();
                         // Serial ports are matched by name and USB ports by Descriptor, so a port
                         // that is still present keeps its existing channel and state.
-                        IEnumerable<IPort> oldPorts = Ports.Where(p => p.Port.Type == ConnectionChannelType.ForTerminal).Select(c => c.Port);
+                        IEnumerable<IPort> oldPorts = Ports.Where(p => p.Port.Type == ConnectionChannelType.SER).Select(c => c.Port);
                         IEnumerable<IPort> removePorts = oldPorts.Where(l2 => !newPorts.Any(l1 => l1.Port == (l2 as ComPort)?.Port));
                         // ToList is needed because removePorts is a lazy query over Ports and
                         // RemoveNewPorts edits Ports; without the copy the collection would change
@@ -236,10 +236,10 @@ namespace Controllers
                         AddNewPorts(addedNewPorts);
                         break;
                     }
-                case ConnectionChannelType.ForUsb:
+                case ConnectionChannelType.USB:
                     {
                         UsbPort[] newUsbPorts = ConnectionUtils.GetUsbPorts();
-                        IEnumerable<IPort> oldUsbPorts = Ports.Where(p => p.Port.Type == ConnectionChannelType.ForUsb).Select(c => c.Port);
+                        IEnumerable<IPort> oldUsbPorts = Ports.Where(p => p.Port.Type == ConnectionChannelType.USB).Select(c => c.Port);
                         IEnumerable<IPort> removeUsbPorts = oldUsbPorts.Where(l2 => !newUsbPorts.Any(l1 => l1.Descriptor == (l2 as UsbPort)?.Descriptor));
                         RemoveNewPorts(removeUsbPorts.ToList());
                         IOrderedEnumerable<UsbPort> addedUsbPorts = newUsbPorts.Where(l2 => !oldUsbPorts.Any(l1 => (l1 as UsbPort)?.Descriptor == l2.Descriptor)).OrderBy(x => x);
@@ -315,9 +315,10 @@ namespace Controllers
                 _channelConnector.SetStrategy(CurrentStrategy);
                 await _channelConnector.ConnectAsync(transport, channel, MainViewModel);
                 // A transport that opened but ended in any state other than Connected is shown as
-                // disconnected. If the transport failed to open, the error state set by
-                // OpenTransportAsync stays.
-                if (channel.State.State != ConnectionState.Connected)
+                // disconnected, unless it ended in an error (such as receiver not found), which
+                // stays for the restore check below. If the transport failed to open, the error
+                // state set by OpenTransportAsync stays.
+                if (channel.State.State != NetInterfaces.ConnectionState.Connected && !channel.State.Error)
                 {
                     channel.State = PortState.GetDisconnectedState();
                 }
@@ -337,11 +338,11 @@ namespace Controllers
                     return;
                 }
 
-                if (channel.Type == ConnectionChannelType.ForTcp)
+                if (channel.Type == ConnectionChannelType.TCP)
                 {
                     // An unknown receiver or an invalid host will not recover by retrying. Count
                     // is set to Attempts, so the fault branch below runs at once.
-                    if (channel.State.Error && channel.State.Message == LocalResources.Properties.Resources.ReceiverNotFound)
+                    if (channel.State.Error && channel.State.Message == LocalResources.Properties.Resources.ReceiverNotFoundString)
                     {
                         channel.RestoreParams.Count = channel.RestoreParams.Attempts;
                         Logger.TraceInfo("Restore channel. Receiver not found " + channel.Port.ConnectionSet);
@@ -396,7 +397,7 @@ namespace Controllers
                     channel.RestoreParams.Count++;
                     // The nested call reads CurrentStrategy from CurrentProtocol, so the protocol
                     // is set first; this also changes the protocol shown to the user.
-                    CurrentProtocol = ConnectionProtocolType.ForGnss; // только подключения к приемникам могут поддерживаться
+                    CurrentProtocol = ConnectionProtocolType.GNSS; // только подключения к приемникам могут поддерживаться
                     model.TryRestoreConnection(info);
                     Logger.TraceInfo("Reconnect");
                     await ConnectAsync(channel);
@@ -426,7 +427,7 @@ namespace Controllers
                         break;
                     }
                     // Selects the modem strategy for the nested ConnectAsync.
-                    CurrentProtocol = ConnectionProtocolType.ForModem;
+                    CurrentProtocol = ConnectionProtocolType.Modem;
                     await ConnectAsync(channel);
                 }
             }
@@ -491,7 +492,7 @@ namespace Controllers
             // A stored entry applies only when both port name and driver match. Every entry needs
             // both keys, or the indexer throws.
             Dictionary<string, string> newSets = _serialSets.FirstOrDefault(s =>
-                s[Constants.PortProperty] == port.Port && s[Constants.DriverProperty] ==
+                s[Communication.Constants.PortProperty] == port.Port && s[Communication.Constants.DriverProperty] ==
                 port.Driver.ToString());
             if (newSets != null)
             {

@@ -2,6 +2,8 @@ namespace Controllers
 {
     using System;
 
+    using Controllers.Receiver;
+
     using Gnss;
 
     using DorvoTor.Interfaces;

@@ -1,6 +1,5 @@
 using System.Threading.Tasks;
 using Communication;
-using Communication.Modem;
 using Communication.Transport;
 using Controllers.Receiver;
 

@@ -55,15 +55,15 @@ namespace Controllers
             : this(new CommunicationViewModel(
                     new System.Collections.Generic.List<Communication.ConnectionProtocolType>
 {
-                        Communication.ConnectionProtocolType.ForGnss,
-                        Communication.ConnectionProtocolType.ForModem,
-                        Communication.ConnectionProtocolType.ForAdvanced
+                        Communication.ConnectionProtocolType.GNSS,
+                        Communication.ConnectionProtocolType.Modem,
+                        Communication.ConnectionProtocolType.Direct
                     },
                     new System.Collections.Generic.List<Communication.ConnectionChannelType>
 {
-                        Communication.ConnectionChannelType.ForTcp,
-                        Communication.ConnectionChannelType.ForTerminal,
-                        Communication.ConnectionChannelType.ForUsb
+                        Communication.ConnectionChannelType.TCP,
+                        Communication.ConnectionChannelType.SER,
+                        Communication.ConnectionChannelType.USB
                     }))
         {
         }

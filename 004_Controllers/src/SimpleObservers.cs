@@ -55,8 +55,9 @@ namespace Controllers
 		{
 			var logDirPath = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Constants.LogPath);
 			// The timestamp has one-second resolution, and File.CreateText replaces an existing
-			// file of the same name.
-			var logFileName = Assembly.GetEntryAssembly().GetName().Name + "_modem_" + DateTime.Now.ToString("yy_MM_dd__H_mm_ss") + "_" + name + ".log";
+			// file of the same name. Hosts without an entry assembly (test runners) name the file
+			// after this assembly.
+			var logFileName = (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name + "_modem_" + DateTime.Now.ToString("yy_MM_dd__H_mm_ss") + "_" + name + ".log";
 			if (!Directory.Exists(logDirPath)) Directory.CreateDirectory(logDirPath);
 			_logFile = File.CreateText(Path.Combine(logDirPath, logFileName));
 		}

@@ -50,8 +50,9 @@ namespace Utilities
             get
             {
                 // Uses the entry assembly, so each executable gets its own folder and file.
-                // GetEntryAssembly can be null in some hosts, such as unmanaged callers.
-                return Assembly.GetEntryAssembly().GetName().Name;
+                // GetEntryAssembly is null in some hosts (unmanaged callers, test runners); the
+                // Utilities assembly names the folder then.
+                return (Assembly.GetEntryAssembly() ?? Assembly.GetExecutingAssembly()).GetName().Name;
             }
         }
         public static string AsmName

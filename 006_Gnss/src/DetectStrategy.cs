@@ -24,7 +24,7 @@ namespace Gnss
 
         public virtual async Task<bool> DetectDevice()
         {
-            Session.Send(Constants.InitCommand);
+            Session.Send(Communication.Constants.InitCommand);
             return await ReadIdentity();
         }
 
@@ -33,7 +33,7 @@ namespace Gnss
         /// </summary>
         public virtual Task RestorePort()
         {
-            Session.Send(Constants.CloseCommand);
+            Session.Send(Communication.Constants.CloseCommand);
             return Task.FromResult(0);
         }
 

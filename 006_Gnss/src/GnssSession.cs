@@ -512,9 +512,9 @@ namespace Gnss
             if (transport.IsBlt)
                 return new ChannelParams
                 {
-                    BlockSize = Constants.BltBlockSize,
-                    MaxBuffer = Constants.BltMaxBuffer,
-                    WriteBlockSize = Constants.BltBlockSize
+                    BlockSize = Communication.Constants.BltBlockSize,
+                    MaxBuffer = Communication.Constants.BltMaxBuffer,
+                    WriteBlockSize = Communication.Constants.BltBlockSize
                 };
 
             if (transport.IsFtdi)
@@ -524,13 +524,13 @@ namespace Gnss
                 if (transport.PortBaudRate < 1500000)
                     return new ChannelParams()
                     {
-                        BlockSize = Constants.DefaultBlockSize,
-                        WriteBlockSize = Constants.DefaultBlockSize
+                        BlockSize = Communication.Constants.DefaultBlockSize,
+                        WriteBlockSize = Communication.Constants.DefaultBlockSize
                     };
                 return new ChannelParams
                 {
-                    BlockSize = Constants.MaxBlockSize,
-                    WriteBlockSize = Constants.MaxBlockSize
+                    BlockSize = Communication.Constants.MaxBlockSize,
+                    WriteBlockSize = Communication.Constants.MaxBlockSize
                 };
             }
 
@@ -542,8 +542,8 @@ namespace Gnss
                 };
             return new ChannelParams
             {
-                BlockSize = Constants.MaxBlockSize,
-                WriteBlockSize = Constants.MaxBlockSize
+                BlockSize = Communication.Constants.MaxBlockSize,
+                WriteBlockSize = Communication.Constants.MaxBlockSize
             };
         }
 

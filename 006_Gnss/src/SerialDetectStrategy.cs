@@ -19,7 +19,7 @@ namespace Gnss
 
         public override async Task<bool> DetectDevice()
         {
-            Session.Send(Constants.RtsCtsCommand);
+            Session.Send(Communication.Constants.RtsCtsCommand);
             if (!await ReadIdentity()) return false;
             return await SetHandshake();
         }

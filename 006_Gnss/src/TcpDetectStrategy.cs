@@ -65,18 +65,18 @@ namespace Gnss
             {
                 string text;
                 lock (_text) text = _text.ToString();
-                if (text.Contains(Constants.IncorrectAnswer))
+                if (text.Contains(Communication.Constants.IncorrectAnswer))
                 {
-                    Session.Error = text.Split('\n').First(l => l.Contains(Constants.IncorrectAnswer)).Trim();
+                    Session.Error = text.Split('\n').First(l => l.Contains(Communication.Constants.IncorrectAnswer)).Trim();
                     return false;
                 }
-                if (text.Contains(Constants.ConfirmAnswer)) return true;
-                if (!passwordSent && text.Contains(Constants.PasswordAnswer))
+                if (text.Contains(Communication.Constants.ConfirmAnswer)) return true;
+                if (!passwordSent && text.Contains(Communication.Constants.PasswordAnswer))
                 {
                     passwordSent = true;
                     Session.ComnSession.Password();
                 }
-                else if (!loginSent && text.Contains(Constants.LoginAnswer))
+                else if (!loginSent && text.Contains(Communication.Constants.LoginAnswer))
                 {
                     loginSent = true;
                     Session.ComnSession.Login();

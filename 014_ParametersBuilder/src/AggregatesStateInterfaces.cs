@@ -7,7 +7,8 @@ namespace ParametersBuilder
     {
         R,
         W,
-        Rw
+        Rw,
+        Hidden
     }
 
     public interface IAggregateControl

@@ -13,7 +13,7 @@ using Gnss.Messages;
 using DorvoTor;
 using NetInterfaces;
 using Utilities;
-using ValidationRule = Utilities.ValidationRule;
+using ValidationRule = System.Windows.Controls.ValidationRule;
 
 namespace ParametersBuilder
 {

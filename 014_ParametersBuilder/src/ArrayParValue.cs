@@ -2,7 +2,7 @@ using System.ComponentModel;
 
 namespace ParametersBuilder
 {
-    public class ArrayParValue: IFloatParValue
+    public class ArrayParValue: IFloatParValue, INotifyPropertyChanged
     {
         private object _value;
 

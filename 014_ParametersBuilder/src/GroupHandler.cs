@@ -471,7 +471,7 @@ namespace ParametersBuilder
                     return container;
                 case "SensorVisHandler":
                     var sen = receiverModel.ToUpper();
-                    if (!Constants.SensorModels.Contains(sen))
+                    if (!Gnss.Constants.SensorModels.Contains(sen))
                     {
                         var sensor = (ControlContainer)container;
                         sensor.Style = (Style)Resources["Invisible"];
@@ -496,13 +496,13 @@ namespace ParametersBuilder
                 case "JStarBeamHandler":
                     var jstarGroup = (ControlContainer)container;
                     var controls = jstarGroup.GetControls();
-                    var control = controls.FirstOrDefault(c => c.Key.EndsWith("beam/chan"));
+                    var beamChan = controls.FirstOrDefault(c => c.Key.EndsWith("beam/chan"));
 
                     // The beam control gets a reference to its group; if no key ends with
                     // "beam/chan", the default pair has a null Value and the is-check skips it.
-                    if (control.Value is BeamControl)
+                    if (beamChan.Value is BeamControl)
                     {
-                        var beamControl = control.Value as BeamControl;
+                        var beamControl = beamChan.Value as BeamControl;
                         beamControl.Container = jstarGroup;
                     }    
                     jstarGroup.Style = (Style)GroupHandler.Resources["DefaultGroup"];

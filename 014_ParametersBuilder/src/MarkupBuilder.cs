@@ -106,7 +106,7 @@ namespace ParametersBuilder
             else
             {
                 var content = GetContent(cat);
-                innerContainer = (ControlContainer)content;
+                innerContainer = (IControlContainer)content;
             }
             if (!string.IsNullOrEmpty(cat.Handler))
                 innerContainer = GroupHandler.ParseCatHandler(cat.Handler, cat, innerContainer, _model, _isMultiAnt);
@@ -148,7 +148,7 @@ namespace ParametersBuilder
                     continue;
                 }
 
-                var groupItem = item as GroupItem;
+                var groupItem = item as NetFwBase.GroupItem;
                 if (groupItem == null) continue;
 
                 // Items whose handler name ends in "Handler" are still built as parameter controls
@@ -216,7 +216,7 @@ namespace ParametersBuilder
                     asServiceItem.IsList = groupItem.IsList;
 
 
-                    if (item is DependentItem)
+                    if (item is DependentItem && !(item is DependPropItem))
                         GroupHandler.TuneDependentItem(items, new DependentControlBase((DependentItem)item));
                     else if (item is DependPropItem)
                         GroupHandler.TuneDependentItem(items, new DependPropControlBase((DependPropItem)item));

@@ -33,6 +33,17 @@ namespace ParametersBuilder {
         /// Returns an empty array when nothing matches. A null value throws on the first Replace
         /// call.
         /// </summary>
+        /// <summary>
+        /// The same beam when every parsed field but the list position agrees, so a list read
+        /// again keeps its rows.
+        /// </summary>
+        public override bool Equals(object obj) {
+            return obj is TerBeam b && b.Freq == Freq && b.Rate == Rate && b.Name == Name && b.Reg == Reg
+                && b.SVLong == SVLong && b.Access == Access && b.Elev == Elev;
+        }
+        public override int GetHashCode() {
+            return (Name ?? string.Empty).GetHashCode() ^ (Freq ?? string.Empty).GetHashCode();
+        }
         public static TerBeam[] ParseBeamList(string value) {
             var lst = new List<TerBeam>();
             // Groups 2 to 8 hold frequency digits, rate digits, name, a one-character region,
@@ -87,6 +98,16 @@ namespace ParametersBuilder {
                 _stream2 = value;
                 RaisePropertyChanged("Stream2");
             }
+        }
+        /// <summary>
+        /// The same station when type, id and status agree, so a list read again keeps its rows
+        /// and their stream marks.
+        /// </summary>
+        public override bool Equals(object obj) {
+            return obj is TerStation s && s.Type == Type && s.Id == Id && s.Status == Status;
+        }
+        public override int GetHashCode() {
+            return (Id ?? string.Empty).GetHashCode();
         }
         public static TerStation[] ParseStationList(string value) {
             var lst = new List<TerStation>();

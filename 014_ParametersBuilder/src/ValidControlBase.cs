@@ -53,7 +53,7 @@ namespace ParametersBuilder
             {
                 _divisors = value;
                 Debug.WriteLine("Divisor " + _divisors);
-                RaisePropertyChanged("Divisor");
+                RaisePropertyChanged("Divisors");
             }
         }
 

@@ -41,6 +41,16 @@ namespace ParametersBuilder
             _avValues = avValues;
         }
 
+        /// <summary>
+        /// A copy keeps the value ranges and labels.
+        /// </summary>
+        internal override ControlBase CreateCopy()
+        {
+            return new ValueArrayControl(_avValues, LabelArray);
+        }
+
+        internal string AvValues => _avValues;
+
         public override string Value
         {
             get { return ValuesToString(); }

@@ -47,6 +47,11 @@ namespace ParametersBuilder
             LabelsDict = labelsDict;
         }
 
+        internal override ControlBase CreateCopy()
+        {
+            return new VolatileValueArrayControl(AvValues, LabelsDict);
+        }
+
         protected override void UpdateValueArray(string[] list)
         {
             // Must be stored before CurrentLabels is set, because the setter refills from it.

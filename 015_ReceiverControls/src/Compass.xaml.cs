@@ -53,8 +53,13 @@ namespace ReceiverControls
                 return;
             }
 
-            // Any non-null DataContext that is not an OrientationInfo throws here.
-            var orientInfo = (OrientationInfo) e.NewValue;
+            // A DataContext that is not an orientation (e.g. the inherited receiver model) is
+            // ignored.
+            var orientInfo = e.NewValue as IOrientationInfo;
+            if (orientInfo == null)
+            {
+                return;
+            }
             Rotate(orientInfo.Heading);
         }
 

@@ -239,12 +239,13 @@ namespace ReceiverControls
             {
                 UIUtilities.ShowWarningMessageBox(
                     string.Format(CultureInfo.CurrentCulture, global::LocalResources.Properties.Resources.CannotDisconnectString, string.IsNullOrEmpty(model.CustomName) 
-                                                                                                               ? global::LocalResources.Properties.Resources.ReceiverDefaultString : model.CustomName));
+                                                                                                               ? global::LocalResources.Properties.Resources.ReceiverDefaultString : model.CustomName),
+                    global::LocalResources.Properties.Resources.DisconnectingString);
                 return;
             }
 
             // Trim drops the trailing space when CustomName is empty.
-            var deviceString = $"{global::LocalResources.Properties.Resources.ReceiverString} {model.CustomName}".Trim();
+            var deviceString = $"{(global::LocalResources.Properties.Resources.ReceiverString)} {model.CustomName}".Trim();
             if (DisconnectPrompt(global::LocalResources.Properties.Resources.DisconnectFromString, deviceString, global::LocalResources.Properties.Resources.DisconnectingString))
                 await model.DisconnectAsync();
         }

@@ -4,6 +4,7 @@ using System.ComponentModel;
 using System.Globalization;
 using Gnss;
 using DorvoTor;
+using DorvoTor.Enums;
 using Utilities;
 
 namespace ReceiverControls

@@ -15,11 +15,12 @@ namespace ReceiverControls
 		}
 
 		/// <summary>
-		/// Forwards the epoch to the inner table declared as satTable in the XAML.
+		/// Shows the antenna and cycle-slip columns of the inner table (satTable in the XAML) when the
+		/// epoch carries those messages.
 		/// </summary>
 		internal void UpdateTable(EpochInfo epoch)
 		{
-			satTable.UpdateTable(epoch);
+			satTable.UpdateTable(epoch.An != null, epoch.Sc != null);
 		}
 
 	}

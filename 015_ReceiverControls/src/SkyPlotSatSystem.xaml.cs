@@ -3,6 +3,7 @@ using System.Linq;
 using System.Windows.Controls;
 using System.Windows.Data;
 using DorvoTor;
+using DorvoTor.Enums;
 using ReceiverControls.Properties;
 using Resources = LocalResources.Resources;
 

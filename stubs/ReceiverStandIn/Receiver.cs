@@ -136,6 +136,7 @@ namespace ReceiverStandIn
                 var error = SetCalibration(path, ref value);
                 if (error != null) return error;
                 _params[path] = value;
+                if (path == "/par/spectr/start") _spectrumStep = 0;
                 return null;
             }
         }

@@ -252,7 +252,8 @@ namespace ReceiverStandIn
 
         /// <summary>
         /// RT ([~~]) and ET ([::]) carry the time of day, RD the date, PG the reference position,
-        /// SI, NN, EL, AZ and EC the satellites of "/sim/sky"; others are not produced.
+        /// SI, NN, EL, AZ and EC the satellites of "/sim/sky", sP, Sp and ms the spectra (Spectrum.cs);
+        /// others are not produced.
         /// </summary>
         private byte[] Encode(string name, DateTime now)
         {
@@ -270,6 +271,12 @@ namespace ReceiverStandIn
                         BitConverter.GetBytes(pos[2]), BitConverter.GetBytes(0.01f), new byte[] { 1 });
                 case "RD":
                     return GreisFrames.Message("RD", BitConverter.GetBytes((ushort)now.Year), new[] { (byte)now.Month, (byte)now.Day, (byte)0 });
+                case "sP":
+                    return _receiver.OldSpectrumMessage();
+                case "Sp":
+                    return _receiver.NewSpectrumMessage();
+                case "ms":
+                    return _receiver.RadioScanMessage();
                 case "SI":
                 case "NN":
                 case "EL":

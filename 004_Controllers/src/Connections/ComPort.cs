@@ -102,9 +102,9 @@ namespace Controllers.Connections
 				
 				// Order matters: "jgusbser" also contains "usbser", so it has to be checked before
 				// the generic USB driver.
-				if (Service.Contains("jgusbser")) return SerialDriver.Usb;
+				if (Service.Contains("jgusbser")) return SerialDriver.JungoUsb;
 				if (Service.Contains("usbser")) return SerialDriver.OsDefaultUsb;
-				if (Service.Contains("BTH")) return SerialDriver.Blt;
+				if (Service.Contains("BTH")) return SerialDriver.BluetoothSerial;
 				// Exact match only; FTDI ports whose PID is "0006" are told apart as multi-port
 				// converters.
 				if (Service == "FTSER2K")
@@ -124,7 +124,7 @@ namespace Controllers.Connections
 		{
 			get
 			{
-			 if (Driver == SerialDriver.Usb)
+			 if (Driver == SerialDriver.JungoUsb)
 					return DeviceID.ToString().Split('\\').LastOrDefault();
 				return _gnssId;
 			}
@@ -177,9 +177,9 @@ namespace Controllers.Connections
 				if (_set == null)
 				{
 					_set = new SerConnectionSet { SystemName = Name };
-					_set.Properties[Constants.PortProperty] = Port;
-					_set.Properties[Constants.DriverProperty] = Driver.ToString();
-                    _set.Properties[Constants.BaudRateProperty] = SetDefaultBaudRate().ToString();
+					_set.Properties[Communication.Constants.PortProperty] = Port;
+					_set.Properties[Communication.Constants.DriverProperty] = Driver.ToString();
+                    _set.Properties[Communication.Constants.BaudRateProperty] = SetDefaultBaudRate().ToString();
 				}
 				return _set;
 			}
@@ -202,7 +202,7 @@ namespace Controllers.Connections
 		public string GnssModel { get; set; }
 		public ConnectionChannelType Type
 		{
-			get { return ConnectionChannelType.Serial; }
+			get { return ConnectionChannelType.SER; }
 		}
 
 		public int CompareTo(object obj)

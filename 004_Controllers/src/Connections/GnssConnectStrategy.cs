@@ -26,7 +26,8 @@ namespace Controllers.Connections
 				var portUnsubscriber = gnssModelTmp.Subscribe(channel as IObserver<Communication.PortState>);
 				var tasks = gnssModelTmp.StartAsync().ToList();
 				// Runs on the captured UI context, so the view-model updates must be made from the
-				// thread that started the connection.
+				// thread that started the connection. Unwrap makes the wait below cover the whole
+				// async registration, not just its start.
 				tasks.Add(gnssModelTmp.OpenSession().ContinueWith(async (antecedent) =>
 				{
 					if (portUnsubscriber != null) portUnsubscriber.Dispose();
@@ -57,7 +58,7 @@ namespace Controllers.Connections
 						}
 					}
 
-				}, TaskScheduler.FromCurrentSynchronizationContext()));
+				}, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap());
 
 				await Task.WhenAll(tasks);
 				// A failed detection leaves gnssModel null, and the temporary model is then

@@ -31,7 +31,7 @@ namespace Controllers.Connections
                 channel.State = Communication.PortState.GetDetectingState(Resources.DetectingString, 0);
                 var portUnsubscriber = modemModelTmp.Subscribe(channel as IObserver<Communication.PortState>);
 
-                tasks.Add(modemModelTmp.OpenSession().ContinueWith((antecedent) =>
+                tasks.Add(modemModelTmp.OpenSession().ContinueWith(async (antecedent) =>
                 {
                     if (portUnsubscriber != null) portUnsubscriber.Dispose();
                     if (antecedent.Status == TaskStatus.RanToCompletion)
@@ -40,7 +40,7 @@ namespace Controllers.Connections
                         {
                             modemModel = modemModelTmp;
                             model = new ModemViewModel(modemModel);
-                            mainModel.AddModemViewModel(model);
+                            await mainModel.AddModemViewModel(model);
                             channel.State = Communication.PortState.GetConnectedState(C.ConnectionProtocolType.Modem);
                             channel.Session = modemModel;
                             // Set false while connected; after the session ends it takes the view
@@ -53,7 +53,7 @@ namespace Controllers.Connections
                             modemModelTmp.CloseSession();
                         }
                     }
-                    }, TaskScheduler.FromCurrentSynchronizationContext()));
+                    }, TaskScheduler.FromCurrentSynchronizationContext()).Unwrap());
 
                 await Task.WhenAll(tasks);
                 if (model != null)

@@ -54,7 +54,7 @@ namespace Controllers.Connections
 
 		public ConnectionChannelType Type
 		{
-			get { return ConnectionChannelType.Ip; }
+			get { return ConnectionChannelType.TCP; }
 		}
 
 		public ConnectionSet ConnectionSet
@@ -64,12 +64,12 @@ namespace Controllers.Connections
 				// A new set is built on every read, so changing a property takes effect on the
 				// next connection.
 				var conSet = new TcpConnectionSet();
-				conSet.Properties[Constants.AddressProperty] = Address;
-				conSet.Properties[Constants.PortProperty] = Port;
-				conSet.Properties[Constants.LogicalPortProperty] = LogicalPort;
-				conSet.Properties[Constants.PasswordProperty] = Password;
-				conSet.Properties[Constants.SslProperty] = Ssl.ToString();
-				conSet.Properties[Constants.RawProperty] = Raw.ToString();
+				conSet.Properties[Communication.Constants.AddressProperty] = Address;
+				conSet.Properties[Communication.Constants.PortProperty] = Port;
+				conSet.Properties[Communication.Constants.LogicalPortProperty] = LogicalPort;
+				conSet.Properties[Communication.Constants.PasswordProperty] = Password;
+				conSet.Properties[Communication.Constants.SslProperty] = Ssl.ToString();
+				conSet.Properties[Communication.Constants.RawProperty] = Raw.ToString();
 				return conSet;
 			}
 		}

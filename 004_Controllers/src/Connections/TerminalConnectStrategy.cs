@@ -11,7 +11,7 @@ namespace Controllers.Connections
 		{
 			try
 			{
-				channel.State = Communication.PortState.GetConnectedState(Communication.ConnectionProtocolType.Terminal);
+				channel.State = Communication.PortState.GetConnectedState(Communication.ConnectionProtocolType.Direct);
 				var session = new TerminalSession(transport);
 				var terminalModel = new TerminalViewModel(session);
 				mainModel.AddTerminalViewModel(terminalModel);

@@ -62,7 +62,7 @@ namespace Controllers.Connections
 
 		public ConnectionChannelType Type
 		{
-			get { return ConnectionChannelType.Usb; }
+			get { return ConnectionChannelType.USB; }
 		}
 		public ConnectionSet ConnectionSet
 		{

@@ -20,7 +20,7 @@ namespace Controllers.Processors
             {
                 // When unpairing, the empty address is sent instead of the own address, and colons
                 // are stripped from the own address when pairing.
-                return Pairing ? _ownAddress.Trim().Replace(":", string.Empty) : Constants.EmptyAddr;
+                return Pairing ? _ownAddress.Trim().Replace(":", string.Empty) : Communication.Radio.Constants.EmptyAddr;
             }
         }
 

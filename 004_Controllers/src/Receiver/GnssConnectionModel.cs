@@ -35,7 +35,7 @@ namespace Controllers.Receiver
         public string Model { get; private set; }
         public string Sn { get; private set; }
 
-        public Vendor Vendor { get; private set; } = Vendor.None;
+        public Vendor Vendor { get; private set; } = Vendor.unknown;
         #endregion
 
         #region constructor

@@ -173,6 +173,7 @@ namespace Controllers.Receiver
         EpochStreamer EpochStream { get; }
         void InvalidateOptions();
         RealTimeLogger RTLogger { get; set; }
+        string Statistic { get; }
         /// <summary>
         /// Pairs with ReleaseRealTimeChannel; the returned logger is also exposed through RTLogger.
         /// </summary>

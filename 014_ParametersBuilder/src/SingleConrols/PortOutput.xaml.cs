@@ -25,7 +25,7 @@ namespace ParametersBuilder.SingleConrols
         /// Base is the bound model. The list control for "/par/out/dev/&lt;path&gt;:on" feeds its
         /// value into Base. When imodeControl is given, its Enabled drives this view.
         /// </summary>
-        public PortOutput(GroupItem item, INotifyPropertyChanged imodeControl)
+        public PortOutput(NetFwBase.GroupItem item, INotifyPropertyChanged imodeControl)
         {
            
             InitializeComponent();
@@ -133,7 +133,7 @@ namespace ParametersBuilder.SingleConrols
 
                 Output.AvailableValues = names;
                 if (ToolTip == null || string.IsNullOrEmpty(ToolTip.ToString()))
-                    ToolTip = Constants.OutputTooltip + _port;
+                    ToolTip = Gnss.Constants.OutputTooltip + _port;
             }
 
             /// <summary>
@@ -168,8 +168,8 @@ namespace ParametersBuilder.SingleConrols
             
             private void SetToolTip()
             {
-                if (Period.Value == null || Output.Value == Constants.OutputNone)
-                    ToolTip = Constants.OutputTooltip + _port;
+                if (Period.Value == null || Output.Value == Gnss.Constants.OutputNone)
+                    ToolTip = Gnss.Constants.OutputTooltip + _port;
                 else
                 {
                     ToolTip = GetDescription();
@@ -226,14 +226,14 @@ namespace ParametersBuilder.SingleConrols
                             SetUserDefined(value);
                         }
                     }
-                    if (Output.Value != Constants.OutputNone)
+                    if (Output.Value != Gnss.Constants.OutputNone)
                     {
                         ToolTip = value;
                         var len = CalculateLength();
                         if(len > 0) ToolTip += "\r\n Max traffic: " + CalculateLength() + " bit/s.";
                     }
                     else
-                        ToolTip = Constants.OutputTooltip + _port;
+                        ToolTip = Gnss.Constants.OutputTooltip + _port;
                 }
             }
 
@@ -241,7 +241,7 @@ namespace ParametersBuilder.SingleConrols
             {
                 // Period is fixed at "1" and disabled until Output or Period is edited. Line
                 // breaks are removed from the stored list.
-                Output.Value = Constants.UserDefined;
+                Output.Value = Gnss.Constants.UserDefined;
                 Output.IsChanged = false;
                 Period.Value = "1";
                 Period.IsChanged = false;
@@ -291,7 +291,7 @@ namespace ParametersBuilder.SingleConrols
             public override List<IGreisCommand> ApplyConfiguration()
             {
                 var command = GetSaveCommand().ToList();
-                if (Output.Value == Constants.UserDefined)
+                if (Output.Value == Gnss.Constants.UserDefined)
                 {
                     command.Add(new GreisCommand(GreisCommandType.Em, "em ", "dev/" + _port,
                         Value.Replace("=", ":"), ""));

@@ -9,6 +9,7 @@ using C1.WPF;
 using C1.WPF.FlexGrid;
 using DataTable = System.Data.DataTable;
 using DorvoTor;
+using DorvoTor.Enums;
 
 namespace Spoofing.Converters
 {
