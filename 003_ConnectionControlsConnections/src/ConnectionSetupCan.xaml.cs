@@ -63,7 +63,9 @@ namespace ConnectionControls.Connections
             ConnectionSet connectionSet = this.DataContext as ConnectionSet;
             if (connectionSet != null)
             {
-                this.Ids.data = connectionSet.Properties[Constants.IDS];
+                // A CanConnectionSet starts with empty Properties; the CAN default ids are shown then.
+                string ids;
+                this.Ids.data = connectionSet.Properties.TryGetValue(Constants.IDS, out ids) ? ids : ConnectionSet.GeCanDictionary()[Constants.IDS];
             }
         }
     }

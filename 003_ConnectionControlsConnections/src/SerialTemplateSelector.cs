@@ -27,10 +27,12 @@ namespace ConnectionControls.Connections
 
         // Both USB drivers share one template.
         case Utilities.SerialDriver.Usb:
+        case Utilities.SerialDriver.OsDefaultUsb:
         case Utilities.SerialDriver.FTD2XX_NI:
           return element.FindResource("UsbSerTemplate") as DataTemplate;
 
         case Utilities.SerialDriver.Bluetooth:
+        case Utilities.SerialDriver.BluetoothSerial:
           return element.FindResource("BltTemplate") as DataTemplate;
 
         // Any driver not listed falls back to the plain serial template.

@@ -17,11 +17,9 @@ namespace ConnectionControls.Connections
       set 
         { if (_newAddress != value)
             {
-            // The field is set before the model check, so an address typed while DataContext is
-            // null is kept but never added.
-            _newAddress = value;
             var model = DataContext as CommunicationViewModel;
             if (model == null) return;
+            _newAddress = value;
             var newPort = new TcpPort() { Address = _newAddress };
             // Adds the port and selects it only when no existing port compares equal; a duplicate
             // address leaves the list and selection unchanged.
@@ -48,9 +46,8 @@ namespace ConnectionControls.Connections
             {
             // Copies the key so each lambda captures its own value, not the loop variable.
             var keyStr = key.ToString(); //closure
-            // Registration is per class, so each new instance adds another binding for the same
-            // command.
-            CommandManager.RegisterClassCommandBinding(this.GetType(), new CommandBinding(command, (s, e) => Execute(keyStr, e.Parameter), (s, e) => e.CanExecute = true));
+            // Bound per instance, so each control deletes from its own DataContext.
+            CommandBindings.Add(new CommandBinding(command, (s, e) => Execute(keyStr, e.Parameter), (s, e) => e.CanExecute = true));
             }
           }
         }

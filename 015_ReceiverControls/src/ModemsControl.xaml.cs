@@ -392,6 +392,13 @@ namespace ReceiverControls
             else
                 uuid = ModemDescription.GetRadioUpdateUuid(ModemDescription.GetInResourcePath("Resources\\radio_updates.json"), model.Model);
 
+            // As for GSM: no entry means no firmware (LoadFwFromWeb would fail on a null uuid).
+            if (uuid == default)
+            {
+                ShowFwUuidErrorMessage(model.Model);
+                return OperationResult.Error;
+            }
+
             return await LoadFwFromWeb(model, uuid, fwMode);
         }
 
