@@ -108,6 +108,10 @@ namespace NetView_Modem
                         {
                             // unselect devices
                             lvDevices.SelectedItem = null;
+                            // The button takes the click, so its item is selected here; the
+                            // selection shows the connection board.
+                            if (ItemsControl.ContainerFromElement(modeList, e.OriginalSource as DependencyObject) is ListBoxItem modeItem)
+                                modeItem.IsSelected = true;
 
                             // The parameter must be a boxed ConnectionProtocolType. A null or
                             // other type throws, and the catch below logs it.
@@ -129,7 +133,7 @@ namespace NetView_Modem
                     case "cmdNavigateUri":
                         {
                             var uri = new Uri(e.Parameter.ToString());
-                            Process.Start(new ProcessStartInfo(uri.AbsolutePath));
+                            Process.Start(new ProcessStartInfo(uri.AbsoluteUri));
                             break;
                         }
                 }
@@ -198,10 +202,21 @@ namespace NetView_Modem
             e.Handled = true;
         }
 
+        // Set once every device is closed and the settings are saved; the close then goes through.
+        bool _closeReady;
+        // A close is being worked off; a second request meanwhile is held back.
+        bool _closing;
+
         private async void Window_Closing(object sender, CancelEventArgs e)
         {
-            if (!(DataContext is MainViewModel mainModel))
+            if (_closeReady || !(DataContext is MainViewModel mainModel))
                 return;
+
+            // The window waits for its devices: this close is cancelled and repeated at the end.
+            e.Cancel = true;
+            if (_closing)
+                return;
+            _closing = true;
 
             // The loop re-reads the first device on every pass, so it ends only once Devices is
             // empty. Each pass therefore depends on RemoveViewModel dropping d from that
@@ -213,6 +228,7 @@ namespace NetView_Modem
                 if (!CheckCurrentDevice(d))
                 {
                     e.Cancel = true;
+                    _closing = false;
                     return;
                 }
 
@@ -223,6 +239,28 @@ namespace NetView_Modem
             // This is reached only after every device has been removed.
             SaveWindowSize();
             SaveLastSerials();
+
+            _closeReady = true;
+            Close();
+        }
+
+        /// <summary>
+        /// Whether the device may be disconnected or removed now: not while its firmware is being
+        /// updated, nor a receiver with a connected inner modem or a lock. Says why not.
+        /// </summary>
+        private bool CheckCurrentDevice(IDeviceViewModel model)
+        {
+            if (model is Controllers.Receiver.IGnssViewModel gnss && !ReceiverControls.ReceiverMenubar.CheckGnssDevice(gnss))
+                return false;
+
+            if (!model.CanClose)
+            {
+                var name = string.IsNullOrEmpty(model.CustomName) ? model.Protocol.GetLocalizedDescription() : model.CustomName;
+                UIUtilities.ShowWarningMessageBox(string.Format(CultureInfo.CurrentCulture, LocalResources.Properties.Resources.CannotDisconnectString, name),
+                    LocalResources.Properties.Resources.DisconnectingString);
+                return false;
+            }
+            return true;
         }
 
         void SaveLastSerials()
@@ -250,6 +288,13 @@ namespace NetView_Modem
                 version = System.Reflection.Assembly.GetExecutingAssembly().GetName().Version;
             }
             return version;
+        }
+
+        // Choosing a device leaves the connect mode, which hides the connection board.
+        private void lvDevices_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            if (lvDevices.SelectedItem != null)
+                modeList.UnselectAll();
         }
 
         private void ConnectionBoard_IsVisibleChanged(object sender, DependencyPropertyChangedEventArgs e)
