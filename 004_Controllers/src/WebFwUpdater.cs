@@ -46,12 +46,21 @@ namespace Controllers
         /// caller's text. Setting state.IsDownloadingCanceled cancels (Cancel); a failure is
         /// logged and put in state.ActionError (Error).
         /// </summary>
-        public static async Task<OperationResult> DownloadFirmware(string uri, string path, IActivityState state)
+        public static Task<OperationResult> DownloadFirmware(string uri, string path, IActivityState state)
+        {
+            return DownloadFirmware(uri, path, state, (s, e) => state.Progress = e.ProgressPercentage);
+        }
+
+        /// <summary>
+        /// As DownloadFirmware(uri, path, state), with the progress given to progress.
+        /// </summary>
+        internal static async Task<OperationResult> DownloadFirmware(string uri, string path, IActivityState state,
+            DownloadProgressChangedEventHandler progress)
         {
             using (var client = new WebClient())
             using (new Timer(_ => { if (state.IsDownloadingCanceled) client.CancelAsync(); }, null, 200, 200))
             {
-                client.DownloadProgressChanged += (s, e) => state.Progress = e.ProgressPercentage;
+                client.DownloadProgressChanged += progress;
                 try
                 {
                     await client.DownloadFileTaskAsync(new Uri(uri), path);

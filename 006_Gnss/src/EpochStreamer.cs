@@ -6,7 +6,6 @@ using System.Threading.Tasks.Dataflow;
 using DorvoTor;
 using DorvoTor.Interfaces;
 using DorvoTor.Messages;
-using Utilities;
 
 namespace Gnss
 {
@@ -74,16 +73,7 @@ namespace Gnss
         public override async Task Complete()
         {
             Unlink();
-            if (_actionBlock == null) return;
-            _actionBlock.Complete();
-            try
-            {
-                await _actionBlock.Completion;
-            }
-            catch (Exception e)
-            {
-                Logger.TraceError(e);
-            }
+            await CompleteBlock(_actionBlock);
         }
     }
 }

@@ -4,7 +4,10 @@ using System.ComponentModel;
 using System.Linq;
 using System.Text.RegularExpressions;
 using System.Threading.Tasks;
+using System.Threading.Tasks.Dataflow;
+using DorvoTor.Interfaces;
 using Gnss.Greis;
+using Utilities;
 
 namespace Gnss
 {
@@ -90,6 +93,23 @@ namespace Gnss
         protected void RaisePropertyChanged(string propertyName)
         {
             PropertyChanged?.Invoke(this, new PropertyChangedEventArgs(propertyName));
+        }
+
+        /// <summary>
+        /// Lets the messages block has already taken be processed, then ends it; a fault is logged.
+        /// </summary>
+        private protected static async Task CompleteBlock(ActionBlock<IGnssMessage> block)
+        {
+            if (block == null) return;
+            block.Complete();
+            try
+            {
+                await block.Completion;
+            }
+            catch (Exception e)
+            {
+                Logger.TraceError(e);
+            }
         }
 
         /// <summary>

@@ -4,7 +4,6 @@ using System.Threading.Tasks.Dataflow;
 using DorvoTor;
 using DorvoTor.Interfaces;
 using Gnss.Greis;
-using Utilities;
 
 namespace Gnss
 {
@@ -47,16 +46,7 @@ namespace Gnss
         public override async Task Complete()
         {
             Unlink();
-            if (_actionBlock == null) return;
-            _actionBlock.Complete();
-            try
-            {
-                await _actionBlock.Completion;
-            }
-            catch (Exception e)
-            {
-                Logger.TraceError(e);
-            }
+            await CompleteBlock(_actionBlock);
         }
     }
 }

@@ -6,7 +6,6 @@ using System.Threading.Tasks.Dataflow;
 using DorvoTor;
 using DorvoTor.Interfaces;
 using DorvoTor.Messages;
-using Utilities;
 
 namespace Gnss
 {
@@ -89,18 +88,9 @@ namespace Gnss
         /// <summary>
         /// Lets the messages already taken be processed, then ends the block.
         /// </summary>
-        protected async Task CompleteAction()
+        protected Task CompleteAction()
         {
-            if (ActionBlock == null) return;
-            ActionBlock.Complete();
-            try
-            {
-                await ActionBlock.Completion;
-            }
-            catch (Exception e)
-            {
-                Logger.TraceError(e);
-            }
+            return CompleteBlock(ActionBlock);
         }
 
         public override async Task Complete()

@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Globalization;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
@@ -290,29 +289,11 @@ namespace Controllers.Receiver
         /// Downloads the firmware file with its progress in ActivityStatus; the user cancels with
         /// ActivityStatus.IsDownloadingCanceled.
         /// </summary>
-        public async Task<OperationResult> DownloadFw(string uri, string tempPath)
+        public Task<OperationResult> DownloadFw(string uri, string tempPath)
         {
             ActivityStatus.IsDownloadingCanceled = false;
-            using (var client = new WebClient())
-            using (var watch = new Timer(_ => { if (ActivityStatus.IsDownloadingCanceled) client.CancelAsync(); }, null, 200, 200))
-            {
-                client.DownloadProgressChanged += (s, e) => ActivityStatus.UpdateProgress(e.BytesReceived, e.TotalBytesToReceive, e.ProgressPercentage);
-                try
-                {
-                    await client.DownloadFileTaskAsync(new Uri(uri), tempPath);
-                    return OperationResult.Success;
-                }
-                catch (WebException e) when (e.Status == WebExceptionStatus.RequestCanceled)
-                {
-                    return OperationResult.Cancel;
-                }
-                catch (Exception e)
-                {
-                    Logger.TraceError(e);
-                    ActivityStatus.ActionError = e.Message;
-                    return OperationResult.Error;
-                }
-            }
+            return WebFwUpdater.DownloadFirmware(uri, tempPath, ActivityStatus,
+                (s, e) => ActivityStatus.UpdateProgress(e.BytesReceived, e.TotalBytesToReceive, e.ProgressPercentage));
         }
 
         private Task<OperationResult> PutAsync(byte[] data, string target, string name, IObserver<IFileLoadStatus> observer)

@@ -1,18 +1,15 @@
 using System;
 using System.Collections.ObjectModel;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Communication;
-using Communication.Transport;
 using Controllers;
 using Controllers.Receiver;
 using Gnss;
 using Gnss.Greis;
 using NetInterfaces;
+using NetViewModem.Tests.GnssTests;
 using ReceiverStandIn;
 using Xunit;
-using Constants = Communication.Constants;
 
 namespace NetViewModem.Tests.ControllersTests
 {
@@ -33,23 +30,9 @@ namespace NetViewModem.Tests.ControllersTests
             /// </summary>
             public static async Task<Rig> OpenAsync(params string[] paramLines)
             {
-                var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt")).ToList();
-                foreach (var line in paramLines)
-                {
-                    lines.RemoveAll(l => PathOf(l) == PathOf(line));
-                    lines.Add(line);
-                }
-                var file = Path.GetTempFileName();
-                File.WriteAllLines(file, lines);
-                var standIn = new Receiver(file);
-                File.Delete(file);
+                var standIn = StandInLink.NewStandIn(paramLines);
                 standIn.Start(0);
-
-                var settings = new TcpConnectionSet().Properties;
-                settings[Constants.AddressProperty] = "127.0.0.1";
-                settings[Constants.PortProperty] = standIn.Port.ToString();
-                var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-                Assert.True(await transport.OpenAsync(), transport.Error);
+                var transport = await StandInLink.OpenTransportAsync(standIn);
                 var connection = new GnssConnectionModel(transport);
                 connection.StartAsync();
                 Assert.True(await connection.OpenSession());
@@ -57,12 +40,6 @@ namespace NetViewModem.Tests.ControllersTests
                 var model = new GnssViewModel(new GnssReceiver(connection.Id, connection.Model, connection.Vendor));
                 await model.AddSession(connection.Session);
                 return new Rig { StandIn = standIn, Session = connection.Session, Model = model };
-            }
-
-            private static string PathOf(string line)
-            {
-                var text = line.StartsWith("ro ") ? line.Substring(3) : line;
-                return text.Split(' ')[0];
             }
 
             public void Dispose()

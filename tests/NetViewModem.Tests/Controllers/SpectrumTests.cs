@@ -1,20 +1,17 @@
 using System;
 using System.Collections.Generic;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
-using Communication;
-using Communication.Transport;
 using Controllers;
 using Controllers.GnssModem;
 using Controllers.Receiver;
 using Gnss;
 using ModemSpectraData;
 using NetInterfaces;
+using NetViewModem.Tests.GnssTests;
 using SpectraInterfaces;
 using Xunit;
-using Constants = Communication.Constants;
 using StandIn = ReceiverStandIn.Receiver;
 
 namespace NetViewModem.Tests.ControllersTests
@@ -26,62 +23,6 @@ namespace NetViewModem.Tests.ControllersTests
     public class SpectrumTests
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(10);
-
-        /// <summary>
-        /// The stand-in (its params.txt with the given lines put over it; "-path" drops one), a
-        /// detected session to it, and the receiver holding that session.
-        /// </summary>
-        private sealed class Rig : IDisposable
-        {
-            public StandIn StandIn;
-            public GnssReceiver Receiver;
-
-            public static async Task<Rig> OpenAsync(params string[] paramLines)
-            {
-                var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt")).ToList();
-                foreach (var line in paramLines)
-                {
-                    lines.RemoveAll(l => PathOf(l) == PathOf(line.TrimStart('-')));
-                    if (!line.StartsWith("-")) lines.Add(line);
-                }
-                var file = Path.GetTempFileName();
-                File.WriteAllLines(file, lines);
-                var standIn = new StandIn(file);
-                File.Delete(file);
-                standIn.Start(0);
-
-                var settings = new TcpConnectionSet().Properties;
-                settings[Constants.AddressProperty] = "127.0.0.1";
-                settings[Constants.PortProperty] = standIn.Port.ToString();
-                var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-                Assert.True(await transport.OpenAsync(), transport.Error);
-                var session = new GnssSession(transport);
-                session.StartAsync();
-                Assert.True(await session.DetectDevice());
-
-                var receiver = new GnssReceiver(session.Id, session.Model, Vendor.unknown);
-                await receiver.AddSession(session);
-                return new Rig { StandIn = standIn, Receiver = receiver };
-            }
-
-            private static string PathOf(string line)
-            {
-                var text = line.StartsWith("ro ") ? line.Substring(3) : line;
-                return text.Split(' ')[0];
-            }
-
-            public string Param(string path)
-            {
-                StandIn.TryGet(path, out var value);
-                return value;
-            }
-
-            public void Dispose()
-            {
-                Receiver.Dispose();
-                StandIn.Stop();
-            }
-        }
 
         private static ActionBlock<ISpectrumValue[]> Sink(List<ISpectrumValue> values)
         {
@@ -99,7 +40,7 @@ namespace NetViewModem.Tests.ControllersTests
         [Fact]
         public async Task OldSpectrumSweepIsCollectedUpToItsFinalFrequency()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var spec = GnssSpectrumFactory.CreateSpectrum(rig.Receiver) as RcSpectrum;
                 Assert.NotNull(spec);
@@ -133,7 +74,7 @@ namespace NetViewModem.Tests.ControllersTests
         [Fact]
         public async Task NewSpectrumCollectsEachBandItStarts()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 rig.Receiver.SetNewSpec();
                 var spec = GnssSpectrumFactory.CreateSpectrum(rig.Receiver) as NewRcSpectrum;
@@ -168,7 +109,7 @@ namespace NetViewModem.Tests.ControllersTests
         [InlineData("ro /par/spectr/naver 10", "Spectrum parameter error.")]
         public async Task InitFailsAtTheStepTheReceiverRefuses(string paramLine, string error)
         {
-            using (var rig = await Rig.OpenAsync(paramLine))
+            using (var rig = await ReceiverRig.OpenAsync(paramLine))
             {
                 var spec = GnssSpectrumFactory.CreateSpectrum(rig.Receiver);
 
@@ -185,7 +126,7 @@ namespace NetViewModem.Tests.ControllersTests
         [Fact]
         public async Task CancelEndsACollectionWithoutData()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var spec = GnssSpectrumFactory.CreateSpectrum(rig.Receiver);
                 Assert.True(await spec.Init(new SpectrumInitParams()), spec.Error);
@@ -210,7 +151,7 @@ namespace NetViewModem.Tests.ControllersTests
         [Fact]
         public async Task RadioScanIsCollectedUntilCancelled()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var modem = new ScanningModem();
                 var spec = new RadioSpectrum(rig.Receiver, modem);

@@ -1,16 +1,11 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading;
 using System.Threading.Tasks;
-using Communication;
-using Communication.Transport;
 using Gnss;
 using Gnss.Calib;
 using NetInterfaces;
-using ReceiverStandIn;
 using Xunit;
-using Constants = Communication.Constants;
 
 namespace NetViewModem.Tests.GnssTests
 {
@@ -22,68 +17,22 @@ namespace NetViewModem.Tests.GnssTests
     {
         private static readonly TimeSpan Period = TimeSpan.FromMilliseconds(40);
 
-        private sealed class Rig : IDisposable
+        /// <summary>
+        /// The stand-in (params.txt with the given lines put over it), whose runs last
+        /// calibrationTime, and a receiver detected on it.
+        /// </summary>
+        private static Task<ReceiverRig> Open(TimeSpan calibrationTime, params string[] paramLines)
         {
-            public Receiver StandIn;
-            public GnssReceiver Receiver;
+            return ReceiverRig.OpenAsync(standIn => standIn.CalibrationTime = calibrationTime, paramLines);
+        }
 
-            /// <summary>
-            /// The stand-in (params.txt with the given lines put over it) and a receiver detected
-            /// on it.
-            /// </summary>
-            public static async Task<Rig> OpenAsync(TimeSpan calibrationTime, params string[] paramLines)
-            {
-                var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt")).ToList();
-                foreach (var line in paramLines)
-                {
-                    lines.RemoveAll(l => PathOf(l) == PathOf(line));
-                    lines.Add(line);
-                }
-                var file = Path.GetTempFileName();
-                File.WriteAllLines(file, lines);
-                var standIn = new Receiver(file) { CalibrationTime = calibrationTime };
-                File.Delete(file);
-                standIn.Start(0);
-
-                var settings = new TcpConnectionSet().Properties;
-                settings[Constants.AddressProperty] = "127.0.0.1";
-                settings[Constants.PortProperty] = standIn.Port.ToString();
-                var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-                Assert.True(await transport.OpenAsync(), transport.Error);
-                var session = new GnssSession(transport);
-                session.StartAsync();
-                Assert.True(await session.DetectDevice());
-                var receiver = new GnssReceiver(session.Id, session.Model, Vendor.unknown);
-                await receiver.AddSession(session);
-                return new Rig { StandIn = standIn, Receiver = receiver };
-            }
-
-            private static string PathOf(string line)
-            {
-                var text = line.StartsWith("ro ") ? line.Substring(3) : line;
-                return text.Split(' ')[0];
-            }
-
-            public string Param(string path)
-            {
-                Assert.True(StandIn.TryGet(path, out var value), path);
-                return value;
-            }
-
-            /// <summary>
-            /// The sets received whose text contains any of the parts, as "path,value".
-            /// </summary>
-            public string[] Sets(params string[] parts)
-            {
-                return StandIn.Commands.Where(c => c.Contains("%set,") && parts.Any(c.Contains))
-                    .Select(c => c.Substring(c.IndexOf("set,", StringComparison.Ordinal) + 4)).ToArray();
-            }
-
-            public void Dispose()
-            {
-                Receiver.Dispose();
-                StandIn.Stop();
-            }
+        /// <summary>
+        /// The sets the stand-in received whose text contains any of the parts, as "path,value".
+        /// </summary>
+        private static string[] Sets(ReceiverRig rig, params string[] parts)
+        {
+            return rig.StandIn.Commands.Where(c => c.Contains("%set,") && parts.Any(c.Contains))
+                .Select(c => c.Substring(c.IndexOf("set,", StringComparison.Ordinal) + 4)).ToArray();
         }
 
         // The screen's processes with a short polling period (and timeout) for the test.
@@ -108,7 +57,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task CompassCalibrationRunsToASavedResult()
         {
-            using (var rig = await Rig.OpenAsync(TimeSpan.FromMilliseconds(300)))
+            using (var rig = await Open(TimeSpan.FromMilliseconds(300)))
             {
                 var compass = new QuickCompass { Receiver = rig.Receiver, VarnB = 0.48f };
 
@@ -130,7 +79,7 @@ namespace NetViewModem.Tests.GnssTests
                 Assert.False(compass.NeedSave);
                 var saved = await rig.Receiver.GetCompassState();
                 Assert.Equal(new[] { 0.9914f, 0.0123f, -0.0041f, 1.0078f, 0.0066f, 0.9952f, 31.5f, -12.25f, 4.75f, 0.48f }, saved.CalibParams);
-                Assert.Equal(new[] { "/par/mag/calib/varnb,0.48", "/par/mag/calib/mode,on", "/par/mag/calib/mode,save" }, rig.Sets("/par/mag/calib/"));
+                Assert.Equal(new[] { "/par/mag/calib/varnb,0.48", "/par/mag/calib/mode,on", "/par/mag/calib/mode,save" }, Sets(rig, "/par/mag/calib/"));
             }
         }
 
@@ -141,7 +90,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task LevelsCalibrationRunsSixFacesWithGyroOnTheEvenOnes()
         {
-            using (var rig = await Rig.OpenAsync(TimeSpan.FromMilliseconds(120), "ro /par/rcv/model TRIUMPH3"))
+            using (var rig = await Open(TimeSpan.FromMilliseconds(120), "ro /par/rcv/model TRIUMPH3"))
             {
                 var accel = new QuickAccel { Receiver = rig.Receiver };
                 var gyro = new QuickGyro { Receiver = rig.Receiver, W = 15 };
@@ -166,7 +115,7 @@ namespace NetViewModem.Tests.GnssTests
                 Assert.Equal(new[] { 100, 100, 100, 100, 100, 100 }, accel.AccelProgr.Progress);
                 var gyroOn = "/par/gyro/calib/mode,on";
                 Assert.Equal(new[] { "0", gyroOn, "0", gyroOn, "1", "2", gyroOn, "3", "4", gyroOn, "5" },
-                    rig.Sets("/par/lvl/calib/edge", gyroOn).Select(s => s.Replace("/par/lvl/calib/edge,", "")));
+                    Sets(rig, "/par/lvl/calib/edge", gyroOn).Select(s => s.Replace("/par/lvl/calib/edge,", "")));
 
                 Assert.Equal(string.Empty, await accel.SaveCalibrate());
 
@@ -188,7 +137,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task BaselineCalibrationRunsToTheLength()
         {
-            using (var rig = await Rig.OpenAsync(TimeSpan.FromMilliseconds(500)))
+            using (var rig = await Open(TimeSpan.FromMilliseconds(500)))
             {
                 var bl = new CalibBlImuProcess { Receiver = rig.Receiver };
                 await bl.GetTuneEpochs();
@@ -216,7 +165,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task CancelledRunEndsCancelled()
         {
-            using (var rig = await Rig.OpenAsync(TimeSpan.FromSeconds(10)))
+            using (var rig = await Open(TimeSpan.FromSeconds(10)))
             {
                 var compass = new QuickCompass { Receiver = rig.Receiver };
                 Assert.Equal(string.Empty, await compass.InitCalibrate());
@@ -240,7 +189,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task RunThatNeverCompletesEndsInTimeout()
         {
-            using (var rig = await Rig.OpenAsync(Timeout.InfiniteTimeSpan))
+            using (var rig = await Open(Timeout.InfiniteTimeSpan))
             {
                 var compass = new QuickCompass { Receiver = rig.Receiver, Timeout = TimeSpan.FromMilliseconds(300) };
                 Assert.Equal(string.Empty, await compass.InitCalibrate());

@@ -1,11 +1,8 @@
 using System;
 using System.Collections.Generic;
 using System.ComponentModel;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Communication;
-using Communication.Transport;
 using DorvoTor.Messages;
 using Gnss;
 using Gnss.Greis;
@@ -13,10 +10,8 @@ using Gnss.Messages;
 using Gnss.RcModels;
 using Gnss.RcParamModels;
 using NetInterfaces;
-using ReceiverStandIn;
 using Utilities;
 using Xunit;
-using Constants = Communication.Constants;
 
 namespace NetViewModem.Tests.GnssTests
 {
@@ -27,56 +22,6 @@ namespace NetViewModem.Tests.GnssTests
     public class ReceiverTests
     {
         private static readonly TimeSpan Wait = TimeSpan.FromSeconds(5);
-
-        /// <summary>
-        /// The stand-in (its params.txt with the given lines put over it), a detected session to
-        /// it, and the receiver holding that session.
-        /// </summary>
-        private sealed class Rig : IDisposable
-        {
-            public Receiver StandIn;
-            public GnssReceiver Receiver;
-
-            public static async Task<Rig> OpenAsync(params string[] paramLines)
-            {
-                var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt")).ToList();
-                foreach (var line in paramLines)
-                {
-                    lines.RemoveAll(l => PathOf(l) == PathOf(line));
-                    lines.Add(line);
-                }
-                var file = Path.GetTempFileName();
-                File.WriteAllLines(file, lines);
-                var standIn = new Receiver(file);
-                File.Delete(file);
-                standIn.Start(0);
-
-                var settings = new TcpConnectionSet().Properties;
-                settings[Constants.AddressProperty] = "127.0.0.1";
-                settings[Constants.PortProperty] = standIn.Port.ToString();
-                var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-                Assert.True(await transport.OpenAsync(), transport.Error);
-                var session = new GnssSession(transport);
-                session.StartAsync();
-                Assert.True(await session.DetectDevice());
-
-                var receiver = new GnssReceiver(session.Id, session.Model, Vendor.unknown);
-                await receiver.AddSession(session);
-                return new Rig { StandIn = standIn, Receiver = receiver };
-            }
-
-            private static string PathOf(string line)
-            {
-                var text = line.StartsWith("ro ") ? line.Substring(3) : line;
-                return text.Split(' ')[0];
-            }
-
-            public void Dispose()
-            {
-                Receiver.Dispose();
-                StandIn.Stop();
-            }
-        }
 
         /// <summary>
         /// A parameter as the screens hold one: printed and set under its own path as comment.
@@ -113,7 +58,7 @@ namespace NetViewModem.Tests.GnssTests
         [InlineData("TRG2", "T25", false)]
         public async Task StaticInfoPicksTheModelClassFromModelAndBoard(string board, string asic, bool linuxImuBoard)
         {
-            using (var rig = await Rig.OpenAsync("ro /par/rcv/model DELTA", "ro /par/rcv/ver/board " + board, "ro /par/rcv/ver/asic " + asic))
+            using (var rig = await ReceiverRig.OpenAsync("ro /par/rcv/model DELTA", "ro /par/rcv/ver/board " + board, "ro /par/rcv/ver/asic " + asic))
             {
                 var receiver = rig.Receiver;
                 await receiver.GetStaticInfoAsync();
@@ -137,7 +82,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task EpochStreamGivesPositionSatellitesPerSystemAndTime()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var receiver = rig.Receiver;
                 var epoch = new TaskCompletionSource<EpochInfo>();
@@ -181,7 +126,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task RefusedOrderLeavesTheStreamUnlinked()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var stream = new EpochStreamer { Em = new IGreisCommand[] { new GreisCommand(GreisCommandType.em, "bad_em", "/wrap/1") } };
 
@@ -197,7 +142,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task ParamsPacketIsPrintedAndSet()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var msint = new ParamItem("/par/raw/msint");
                 var imu = new ParamItem("/par/imu/mode");
@@ -236,7 +181,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task SingleParamsGiveErrorTextsAsTheCalibrationsRead()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var receiver = rig.Receiver;
 
@@ -251,7 +196,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task FileListIsRead()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var receiver = rig.Receiver;
 
@@ -276,7 +221,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task PredefinedMessageSetBuildsItsApplyPacket()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var set = new PortsOutput().PredifSets.Single();
                 var reply = (await rig.Receiver.SendParamPackAsync(new[] { set.GetCommand })).Single();
@@ -304,7 +249,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task OutMsgParsesAPortOutputList()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var output = await rig.Receiver.GetPortOutputAsync("/dev/ser/a");
 
@@ -323,7 +268,7 @@ namespace NetViewModem.Tests.GnssTests
         [Fact]
         public async Task NonEpochStreamExpiresWhenItsMessagesStop()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var stream = new QuickStreamer
                 {

@@ -1,5 +1,7 @@
 using System;
 using System.Collections.Generic;
+using System.IO;
+using System.Linq;
 using System.Threading.Tasks;
 using Communication;
 using Communication.Transport;
@@ -28,20 +30,62 @@ namespace NetViewModem.Tests.GnssTests
 
         public GnssSession Session { get; }
 
-        public static async Task<StandInLink> OpenAsync(Action<Receiver> setUp = null)
+        public static Task<StandInLink> OpenAsync(Action<Receiver> setUp = null)
         {
             var receiver = new Receiver();
             setUp?.Invoke(receiver);
+            return OpenAsync(receiver);
+        }
+
+        /// <summary>
+        /// The given stand-in started on a free port, and a started session to it.
+        /// </summary>
+        public static async Task<StandInLink> OpenAsync(Receiver receiver)
+        {
             receiver.Start(0);
+            var transport = await OpenTransportAsync(receiver);
+            var session = new GnssSession(transport);
+            session.StartAsync();
+            return new StandInLink(receiver, transport, session);
+        }
+
+        /// <summary>
+        /// The stand-in, not started, with the given lines put over its params.txt (a line "-path"
+        /// drops that path).
+        /// </summary>
+        public static Receiver NewStandIn(params string[] paramLines)
+        {
+            var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt")).ToList();
+            foreach (var line in paramLines)
+            {
+                lines.RemoveAll(l => PathOf(l) == PathOf(line.TrimStart('-')));
+                if (!line.StartsWith("-")) lines.Add(line);
+            }
+            var file = Path.GetTempFileName();
+            File.WriteAllLines(file, lines);
+            var receiver = new Receiver(file);
+            File.Delete(file);
+            return receiver;
+        }
+
+        private static string PathOf(string line)
+        {
+            var text = line.StartsWith("ro ") ? line.Substring(3) : line;
+            return text.Split(' ')[0];
+        }
+
+        /// <summary>
+        /// The TCP transport TransportFactory makes for the started stand-in, opened.
+        /// </summary>
+        public static async Task<TransportBase> OpenTransportAsync(Receiver receiver)
+        {
             var settings = new TcpConnectionSet().Properties;
             settings[Constants.AddressProperty] = "127.0.0.1";
             settings[Constants.PortProperty] = receiver.Port.ToString();
             var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
             if (!await transport.OpenAsync())
                 throw new InvalidOperationException(transport.Error);
-            var session = new GnssSession(transport);
-            session.StartAsync();
-            return new StandInLink(receiver, transport, session);
+            return transport;
         }
 
         public void Dispose()

@@ -6,6 +6,7 @@ using System.Threading.Tasks;
 using GnssSpectraControls;
 using GnssSpectraData;
 using SpectraInterfaces;
+using NetViewModem.Tests.UtilitiesTests;
 using Utilities;
 using Xunit;
 
@@ -17,7 +18,7 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
     /// </summary>
     public class SpectraFilesTests : IDisposable
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "nvm-gsc-" + Guid.NewGuid().ToString("N"));
+        private readonly TempFolder _root = new TempFolder();
 
         private readonly ShownPlots _plots = new ShownPlots();
 
@@ -25,22 +26,21 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
 
         public SpectraFilesTests()
         {
-            Directory.CreateDirectory(_root);
             _model = new SpectraViewModel { SpecContol = _plots };
         }
 
         public void Dispose()
         {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
+            _root.Dispose();
         }
 
         [Fact]
         public void SpectrumSavedAsJsonLoadsBackEqual()
         {
-            _model.CreateSpectrFolder(_root, "Sigma-2", "0001");
+            _model.CreateSpectrFolder(_root.Path, "Sigma-2", "0001");
             var saved = Capture("16-09/4", new DateTime(2026, 3, 4, 5, 6, 7, DateTimeKind.Utc));
             _model.CashToFile("2026.03.04_05.06.07.spm", saved);
-            string path = Path.Combine(_root, "Sigma-2", "2026.03.04_05.06.07.spm");
+            string path = Path.Combine(_root.Path, "Sigma-2", "2026.03.04_05.06.07.spm");
 
             var loaded = Assert.IsType<ReceiverSpectrum>(_model.LoadSpectrumFromFile(path));
             Assert.Equal(saved.title, loaded.title);
@@ -52,7 +52,7 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
 
             // Opening the capture caches one file per band beside it and shows those bands.
             _model.LoadFromFile(path);
-            string cache = Path.Combine(_root, "Sigma-2", "2026.03.04_05.06.07");
+            string cache = Path.Combine(_root.Path, "Sigma-2", "2026.03.04_05.06.07");
             foreach (var name in new[] { "GpsL1.json", "GlnL1.json", "info.json", "stat.json", "receiver.json" })
                 Assert.True(File.Exists(Path.Combine(cache, name)), name);
             var shown = Assert.Single(_plots.Shown);
@@ -67,7 +67,7 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
         [Fact]
         public void OpeningAgainReadsTheBandCacheNotTheCapture()
         {
-            _model.CreateSpectrFolder(_root, "Sigma-2", "0001");
+            _model.CreateSpectrFolder(_root.Path, "Sigma-2", "0001");
             _model.CashToFile("run1.spm", Capture("run1", DateTime.UtcNow));
             string path = Path.Combine(_model.SpectrumFolder, "run1.spm");
             _model.LoadFromFile(path);
@@ -139,7 +139,7 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
         [Fact]
         public void EmptyFolderGivesNothingToNavigate()
         {
-            _model.CreateSpectrFolder(_root, null, "empty");
+            _model.CreateSpectrFolder(_root.Path, null, "empty");
             _model.SetNewCashNavigation();
 
             Assert.NotNull(_model.Navigation);
@@ -156,7 +156,7 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
         [Fact]
         public void FileOfAnotherFormatIsNotOpened()
         {
-            _model.CreateSpectrFolder(_root, "other", "id");
+            _model.CreateSpectrFolder(_root.Path, "other", "id");
             string path = Path.Combine(_model.SpectrumFolder, "notes.spm");
             File.WriteAllText(path, "Model: Sigma, not a spectrum");
             File.WriteAllText(Path.Combine(_model.SpectrumFolder, "report.pdf"), "%PDF-1.4");
@@ -183,7 +183,7 @@ namespace NetViewModem.Tests.GnssSpectraControlsTests
 
         private string FolderWith(params string[] names)
         {
-            _model.CreateSpectrFolder(_root, "Sigma-2", "0001");
+            _model.CreateSpectrFolder(_root.Path, "Sigma-2", "0001");
             foreach (var name in names)
                 _model.CashToFile(name + ".spm", Capture(name, DateTime.UtcNow));
             return _model.SpectrumFolder;

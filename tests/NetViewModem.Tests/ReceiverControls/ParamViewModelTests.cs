@@ -1,16 +1,12 @@
 using System;
-using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
-using Communication;
-using Communication.Transport;
 using Gnss;
 using Gnss.RcParamModels;
 using NetInterfaces;
+using NetViewModem.Tests.GnssTests;
 using ReceiverControls.RcParamsViews;
-using ReceiverStandIn;
 using Xunit;
-using Constants = Communication.Constants;
 
 namespace NetViewModem.Tests.ReceiverControlsTests
 {
@@ -20,46 +16,10 @@ namespace NetViewModem.Tests.ReceiverControlsTests
     /// </summary>
     public class ParamViewModelTests
     {
-        private sealed class Rig : IDisposable
-        {
-            public Receiver StandIn;
-            public GnssReceiver Receiver;
-
-            /// <summary>
-            /// The stand-in with params.txt and the extra lines, and a receiver detected on it.
-            /// </summary>
-            public static async Task<Rig> OpenAsync(params string[] paramLines)
-            {
-                var lines = File.ReadAllLines(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt")).Concat(paramLines);
-                var file = Path.GetTempFileName();
-                File.WriteAllLines(file, lines);
-                var standIn = new Receiver(file);
-                File.Delete(file);
-                standIn.Start(0);
-
-                var settings = new TcpConnectionSet().Properties;
-                settings[Constants.AddressProperty] = "127.0.0.1";
-                settings[Constants.PortProperty] = standIn.Port.ToString();
-                var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-                Assert.True(await transport.OpenAsync(), transport.Error);
-                var session = new GnssSession(transport);
-                session.StartAsync();
-                Assert.True(await session.DetectDevice());
-                var receiver = new GnssReceiver(session.Id, session.Model, Vendor.unknown);
-                await receiver.AddSession(session);
-                return new Rig { StandIn = standIn, Receiver = receiver };
-            }
-
-            public void Dispose()
-            {
-                StandIn.Stop();
-            }
-        }
-
         [Fact]
         public async Task PlaceholderParameterIsPrintedUnderEachReplacement()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var name = new RcParamViewModel("log/%F%/name", "File Name");
                 var packet = new ParamsPacketModel(new IParamModel[] { name, new ParamModel("rcv/model") });
@@ -84,7 +44,7 @@ namespace NetViewModem.Tests.ReceiverControlsTests
         [Fact]
         public async Task SetWritesTheValueAndReportsRefusals()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await ReceiverRig.OpenAsync())
             {
                 var mode = new RcParamViewModel("imu/mode", "IMU Mode") { Value = "on" };
                 var id = new RcParamViewModel("rcv/id", "Receiver Id") { Value = "X" };
@@ -103,7 +63,7 @@ namespace NetViewModem.Tests.ReceiverControlsTests
         [Fact]
         public async Task CartesianPositionIsReadIntoDatumAndCoordinates()
         {
-            using (var rig = await Rig.OpenAsync("/par/ref/pos/gps/xyz {W84,+2845456.12340000,-2160954.56780000,+5265993.4321}"))
+            using (var rig = await ReceiverRig.OpenAsync("/par/ref/pos/gps/xyz {W84,+2845456.12340000,-2160954.56780000,+5265993.4321}"))
             {
                 var position = new CartesianPositionViewModel("/par/ref/pos/gps/xyz");
 

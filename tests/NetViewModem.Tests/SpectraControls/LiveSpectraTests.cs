@@ -11,6 +11,7 @@ using GnssSpectraData;
 using NetInterfaces;
 using SpectraControls;
 using SpectraInterfaces;
+using NetViewModem.Tests.UtilitiesTests;
 using Utilities;
 using Xunit;
 
@@ -23,7 +24,7 @@ namespace NetViewModem.Tests.SpectraControlsTests
     /// </summary>
     public class LiveSpectraTests : IDisposable
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "nvm-spc-" + Guid.NewGuid().ToString("N"));
+        private readonly TempFolder _root = new TempFolder();
 
         private readonly LivePlots _plots = new LivePlots();
 
@@ -31,13 +32,12 @@ namespace NetViewModem.Tests.SpectraControlsTests
 
         public LiveSpectraTests()
         {
-            Directory.CreateDirectory(_root);
             _model = new DynSpectraViewModel { SpecContol = _plots };
         }
 
         public void Dispose()
         {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
+            _root.Dispose();
         }
 
         [Fact]
@@ -114,9 +114,9 @@ namespace NetViewModem.Tests.SpectraControlsTests
             Assert.Equal("16-09/4", _plots.Title);
 
             // The capture written to the spectrum folder reads back with its devices and bands.
-            _model.CreateSpectrFolder(_root, "Sigma-2", "0001");
+            _model.CreateSpectrFolder(_root.Path, "Sigma-2", "0001");
             _model.CashToFile("2026.03.04_05.06.07.spm", info, end, "16-09/4");
-            var loaded = Assert.IsType<ReceiverSpectrumFull>(_model.LoadSpectrumFromFile(Path.Combine(_root, "Sigma-2", "2026.03.04_05.06.07.spm")));
+            var loaded = Assert.IsType<ReceiverSpectrumFull>(_model.LoadSpectrumFromFile(Path.Combine(_root.Path, "Sigma-2", "2026.03.04_05.06.07.spm")));
             var loadedDevice = Assert.Single(((ReceiverSpectrumInfo)loaded.receiver_info).devices);
             Assert.Equal((CommunInerfaceType.Blt, ComInterfaceState.on), (loadedDevice.symbol, loadedDevice.state));
             Assert.Equal("SN123", loaded.receiver_info.serial);
@@ -150,7 +150,7 @@ namespace NetViewModem.Tests.SpectraControlsTests
             await _model.Complete();
 
             Assert.Equal(1, _model.AntCount);
-            _model.CreateSpectrFolder(_root, "Sigma-2", "0001");
+            _model.CreateSpectrFolder(_root.Path, "Sigma-2", "0001");
             _model.CreateBandFolder("2026.03.04_05.06.07");
             var gln = _model.CashBandToFile("GlnL1", false);
 
@@ -161,13 +161,13 @@ namespace NetViewModem.Tests.SpectraControlsTests
             Assert.Equal(2, gln.LastNum);
             Assert.True(gln.IsNotEmpty);
             var written = (SpectrumData)ConvertUtils.JsonDeserializeFromFile(typeof(SpectrumData),
-                Path.Combine(_root, "Sigma-2", "2026.03.04_05.06.07", "GlnL1.json"));
+                Path.Combine(_root.Path, "Sigma-2", "2026.03.04_05.06.07", "GlnL1.json"));
             Assert.Equal(gln.SpectrumPoints, written.SpectrumPoints);
             Assert.Equal(gln.SpectrumAjmPoints, written.SpectrumAjmPoints);
             Assert.False(written.NotAvailable);
 
             Assert.Null(_model.CashBandToFile("GpsL1", true));
-            Assert.False(File.Exists(Path.Combine(_root, "Sigma-2", "2026.03.04_05.06.07", "GpsL1.json")));
+            Assert.False(File.Exists(Path.Combine(_root.Path, "Sigma-2", "2026.03.04_05.06.07", "GpsL1.json")));
         }
 
         [Theory]

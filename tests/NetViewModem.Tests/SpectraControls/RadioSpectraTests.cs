@@ -9,6 +9,7 @@ using GnssSpectraData;
 using ModemSpectraData;
 using SpectraControls;
 using SpectraInterfaces;
+using NetViewModem.Tests.UtilitiesTests;
 using Utilities;
 using Xunit;
 
@@ -21,7 +22,7 @@ namespace NetViewModem.Tests.SpectraControlsTests
     /// </summary>
     public class RadioSpectraTests : IDisposable
     {
-        private readonly string _root = Path.Combine(Path.GetTempPath(), "nvm-radio-" + Guid.NewGuid().ToString("N"));
+        private readonly TempFolder _root = new TempFolder();
 
         private readonly RadioPlot _plot = new RadioPlot();
 
@@ -29,13 +30,12 @@ namespace NetViewModem.Tests.SpectraControlsTests
 
         public RadioSpectraTests()
         {
-            Directory.CreateDirectory(_root);
             _model = new DynRadioSpectraViewModel { SpecContol = _plot };
         }
 
         public void Dispose()
         {
-            try { Directory.Delete(_root, true); } catch (IOException) { }
+            _root.Dispose();
         }
 
         [Fact]
@@ -81,9 +81,9 @@ namespace NetViewModem.Tests.SpectraControlsTests
             _model.SpecAction.Complete();
             await _model.Complete();
 
-            _model.CreateSpectrFolder(_root, "UHF", "id");
+            _model.CreateSpectrFolder(_root.Path, "UHF", "id");
             _model.CashToFile("2026.03.04_05.06.07.spm", new ReceiverSpectrumInfoBase(), DateTime.UtcNow, "Radio");
-            string path = Path.Combine(_root, "UHF", "2026.03.04_05.06.07.spm");
+            string path = Path.Combine(_root.Path, "UHF", "2026.03.04_05.06.07.spm");
             _model.LoadFromFile(path);
 
             var loaded = Assert.IsType<ReceiverRadioSpectrum>(_plot.Loaded);
