@@ -83,6 +83,8 @@ namespace NetViewModem.Tests.ControllersTests
             new Random(1).NextBytes(data);
             var path = Path.GetTempFileName();
             var state = new ActivityState();
+            var highest = 0;
+            state.PropertyChanged += (s, e) => { if (e.PropertyName == "Progress") highest = Math.Max(highest, state.Progress); };
             try
             {
                 using (var peer = new HttpPeer())
@@ -93,8 +95,8 @@ namespace NetViewModem.Tests.ControllersTests
 
                     Assert.Equal(OperationResult.Success, res);
                     Assert.Equal(data, File.ReadAllBytes(path));
-                    // Progress events are posted, so the last one may land just after the await.
-                    Assert.True(SpinWait.SpinUntil(() => state.Progress == 100, 2000));
+                    // Progress events are posted, so they may land after the await and out of order.
+                    Assert.True(SpinWait.SpinUntil(() => highest == 100, 2000));
                 }
             }
             finally

@@ -26,7 +26,8 @@ namespace NetViewModem.Tests.GnssTests
             {
                 var session = link.Session;
 
-                Assert.True(await session.DetectDevice());
+                // As GnssConnectionModel.OpenSession, a fixed-speed link gets one more try.
+                Assert.True(await session.DetectDevice() || await session.DetectDevice());
                 Assert.Equal("A1B2C3D4E5F6", session.Id);
                 Assert.Equal("TRIUMPH2", session.Model);
                 Assert.Equal("TRG2", session.Board);
@@ -205,7 +206,8 @@ namespace NetViewModem.Tests.GnssTests
             using (var link = await StandInLink.OpenAsync())
             {
                 var session = link.Session;
-                Assert.True(await session.DetectDevice());
+                // As GnssConnectionModel.OpenSession, a fixed-speed link gets one more try.
+                Assert.True(await session.DetectDevice() || await session.DetectDevice());
                 await session.GetSingleReplyAsync(GreisParamUtilities.Parse("%em%em,/wrap/1,/msg/telneren/RT:0.05"));
                 session.BeforeCloseCommand = new IGreisCommand[] {GreisParamUtilities.SetImuMode("on")};
 

@@ -29,7 +29,8 @@ namespace NetViewModem.Tests.GnssTests
             var standIn = StandInLink.NewStandIn(paramLines);
             setUp?.Invoke(standIn);
             var session = (await StandInLink.OpenAsync(standIn)).Session;
-            Assert.True(await session.DetectDevice());
+            // As GnssConnectionModel.OpenSession, a fixed-speed link gets one more try.
+            Assert.True(await session.DetectDevice() || await session.DetectDevice());
             var receiver = new GnssReceiver(session.Id, session.Model, Vendor.unknown);
             await receiver.AddSession(session);
             return new ReceiverRig { StandIn = standIn, Receiver = receiver };
