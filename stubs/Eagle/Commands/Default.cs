@@ -15,28 +15,16 @@ namespace Eagle._Commands
             if (commandData == null)
                 return;
             Name = commandData.Name;
-            Group = commandData.Group;
-            Description = commandData.Description;
             ClientData = commandData.ClientData;
-            TypeName = commandData.TypeName;
             Flags = commandData.Flags;
-            Plugin = commandData.Plugin;
             Token = commandData.Token;
         }
 
         public string Name { get; set; }
 
-        public string Group { get; set; }
-
-        public string Description { get; set; }
-
         public IClientData ClientData { get; set; }
 
-        public string TypeName { get; set; }
-
         public CommandFlags Flags { get; set; }
-
-        public IPlugin Plugin { get; set; }
 
         public long Token { get; set; }
 

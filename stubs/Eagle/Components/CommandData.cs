@@ -12,28 +12,16 @@ namespace Eagle._Components.Public
             string typeName, CommandFlags flags, IPlugin plugin, long token)
         {
             Name = name;
-            Group = group;
-            Description = description;
             ClientData = clientData;
-            TypeName = typeName;
             Flags = flags;
-            Plugin = plugin;
             Token = token;
         }
 
         public string Name { get; set; }
 
-        public string Group { get; set; }
-
-        public string Description { get; set; }
-
         public IClientData ClientData { get; set; }
 
-        public string TypeName { get; set; }
-
         public CommandFlags Flags { get; set; }
-
-        public IPlugin Plugin { get; set; }
 
         public long Token { get; set; }
     }

@@ -22,17 +22,9 @@ namespace Eagle._Interfaces.Public
     {
         string Name { get; set; }
 
-        string Group { get; set; }
-
-        string Description { get; set; }
-
         IClientData ClientData { get; set; }
 
-        string TypeName { get; set; }
-
         CommandFlags Flags { get; set; }
-
-        IPlugin Plugin { get; set; }
 
         long Token { get; set; }
     }
