@@ -26,8 +26,7 @@ namespace NetViewModem.Tests.GnssTests
             {
                 var session = link.Session;
 
-                // As GnssConnectionModel.OpenSession, a fixed-speed link gets one more try.
-                Assert.True(await session.DetectDevice() || await session.DetectDevice());
+                Assert.True(await link.DetectAsync());
                 Assert.Equal("A1B2C3D4E5F6", session.Id);
                 Assert.Equal("TRIUMPH2", session.Model);
                 Assert.Equal("TRG2", session.Board);
@@ -206,8 +205,7 @@ namespace NetViewModem.Tests.GnssTests
             using (var link = await StandInLink.OpenAsync())
             {
                 var session = link.Session;
-                // As GnssConnectionModel.OpenSession, a fixed-speed link gets one more try.
-                Assert.True(await session.DetectDevice() || await session.DetectDevice());
+                Assert.True(await link.DetectAsync());
                 await session.GetSingleReplyAsync(GreisParamUtilities.Parse("%em%em,/wrap/1,/msg/telneren/RT:0.05"));
                 session.BeforeCloseCommand = new IGreisCommand[] {GreisParamUtilities.SetImuMode("on")};
 

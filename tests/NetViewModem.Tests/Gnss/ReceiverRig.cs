@@ -28,9 +28,9 @@ namespace NetViewModem.Tests.GnssTests
         {
             var standIn = StandInLink.NewStandIn(paramLines);
             setUp?.Invoke(standIn);
-            var session = (await StandInLink.OpenAsync(standIn)).Session;
-            // As GnssConnectionModel.OpenSession, a fixed-speed link gets one more try.
-            Assert.True(await session.DetectDevice() || await session.DetectDevice());
+            var link = await StandInLink.OpenAsync(standIn);
+            var session = link.Session;
+            Assert.True(await link.DetectAsync());
             var receiver = new GnssReceiver(session.Id, session.Model, Vendor.unknown);
             await receiver.AddSession(session);
             return new ReceiverRig { StandIn = standIn, Receiver = receiver };

@@ -50,6 +50,15 @@ namespace NetViewModem.Tests.GnssTests
         }
 
         /// <summary>
+        /// Detects the receiver as GnssConnectionModel.OpenSession does on a fixed-speed link:
+        /// with one more try.
+        /// </summary>
+        public async Task<bool> DetectAsync()
+        {
+            return await Session.DetectDevice() || await Session.DetectDevice();
+        }
+
+        /// <summary>
         /// The stand-in, not started, with the given lines put over its params.txt (a line "-path"
         /// drops that path).
         /// </summary>
