@@ -4,6 +4,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Gnss.Calib;
 using Gnss.Greis;
+using static Gnss.GreisParamUtilities;
 using GnssSpectraData;
 using LocalResources.Properties;
 using NetInterfaces;
@@ -382,11 +383,6 @@ namespace Gnss
         }
 
         #endregion
-
-        private static GreisCommand Set(string comment, string param, string value)
-        {
-            return new GreisCommand(GreisCommandType.set, "set_" + comment, param, value);
-        }
 
         /// <summary>
         /// Text of the first Ok reply; null when there is none.

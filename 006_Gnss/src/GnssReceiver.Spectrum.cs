@@ -2,6 +2,7 @@ using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Gnss.Greis;
+using static Gnss.GreisParamUtilities;
 using GnssSpectraData;
 using LocalResources.Properties;
 using SpectraInterfaces;

@@ -1,12 +1,12 @@
 using System;
 using System.Collections.Generic;
 using System.Collections.ObjectModel;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using DorvoTor;
 using DorvoTor.Enums;
 using Gnss.Greis;
+using static Gnss.GreisParamUtilities;
 using Gnss.RcModels;
 using LocalResources.Properties;
 using NetInterfaces;
@@ -450,11 +450,6 @@ namespace Gnss
             return replies?.FirstOrDefault(r => r.Comment == command.Comment);
         }
 
-        private static GreisCommand Print(string comment, string param)
-        {
-            return new GreisCommand(GreisCommandType.print, comment, param);
-        }
-
         /// <summary>
         /// The reply's lines joined by ',' and trimmed of blanks and quotes.
         /// </summary>
@@ -496,18 +491,6 @@ namespace Gnss
         private static TelnerenFileState FileState(string name, Dictionary<char, string> recording)
         {
             return recording != null && recording.ContainsValue(name) ? TelnerenFileState.Recording : TelnerenFileState.Fixed;
-        }
-
-        private static int ToInt(string value)
-        {
-            int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var result);
-            return result;
-        }
-
-        private static float ToFloat(string value)
-        {
-            float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result);
-            return result;
         }
 
         #endregion

@@ -1,9 +1,9 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 using System.Threading.Tasks;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Gnss.Greis;
 using ModemSpectraData;
 
@@ -328,28 +328,5 @@ namespace Controllers.GnssModem
         }
 
         #endregion
-
-        private static GreisCommand Print(string comment, string param)
-        {
-            return new GreisCommand(GreisCommandType.print, comment, param);
-        }
-
-        private static GreisCommand Set(string comment, string param, string value)
-        {
-            return new GreisCommand(GreisCommandType.set, "set_" + comment, param, value);
-        }
-
-        private static string Value(IGreisReply[] replies, string comment)
-        {
-            var reply = replies?.FirstOrDefault(r => r != null && r.Comment == comment);
-            return reply != null && reply.Ok && reply.Reply != null ? reply.Reply.Trim().Trim('"') : null;
-        }
-
-        private static int ToInt(string value)
-        {
-            int result;
-            int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result);
-            return result;
-        }
     }
 }

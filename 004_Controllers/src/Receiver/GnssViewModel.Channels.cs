@@ -5,6 +5,7 @@ using System.Threading.Tasks.Dataflow;
 using Controllers.Connections;
 using Controllers.Modem;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Utilities;
 
 namespace Controllers.Receiver

@@ -8,6 +8,7 @@ using System.Text;
 using System.Threading;
 using System.Threading.Tasks;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Gnss.Greis;
 using LocalResources.Properties;
 using NetInterfaces;

@@ -10,6 +10,7 @@ using DorvoTor;
 using DorvoTor.Enums;
 using DorvoTor.Messages;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Gnss.Calib;
 using Gnss.Greis;
 using NetInterfaces;

@@ -5,6 +5,7 @@ using System.Linq;
 using System.ServiceModel;
 using System.Threading.Tasks;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Gnss.Greis;
 
 namespace Controllers.Receiver

@@ -6,6 +6,7 @@ using System.Linq;
 using System.Threading.Tasks;
 using Controllers.Spoofing;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Gnss.Greis;
 using Gnss.Messages;
 using GnssSpectraData;

@@ -11,6 +11,7 @@ using Controllers.Processors;
 using Controllers.Spoofing;
 using Controllers.ViewModels;
 using Gnss;
+using static Gnss.GreisParamUtilities;
 using Gnss.Greis;
 using LocalResources.Properties;
 using NetInterfaces;
@@ -553,30 +554,6 @@ namespace Controllers.Receiver
             var error = replies.FirstOrDefault(r => r == null || !r.Ok);
             if (error == null && replies.Length >= count) return string.Empty;
             return error != null && error.IsError ? (error.Reply ?? string.Empty).Trim() : Resources.OperationTimeoutString;
-        }
-
-        private static GreisCommand Print(string comment, string param)
-        {
-            return new GreisCommand(GreisCommandType.print, comment, param);
-        }
-
-        private static GreisCommand Set(string comment, string param, string value)
-        {
-            return new GreisCommand(GreisCommandType.set, "set_" + comment, param, value);
-        }
-
-        private static string OnOff(bool on)
-        {
-            return on ? "on" : "off";
-        }
-
-        /// <summary>
-        /// Trimmed text of the Ok reply with this comment; null when missing or refused.
-        /// </summary>
-        private static string Value(IGreisReply[] replies, string comment)
-        {
-            var reply = replies?.FirstOrDefault(r => r != null && r.Comment == comment);
-            return reply != null && reply.Ok && reply.Reply != null ? reply.Reply.Trim().Trim('"') : null;
         }
 
         #endregion

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Globalization;
 using System.Linq;
 
 namespace Gnss.Calib
@@ -17,7 +16,7 @@ namespace Gnss.Calib
         /// Numbers of CalibParamsRaw; empty (never null) when there is no text, and a number that
         /// cannot be read counts as 0.
         /// </summary>
-        public float[] CalibParams => RcUtils.ListParse(CalibParamsRaw).Select(ToFloat).ToArray();
+        public float[] CalibParams => RcUtils.ListParse(CalibParamsRaw).Select(GreisParamUtilities.ToFloat).ToArray();
 
         /// <summary>
         /// True when the receiver's last calibration of this sensor passed.
@@ -42,11 +41,5 @@ namespace Gnss.Calib
             { "result", Result ? "Passed" : "Failed" },
             { "params", CalibParamsRaw ?? string.Empty }
         };
-
-        private static float ToFloat(string value)
-        {
-            float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var result);
-            return result;
-        }
     }
 }

@@ -32,7 +32,7 @@ namespace Gnss
 
         #region helpers
 
-        private static GreisCommand Print(string comment, string param)
+        public static GreisCommand Print(string comment, string param)
         {
             return new GreisCommand(GreisCommandType.print, comment, param);
         }
@@ -40,7 +40,7 @@ namespace Gnss
         /// <summary>
         /// The comment gets a "set_" prefix, so it never equals the comment of the print.
         /// </summary>
-        private static GreisCommand Set(string comment, string param, string value)
+        public static GreisCommand Set(string comment, string param, string value)
         {
             return new GreisCommand(GreisCommandType.set, "set_" + comment, param, value);
         }
@@ -50,7 +50,7 @@ namespace Gnss
             return Set(comment, param, value.ToString(CultureInfo.InvariantCulture));
         }
 
-        private static string OnOff(bool on)
+        public static string OnOff(bool on)
         {
             return on ? "on" : "off";
         }
@@ -85,7 +85,7 @@ namespace Gnss
         /// <summary>
         /// Trimmed value of the reply with this comment; null when it is missing or not Ok.
         /// </summary>
-        private static string Value(IGreisReply[] replies, string comment)
+        public static string Value(IGreisReply[] replies, string comment)
         {
             var reply = replies?.FirstOrDefault(r => r != null && r.Comment == comment);
             if (reply == null || !reply.Ok || reply.Reply == null) return null;
@@ -101,13 +101,13 @@ namespace Gnss
             return value.Trim().TrimStart('{').TrimEnd('}').Split(',').Select(i => i.Trim()).ToArray();
         }
 
-        private static int ToInt(string value)
+        public static int ToInt(string value)
         {
             int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out var res);
             return res;
         }
 
-        private static float ToFloat(string value)
+        internal static float ToFloat(string value)
         {
             float.TryParse(value, NumberStyles.Float, CultureInfo.InvariantCulture, out var res);
             return res;

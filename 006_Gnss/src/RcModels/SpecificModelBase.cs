@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using Gnss.Greis;
+using static Gnss.GreisParamUtilities;
 using NetInterfaces;
 
 namespace Gnss.RcModels
@@ -296,11 +297,6 @@ namespace Gnss.RcModels
         }
 
         #endregion
-
-        private static GreisCommand Print(string comment, string param)
-        {
-            return new GreisCommand(GreisCommandType.print, comment, param);
-        }
 
         private static GreisCommand Set(string comment, string param, string value)
         {
