@@ -54,6 +54,9 @@ namespace ReceiverControls
 						res = await this.Refresh(model, mesCancel);
 						break;
 					case "cmdRefresh":
+						// The first refresh also brings back the sets saved in the settings.
+						if (!this._init)
+							model.PortsOut.LoadCustomSets(Config.Instance.CustomMessageSets);
 						res = await this.Refresh(model);
 						this._init = true;
 						break;

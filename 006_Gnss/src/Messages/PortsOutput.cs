@@ -34,8 +34,17 @@ namespace Gnss.Messages
         public IEnumerable<PredifinedMessageSet> PredifSets { get; }
 
         /// <summary>
-        /// Sets kept in the settings; filled by whoever loads them.
+        /// Sets kept in the settings; filled by LoadCustomSets.
         /// </summary>
         public ObservableCollection<CustomMessageSet> CustomSets { get; } = new ObservableCollection<CustomMessageSet>();
+
+        /// <summary>
+        /// Adds the saved sets that are not in CustomSets yet (by Uid), so loading twice adds none.
+        /// </summary>
+        public void LoadCustomSets(IEnumerable<CustomMessageSet> saved)
+        {
+            foreach (var set in saved.Where(s => CustomSets.All(c => c.Uid != s.Uid)))
+                CustomSets.Add(set);
+        }
     }
 }

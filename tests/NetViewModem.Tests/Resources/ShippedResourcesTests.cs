@@ -93,7 +93,8 @@ namespace NetViewModem.Tests.ResourcesTests
             {
                 if (!string.IsNullOrEmpty(group.Path))
                     names.AddRange(Resolve(group.Path, group.GetRecursively).Select(p => p.Name));
-                foreach (var item in group.Items.OfType<NetFwBase.GroupItem>())
+                // As in MarkupBuilder, an item with a handler of its own (PortOut) builds no parameter control.
+                foreach (var item in group.Items.OfType<NetFwBase.GroupItem>().Where(i => string.IsNullOrEmpty(i.Handler) || i.Handler.EndsWith("Handler")))
                     names.Add(Assert.Single(Resolve(item.Path, false)).Name);
             }
             Assert.Equal(shown.Split(','), names.OrderBy(n => n, StringComparer.Ordinal));
