@@ -107,6 +107,14 @@ namespace Gnss
         public string CSlipL2Display => Display(CSlipL2);
 
         /// <summary>
+        /// Sky plot values in degrees (the polar chart's radius and angle); NaN without data, so
+        /// the satellite is not plotted.
+        /// </summary>
+        public double Elevation => TelnerenMessageBin.NoData(Elev) ? double.NaN : Elev;
+
+        public double Azimut => TelnerenMessageBin.NoData(AzRaw) ? double.NaN : AzRaw * 2;
+
+        /// <summary>
         /// Sky plot position in [-1, 1]: the distance from the centre is the zenith angle over
         /// 90 degrees (the horizon and below give 1), X grows to the east and Y to the south, so
         /// north is at the top of a screen. 0 without azimuth or elevation.

@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using System.Windows;
+using Controllers.Receiver;
 using Utilities;
 using SatSystemCode = DorvoTor.Enums.SatSystem;
 
@@ -59,6 +60,22 @@ namespace ReceiverControls
             if (_checkedSystems == null)
                 return;
             skyPlot.SysFilter(_checkedSystems());
+        }
+
+        /// <summary>
+        /// The plot follows the receiver's epochs while its tab is shown, as the satellite table
+        /// does while its own tab is shown.
+        /// </summary>
+        private void Plot_Loaded(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is IGnssViewModel model)
+                model.SatViewModel.IsActive = true;
+        }
+
+        private void Plot_Unloaded(object sender, RoutedEventArgs e)
+        {
+            if (DataContext is IGnssViewModel model)
+                model.SatViewModel.IsActive = false;
         }
 
         private static IEnumerable<SatSystemCode> ToSatSystems(object value)

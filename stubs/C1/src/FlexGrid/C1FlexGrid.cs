@@ -87,6 +87,11 @@ namespace C1.WPF.FlexGrid
         /// </summary>
         public ICollectionView CollectionView { get; private set; }
 
+        /// <summary>
+        /// False keeps the columns given (each showing its Binding's property).
+        /// </summary>
+        public bool AutoGenerateColumns { get; set; } = true;
+
         public RowCollection Rows { get; }
 
         public ColumnCollection Columns { get; }
@@ -252,6 +257,8 @@ namespace C1.WPF.FlexGrid
         /// </summary>
         private void GenerateColumns()
         {
+            if (!AutoGenerateColumns)
+                return;
             List<PropertyDescriptor> properties = GetItemProperties();
             if (properties == null)
                 return;

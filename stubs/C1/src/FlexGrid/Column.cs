@@ -56,6 +56,11 @@ namespace C1.WPF.FlexGrid
             set { _format = value; Grid?.InvalidateCells(); }
         }
 
+        /// <summary>
+        /// The item property a column given in XAML shows (its path).
+        /// </summary>
+        public Binding Binding { get; set; }
+
         internal C1FlexGrid Grid { get; set; }
 
         /// <summary>
@@ -68,9 +73,10 @@ namespace C1.WPF.FlexGrid
         /// </summary>
         internal object GetValue(object item)
         {
-            if (Property == null || item == null)
+            PropertyDescriptor property = Property ?? (Binding == null || item == null ? null : TypeDescriptor.GetProperties(item)[Binding.Path.Path]);
+            if (property == null || item == null)
                 return null;
-            object value = Property.GetValue(item);
+            object value = property.GetValue(item);
             return value is DBNull ? null : value;
         }
     }
