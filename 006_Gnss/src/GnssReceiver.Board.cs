@@ -181,13 +181,16 @@ namespace Gnss
         }
 
         /// <summary>
-        /// The calibration results (the model's CompassSendPack); Result is false when the
-        /// receiver gave none.
+        /// The calibration results (the model's CompassSendPack) and the magnetic field value a
+        /// calibration is started with ("/par/mag/calib/varnb"); Result is false when the
+        /// receiver gave no results.
         /// </summary>
         public async Task<CalibCompassDevice> GetCompassState()
         {
-            var raw = FirstValue(await SendParamPackAsync(SpecificModel.CompassSendPack));
-            return new CalibCompassDevice { CalibParamsRaw = raw, Result = raw != null };
+            var pack = SpecificModel.CompassSendPack;
+            var replies = await SendParamPackAsync(pack.Concat(new[] { Print("mag_varnb", "/par/mag/calib/varnb") }).ToArray());
+            var raw = FirstValue(replies?.Take(pack.Length).ToArray());
+            return new CalibCompassDevice { CalibParamsRaw = raw, Result = raw != null, VarnB = ToFloat(Value(replies, "mag_varnb")) };
         }
 
         public async Task<CalibAccelDevice> GetLevelsState()
@@ -216,13 +219,24 @@ namespace Gnss
         }
 
         /// <summary>
-        /// The offsets (the model's ImuSendPack) and the calibration state.
+        /// The offsets (the model's ImuSendPack), the calibration state, the gyro offsets the IMU
+        /// calibration found ("/par/imu/goffs/offs") and whether the receiver uses them (y/n).
         /// </summary>
         public async Task<CalibImuDevice> GetImuState()
         {
+            var pack = SpecificModel.ImuSendPack;
             var state = GreisParamUtilities.ImuSendPackProgr.First();
-            var replies = await SendParamPackAsync(SpecificModel.ImuSendPack.Concat(new[] { state }).ToArray());
-            return new CalibImuDevice { CalibParamsRaw = FirstValue(replies), StateRaw = Value(replies, state.Comment) };
+            var replies = await SendParamPackAsync(pack.Concat(new[]
+            {
+                state, Print("imu_goffs", "/par/imu/goffs/offs"), Print("imu_goffs_use", "/par/imu/goffs/use")
+            }).ToArray());
+            return new CalibImuDevice
+            {
+                CalibParamsRaw = FirstValue(replies?.Take(pack.Length).ToArray()),
+                StateRaw = Value(replies, state.Comment),
+                GyroCalibParamsRaw = Value(replies, "imu_goffs"),
+                ImuGoffsUse = Value(replies, "imu_goffs_use")
+            };
         }
 
         /// <summary>

@@ -505,8 +505,9 @@ namespace ReceiverControls
     }
 
     /// <summary>
-    /// Order matters. The processes need their receiver before the baseline tune epochs are read,
-    /// and the compass driver starts before live updates.
+    /// Order matters. The sensor states are read before the processes are made from them, the
+    /// processes need their receiver before the baseline tune epochs are read, and the compass
+    /// driver starts before live updates.
     /// </summary>
     private async Task Load(IGnssViewModel model)
     {
@@ -515,6 +516,8 @@ namespace ReceiverControls
       compass.SetImage(ConvertModelToImage(model.Model, "compass"));
       await model.CompassUpdate();
       await model.LevelsUpdate();
+      await model.GyroUpdate();
+      await model.ImuUpdate();
       InitCaliProcess(model);
       if (model.HasBl)
       {

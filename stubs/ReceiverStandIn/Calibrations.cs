@@ -12,7 +12,8 @@ namespace ReceiverStandIn
     /// 100 percent over CalibrationTime and is written to its read-only progress parameters when
     /// they are read. A finished compass, levels or gyro run waits for "mode save", which writes
     /// what it found ("/sim/.../found") to "/par/.../calib/params"; "mode off" drops it. The IMU
-    /// and baseline runs write their results when they finish.
+    /// and baseline runs write their results when they finish; the IMU run also writes the gyro
+    /// offsets it found to "/par/imu/goffs/offs".
     /// </summary>
     public partial class Receiver
     {
@@ -21,6 +22,7 @@ namespace ReceiverStandIn
         private const string Gyro = "/par/gyro/calib/";
         private const string Imu = "/par/imu/calib/";
         private const string Bl = "/par/bl/calib/";
+        private const string ImuGoffs = "/par/imu/goffs/";
 
         /// <summary>
         /// When each running calibration started; null while it does not run.
@@ -98,8 +100,12 @@ namespace ReceiverStandIn
                     _params[Imu + "params"] = _params["/sim/imu/found"];
                     // The run also finds the gyro offsets, kept until a gyro save.
                     _gyroFound = true;
+                    _params[ImuGoffs + "offs"] = "{" + string.Join(",", Items("/sim/gyro/found").Split(',').Skip(9)) + "}";
                 }
             }
+            // The IMU's gyro offsets are used once the user calibration is chosen.
+            if (_params.ContainsKey(ImuGoffs + "use"))
+                _params[ImuGoffs + "use"] = _params.TryGetValue(Gyro + "use", out var use) && use == "user" ? "y" : "n";
             if (_blStart != null)
             {
                 var p = Percent(_blStart.Value);

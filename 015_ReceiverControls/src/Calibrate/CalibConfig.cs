@@ -86,11 +86,12 @@ namespace ReceiverControls.Calibrate
         private static readonly Lazy<CalibConfig> lazy = new Lazy<CalibConfig>(() => new CalibConfig());
 
         /// <summary>
-        /// Private so that Instance is the only way to obtain the configuration.
+        /// Private so that Instance is the only way to obtain the configuration. The section is
+        /// the one that holds the levels limits (Gnss.Calib.Config), so both read one store.
         /// </summary>
         private CalibConfig()
         {
-            Configuration = ConfigUtilities.CreateConfig(ConfigSectionName);
+            Configuration = Gnss.Calib.Config.Instance.Configuration;
         }
 
         public static CalibConfig Instance
@@ -103,14 +104,6 @@ namespace ReceiverControls.Calibrate
         /// object stays fixed after construction.
         /// </summary>
         public IConfig Configuration { get; private set; }
-
-        private static string ConfigSectionName
-        {
-            // The section is named after the assembly of CalibCompassProcess. Renaming that
-            // assembly points at another section, where every key looks missing and the defaults
-            // get written again.
-            get { return typeof(Gnss.Calib.CalibCompassProcess).Assembly.GetName().Name; }
-        }
 
         private bool KeyExists(string keyName)
         {
