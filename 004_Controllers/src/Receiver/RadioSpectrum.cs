@@ -56,6 +56,10 @@ namespace Controllers.Receiver
                 // CheckValues treats a frequency of zero as "no data received", so this keeps only
                 // the latest frequency.
                 LastValue = specPoint.CurFrq;
+                // A point not above the last one held starts a new sweep: the points held belong
+                // to an earlier sweep and are dropped, so the cache holds one sweep at most.
+                if (_cashedSpecs != null && _cashedSpecs.Count > 0 && specPoint.CurFrq <= _cashedSpecs[_cashedSpecs.Count - 1].CurFrq)
+                    _cashedSpecs.Clear();
                 if (!Initialized)
                 {
                     // Before initialization completes, each point is held in the cache and nothing

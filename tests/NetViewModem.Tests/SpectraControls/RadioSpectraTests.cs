@@ -109,7 +109,7 @@ namespace NetViewModem.Tests.SpectraControlsTests
         /// Stands for the radio plot: keeps the sweep as RadioSpectrumPlot does and records the
         /// traces it is given.
         /// </summary>
-        private sealed class RadioPlot : ISpectrumControl, IRadioSpectrumDynControl
+        internal sealed class RadioPlot : ISpectrumControl, IRadioSpectrumDynControl
         {
             private readonly List<ModemSpectrum> _points = new List<ModemSpectrum>();
 
