@@ -14,7 +14,22 @@ namespace GnssSpectraControls
 	{
 		public event PropertyChangedEventHandler? PropertyChanged;
 
-		public int FilterResolution { get; set; } = 2;
+		private int _filterResolution = 2;
+
+		private SpectrumMode _filterMode;
+
+		/// <summary>
+		/// Points per block of the filter; setting it (or FilterMode) filters the plots.
+		/// </summary>
+		public int FilterResolution
+		{
+			get => _filterResolution;
+			set
+			{
+				_filterResolution = value;
+				ApplyFilter();
+			}
+		}
 
 
 		/// <summary>
@@ -60,7 +75,15 @@ namespace GnssSpectraControls
 		public string? SpectrumDataFolder { get; protected set; }
 
 
-		public SpectrumMode FilterMode { get; set; }
+		public SpectrumMode FilterMode
+		{
+			get => _filterMode;
+			set
+			{
+				_filterMode = value;
+				ApplyFilter();
+			}
+		}
 
 		public SpectrumsNavigation? Navigation
 		{

@@ -785,7 +785,7 @@ namespace GnssSpectraControls
                 ConnectionStroke = SetFilteredColor(mode),
                 Display = SeriesDisplay.SkipNaN,
                 Tag = "filered",
-                ItemsSource = ApplayAverage(mode, resolution, _spectrumData.SpectrumPoints),
+                ItemsSource = SpectrumFilter.ApplayAverage(mode, resolution, _spectrumData.SpectrumPoints),
                 Label = mode + " " + resolution
             };
 
@@ -800,7 +800,7 @@ namespace GnssSpectraControls
                 AxisY = "agcAxis",
                 Display = SeriesDisplay.SkipNaN,
                 Tag = "filered",
-                ItemsSource = ApplayAverage(mode, resolution, _spectrumData.SpectrumPoints),
+                ItemsSource = SpectrumFilter.ApplayAverage(mode, resolution, _spectrumData.SpectrumPoints),
                 Label = mode + " " + resolution,
                 Visibility = Visibility.Collapsed
             };
@@ -815,7 +815,7 @@ namespace GnssSpectraControls
                 AxisY = "agcAxis",
                 Display = SeriesDisplay.SkipNaN,
                 Tag = "filered",
-                ItemsSource = ApplayAverage(mode, resolution, _spectrumData.SpectrumPoints),
+                ItemsSource = SpectrumFilter.ApplayAverage(mode, resolution, _spectrumData.SpectrumPoints),
                 Label = mode + " " + resolution,
             };
 
@@ -835,7 +835,7 @@ namespace GnssSpectraControls
                     ConnectionStroke = SetFilteredColor(mode),
                     Display = SeriesDisplay.SkipNaN,
                     Tag = "filered",
-                    ItemsSource = ApplayAverage(mode, resolution, _spectrumData.SpectrumWidePoints),
+                    ItemsSource = SpectrumFilter.ApplayAverage(mode, resolution, _spectrumData.SpectrumWidePoints),
                     Label = mode + " " + resolution
                 };
                 chart.Data.Children.Add(wideds);
@@ -852,87 +852,6 @@ namespace GnssSpectraControls
         {
             return new SolidColorBrush(mode == SpectrumMode.max ?
                 Colors.Firebrick : mode == SpectrumMode.min ? Colors.DarkGreen : Colors.Sienna);
-        }
-
-        /// <summary>
-        /// Splits the points into consecutive blocks of `resolution` points. Each block becomes two
-        /// points with the same value, at the block's first and last Number, so the filtered trace
-        /// draws as flat steps. Example: resolution 3, Spec 1, 2, 3 in Average mode gives (n0, 2)
-        /// and (n2, 2).
-        /// </summary>
-        private IEnumerable<SpectrumPoint> ApplayAverage(SpectrumMode mode, int resolution, IEnumerable<SpectrumPoint> spectrumPoints)
-        {
-            var sppts = new List<SpectrumPoint>();
-            var buffer = new List<SpectrumPoint>();
-            foreach (var sp in spectrumPoints)
-            {
-                buffer.Add(sp);
-                if (buffer.Count == resolution || sp.Number >= PointsCount)
-                {
-                    var spec = GetSpec(buffer, mode);
-                    var aMax = GetAgcMax(buffer, mode);
-                    var aMin = GetAgcMin(buffer, mode);
-                    sppts.AddRange(new List<SpectrumPoint>
-                    {
-                        new SpectrumPoint
-                        {
-                            AgcMax = aMax,
-                            AgcMin = aMin,
-                            Number = buffer.First().Number,
-                            Spec = spec
-                        },
-                        new SpectrumPoint
-                        {
-                            AgcMax = aMax,
-                            AgcMin = aMin,
-                            Number = buffer.Last().Number,
-                            Spec = spec
-                        },
-                    });
-                    buffer.Clear();
-                }
-            }
-            return sppts;
-        }
-
-        private static double GetSpec(IEnumerable<SpectrumPoint> buf, SpectrumMode mode)
-        {
-            switch (mode)
-            {
-                case SpectrumMode.max:
-                    return buf.Select(s => s.Spec).Max();
-                case SpectrumMode.min:
-                    return buf.Select(s => s.Spec).Min();
-                default:
-                    return buf.Select(s => s.Spec).Average();
-            }
-        }
-        private static double GetAgcMax(IEnumerable<SpectrumPoint> buf, SpectrumMode mode)
-        {
-            switch (mode)
-            {
-                case SpectrumMode.max:
-                    // NaN AGC samples are left out. DefaultIfEmpty(NaN) keeps Max/Min/Average from
-                    // throwing on an all-NaN block, and the resulting NaN shows as a gap because
-                    // the series use SeriesDisplay.SkipNaN.
-                    return buf.Select(s => s.AgcMax).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Max();
-                case SpectrumMode.min:
-                    return buf.Select(s => s.AgcMax).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Min();
-                default:
-                    return buf.Select(s => s.AgcMax).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Average();
-            }
-        }
-        private static double GetAgcMin(IEnumerable<SpectrumPoint> buf, SpectrumMode mode)
-        {
-            switch (mode)
-            {
-                case SpectrumMode.max:
-                    return buf.Select(s => s.AgcMin).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Max();
-                case SpectrumMode.min:
-                    return buf.Select(s => s.AgcMin).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Min();
-                default:
-                    return buf.Select(s => s.AgcMin).Where(s => !double.IsNaN(s)).DefaultIfEmpty(double.NaN).Average();
-            }
         }
 
         public void ClearFilters()

@@ -308,7 +308,7 @@ namespace ReceiverControls
                 model.EpochStream.PropertyChanged += EpochUpdateAsync;
             }
 
-            var res = await CollectBands(rcSpec, model);
+            var res = await Collect(rcSpec, model);
 
             // The epoch handler is detached and the stream completed before the result is checked,
             // so a failed collection also releases them.
@@ -331,6 +331,25 @@ namespace ReceiverControls
             model.FinishAction(OperationResult.Ok);
 
             return OperationResult.Ok;
+        }
+
+        /// <summary>
+        /// The new format is collected band by band; the old one sweeps all bands at once in
+        /// its all-band stream ("sP").
+        /// </summary>
+        private async Task<bool> Collect(RcSpectrum rcSpec, IGnssViewModel model)
+        {
+            if (_isNew)
+                return await CollectBands(rcSpec, model);
+
+            SpecModel.InitDyn(rcSpec.SpectrumParams, SpecModel.InitParams.NAver);
+            rcSpec.LinkActionBlock(SpecModel.SpecAction);
+            model.StartAction(ReceiverAction.SpecOsn);
+            var res = await rcSpec.CollectBands();
+            await rcSpec.Stop();
+            await rcSpec.CompleteAction(SpecModel.SpecAction);
+            await SpecModel.Complete();
+            return res;
         }
 
         private async Task<bool> CollectBands(RcSpectrum rcSpec, IGnssViewModel model)

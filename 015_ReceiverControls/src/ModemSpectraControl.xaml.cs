@@ -239,13 +239,8 @@ namespace ReceiverControls
 
     private void UpdateNavigation(SpectraViewModelBase specModel)
     {
-      specModel.SetNewCashNavigation();
       // The navigation bar is hidden when there are no cached spectra.
-      if (specModel.Navigation == null) return;
-      navigation.Init(specModel.Navigation);
-      navigation.Visibility = (specModel.Navigation.Count() == 0)
-        ? Visibility.Collapsed 
-        : Visibility.Visible;
+      navigation.Show(specModel);
     }
 
     private async void UserControl_LoadedAsync(object sender, RoutedEventArgs e)

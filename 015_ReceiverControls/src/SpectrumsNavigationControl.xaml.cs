@@ -27,6 +27,18 @@ namespace ReceiverControls
             UpdateState();
         }
 
+        /// <summary>
+        /// Steps through the saved spectra of the model's folder, made again; the bar is shown
+        /// only when there are any.
+        /// </summary>
+        public void Show(SpectraViewModelBase specModel)
+        {
+            specModel.SetNewCashNavigation();
+            if (specModel.Navigation == null) return;
+            Init(specModel.Navigation);
+            Visibility = specModel.Navigation.Count() == 0 ? Visibility.Collapsed : Visibility.Visible;
+        }
+
         private void FirstClick(object sender, RoutedEventArgs e)
         {
             _navigation?.LoadFirst();

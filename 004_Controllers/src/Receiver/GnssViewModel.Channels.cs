@@ -46,6 +46,7 @@ namespace Controllers.Receiver
             {
                 _manualCaptured = value;
                 RaisePropertyChanged(nameof(ManualCaptured));
+                RaisePropertyChanged(nameof(ManualCapturedCurTerm));
             }
         }
 

@@ -244,20 +244,27 @@ namespace Controllers.Receiver
         public bool SpoofAvailable => _spoofAvailable;
 
         /// <summary>
-        /// Reads spoof mode ("/par/spoof/mode") and LNA gain ("/par/lna/gain").
+        /// Reads spoof mode ("/par/spoof/mode") and LNA gain ("/par/lna/gain"), which give Error,
+        /// and the switches the Set methods below set (off when not read).
         /// </summary>
         public async Task InitSpoofParams()
         {
             var replies = await _receiver.SendParamPackAsync(new IGreisCommand[]
             {
                 Print("spoof_mode", "/par/spoof/mode"),
-                Print("lna_gain", "/par/lna/gain")
+                Print("lna_gain", "/par/lna/gain"),
+                Print("spoof_pos", "/par/spoof/pos"),
+                Print("spoof_lock", "/par/spoof/lock"),
+                Print("spoof_hdm", "/par/spoof/hdm")
             });
             SpoofParams = new SpoofParams
             {
-                Error = ErrorOf(replies, 2),
+                Error = ErrorOf(replies?.Take(2).ToArray(), 2),
                 SpoofMode = GreisParamUtilities.GetBool(Value(replies, "spoof_mode")),
-                LnaGain = Value(replies, "lna_gain") ?? string.Empty
+                LnaGain = Value(replies, "lna_gain") ?? string.Empty,
+                Position = GreisParamUtilities.GetBool(Value(replies, "spoof_pos")),
+                IndependentLock = GreisParamUtilities.GetBool(Value(replies, "spoof_lock")),
+                HdmMode = GreisParamUtilities.GetBool(Value(replies, "spoof_hdm"))
             };
         }
 

@@ -11,5 +11,11 @@ namespace Controllers.Receiver
         public bool SpoofMode { get; set; }
 
         public string LnaGain { get; set; } = string.Empty;
+
+        public bool Position { get; set; }
+
+        public bool IndependentLock { get; set; }
+
+        public bool HdmMode { get; set; }
     }
 }

@@ -5,12 +5,15 @@ using System.Windows.Data;
 
 using Controllers.Receiver;
 using Controllers.Terminal;
+using Gnss;
 
 namespace ReceiverControls.ManualConsole
 {
     /// <summary>
     /// Lets the console take over one of the open terminal connections: the terminal itself when
-    /// it is the DataContext, or one chosen from the receiver's device list.
+    /// it is the DataContext, or one chosen from the receiver's device list; or one of the
+    /// receiver's own sessions, captured in manual mode until another is chosen or the console
+    /// closes.
     /// </summary>
     public partial class CaptureToolbarControl : UserControl, INotifyPropertyChanged
     {
@@ -62,6 +65,25 @@ namespace ReceiverControls.ManualConsole
         private void Terminals_SelectionChanged(object sender, SelectionChangedEventArgs e)
         {
             Terminal = terminals.SelectedItem as TerminalViewModel;
+        }
+
+        private async void Sessions_SelectionChanged(object sender, SelectionChangedEventArgs e)
+        {
+            var model = DataContext as GnssViewModel;
+            var session = sessions.SelectedItem as SessionInfo;
+            if (model == null || session == null || session.Uuid.Equals(model.ManualCaptured?.Uuid))
+                return;
+            Terminal = await model.CaptureManualAsync(session.Uuid);
+        }
+
+        private async void UserControl_Unloaded(object sender, RoutedEventArgs e)
+        {
+            var model = DataContext as GnssViewModel;
+            if (model == null || model.ManualCaptured == null)
+                return;
+            Terminal = null;
+            sessions.SelectedItem = null;
+            await model.ReleaseManualAsync();
         }
     }
 }

@@ -154,6 +154,15 @@ namespace ReceiverControls.Spoofing
 			this.Datatable.Rows.Add(rowValues);
 		}
 
+		/// <summary>
+		/// Keeps only the rows of the given system, compared by its numeric value, sorted by Num;
+		/// the view follows the table as messages come.
+		/// </summary>
+		public static DataView GetSysView(DataTable table, SatSystemSpoofEnum sys)
+		{
+			return new DataView(table, "Sys = " + (byte) sys, "Num", DataViewRowState.CurrentRows);
+		}
+
 		public EnumerableRowCollection<DataRow> GetSatSys(SatSystemSpoofEnum sys)
 		{
 			return this.Datatable.AsEnumerable().Where(r => r.Field<SatSystemSpoofEnum>("Sys") == sys);

@@ -207,12 +207,7 @@ namespace ReceiverControls.Spoofing
 			var num = values[1];
 			if (!(num is DorvoTor.Enums.SatSystemSpoofEnum)) { return values[0]; }
 
-			var slot = (SatSystemSpoofEnum) num;
-			// Keeps only the rows of the given system, compared by its numeric value, sorted by
-			// Num.
-			return new System.Data.DataView(dt, "Sys = " + (byte) slot,
-				"Num",
-				System.Data.DataViewRowState.CurrentRows);
+			return SpoofTable.GetSysView(dt, (SatSystemSpoofEnum) num);
 		}
 
 		public object[] ConvertBack(object value, Type[] targetTypes, object parameter, 

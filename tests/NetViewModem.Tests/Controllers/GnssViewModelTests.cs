@@ -19,7 +19,7 @@ namespace NetViewModem.Tests.ControllersTests
     /// </summary>
     public class GnssViewModelTests
     {
-        private sealed class Rig : IDisposable
+        internal sealed class Rig : IDisposable
         {
             public Receiver StandIn;
             public IGnssSession Session;
