@@ -35,7 +35,7 @@ namespace ReceiverControls
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
             var model = DataContext as IGnssViewModel;
-            if (model == null || !model.Connected || _specModel.SpectrumFolder != null)
+            if (model == null || !model.Connected || !string.IsNullOrEmpty(_specModel.SpectrumFolder))
                 return;
             _specModel.CreateSpectrFolder(SpectrumFolder, model.CustomName, model.Id);
             if (model.SpecCollector == null || !model.SpecCollector.IsCollecting)
