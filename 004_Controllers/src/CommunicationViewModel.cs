@@ -169,7 +169,8 @@ namespace Controllers
             get => _currentProtocol;
             set
             {
-                _currentProtocol = value;
+                // Auto (the main window's Connect button) is the list's first protocol, as at start.
+                _currentProtocol = value == ConnectionProtocolType.Auto && ConnectionProtocols?.Count > 0 ? ConnectionProtocols[0] : value;
                 RaisePropertyChanged("CurrentProtocol");
             }
         }
@@ -314,11 +315,11 @@ namespace Controllers
             {
                 _channelConnector.SetStrategy(CurrentStrategy);
                 await _channelConnector.ConnectAsync(transport, channel, MainViewModel);
-                // A transport that opened but ended in any state other than Connected is shown as
-                // disconnected, unless it ended in an error (such as receiver not found), which
-                // stays for the restore check below. If the transport failed to open, the error
-                // state set by OpenTransportAsync stays.
-                if (channel.State.State != NetInterfaces.ConnectionState.Connected && !channel.State.Error)
+                // The session has ended: the channel is shown as disconnected and can connect
+                // again, unless it ended in an error (such as receiver not found), which stays for
+                // the restore check below. If the transport failed to open, the error state set by
+                // OpenTransportAsync stays.
+                if (!channel.State.Error)
                 {
                     channel.State = PortState.GetDisconnectedState();
                 }

@@ -1,4 +1,9 @@
+using System;
+using System.Threading.Tasks;
 using System.Windows;
+using Communication.Radio;
+using Controllers.Modem;
+using Utilities;
 
 namespace ReceiverControls
 {
@@ -11,6 +16,7 @@ namespace ReceiverControls
         public InnerModemControl()
         {
             InitializeComponent();
+            routes.ItemsSource = Enum.GetValues(typeof(DataInterface));
         }
 
         public void HidePairingPanel()
@@ -26,6 +32,38 @@ namespace ReceiverControls
         public void SetOemIcon()
         {
             head.SetOemIcon();
+        }
+
+        private async void PairClick(object sender, RoutedEventArgs e)
+        {
+            await Run(model => model.CheckPaired());
+        }
+
+        private async void SetRouteClick(object sender, RoutedEventArgs e)
+        {
+            await Run(model => model.SetModemRoute());
+        }
+
+        private async void ReadRouteClick(object sender, RoutedEventArgs e)
+        {
+            await Run(model => model.CheckRoute());
+        }
+
+        /// <summary>
+        /// A failure is logged and shown in the modem's Info.
+        /// </summary>
+        private async Task Run(Func<IModemViewModel, Task> action)
+        {
+            if (!(DataContext is IModemViewModel model)) return;
+            try
+            {
+                await action(model);
+            }
+            catch (Exception ex)
+            {
+                model.Info = ex.Message;
+                Logger.TraceError(ex);
+            }
         }
     }
 }

@@ -63,6 +63,8 @@ namespace Controllers.Connections
                     channel.IsModemRestorable = model.IsWaitingReconnect;
                 }
                 if (unsubscriber != null) unsubscriber.Dispose();
+                // The session has ended: its log is closed, so a new session can open one.
+                loggerObs.Dispose();
             }
             catch (Exception ex)
             {

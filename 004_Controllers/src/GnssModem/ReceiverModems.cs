@@ -247,7 +247,7 @@ namespace Controllers.GnssModem
             var replies = await _receiver.SendParamPackAsync(ports.Select((p, i) => (IGreisCommand)Print("blt_addr_" + i, "/par" + p + "/addr")).ToArray());
             _bltAddresses.Clear();
             for (var i = 0; i < ports.Count; i++)
-                _bltAddresses[ports[i]] = Value(replies, "blt_addr_" + i) ?? string.Empty;
+                _bltAddresses[ports[i]] = DeviceAddress(Value(replies, "blt_addr_" + i));
             BltPorts = ports.Select(p => new BltPortState()).ToArray();
         }
 
@@ -275,7 +275,15 @@ namespace Controllers.GnssModem
         public async Task<string> GetChanAddrAsync(char bltPort)
         {
             var addr = await _receiver.PrintSingleParam(Print("blt_chan_addr", $"/par/dev/blt/{bltPort}/addr"));
-            return addr == "error" ? string.Empty : addr;
+            return addr == "error" ? string.Empty : DeviceAddress(addr);
+        }
+
+        /// <summary>
+        /// The address a port holds; the empty address (what unpairing sends) is none.
+        /// </summary>
+        private static string DeviceAddress(string addr)
+        {
+            return addr == null || addr == Communication.Radio.Constants.EmptyAddr ? string.Empty : addr;
         }
 
         /// <summary>

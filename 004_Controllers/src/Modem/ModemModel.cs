@@ -89,6 +89,14 @@ namespace Controllers.Modem
             return true;
         }
 
+        /// <summary>
+        /// Routes the modem's data to the port; ModemInfo keeps the route read last.
+        /// </summary>
+        public Task<bool> SetDataInterface(DataInterface dataInterface)
+        {
+            return _modemSession.SetDataInterface(dataInterface);
+        }
+
         public Task<bool> McuUpdate(string path, IObserver<IFwUploadStatus> observer)
         {
             throw new NotSupportedException("MCU firmware upload is not available.");

@@ -135,6 +135,23 @@ namespace Controllers.Modem
             return null;
         }
 
+        /// <summary>
+        /// Routes the modem's data to the port (PortDataSet, named as PortDataPar reports it:
+        /// UART, USB or BT) and saves it; false when either command is refused.
+        /// </summary>
+        public async Task<bool> SetDataInterface(DataInterface dataInterface)
+        {
+            var set = _commander.GetCommand(ModemCommands.PortDataSet);
+            var command = new ModemCommand
+            {
+                Command = string.Format(System.Globalization.CultureInfo.InvariantCulture, set.Command, dataInterface.ToString().ToUpperInvariant()),
+                AnswerOk = set.AnswerOk,
+                ValidAnswer = set.ValidAnswer,
+                Timeout = set.Timeout
+            };
+            return IsOk(command, await SendCommand(command)) && await Exchange(ModemCommands.Save);
+        }
+
         public async Task<ModemAnswer> SendCommand(ModemCommand command)
         {
             await _exchange.WaitAsync().ConfigureAwait(false);
@@ -190,13 +207,13 @@ namespace Controllers.Modem
         }
 
         /// <summary>
-        /// Text that comes while no command waits is dropped.
+        /// Text that comes while no command waits is dropped, and so is a null chunk (a lone ACK).
         /// </summary>
         private void Gather(IChunk<string> chunk)
         {
             lock (_locker)
             {
-                if (_waiting == null)
+                if (_waiting == null || chunk == null)
                     return;
                 _reply.Append(string.Concat(chunk.Data));
                 if (_waiting.ValidAnswer.IsMatch(_reply.ToString()))

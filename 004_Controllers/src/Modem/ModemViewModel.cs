@@ -25,6 +25,9 @@ namespace Controllers.Modem
         private bool _fwUpdating;
         private string _customName;
         private bool _finished;
+        private bool _inner;
+        private IDeviceViewModel _paired;
+        private string _pairedBlt;
 
         public event PropertyChangedEventHandler PropertyChanged;
 
@@ -56,6 +59,7 @@ namespace Controllers.Modem
 
         /// <summary>
         /// Leaves command mode before the link is closed, so the modem goes back to passing data.
+        /// An inner modem shares the receiver's link, which stays open.
         /// </summary>
         public async Task DisconnectAsync()
         {
@@ -64,7 +68,10 @@ namespace Controllers.Modem
             {
                 await Session.CmdModeOff();
             }
-            await _model.CloseSessionAsync();
+            if (!_inner)
+            {
+                await _model.CloseSessionAsync();
+            }
         }
 
         /// <summary>
@@ -155,6 +162,7 @@ namespace Controllers.Modem
         public Task Init(bool inner = false)
         {
             SetModemInfo();
+            _inner = inner;
             State = inner ? ModemState.Inner : ModemState.Info;
             Inited = true;
             RaisePropertyChanged(nameof(Inited));
@@ -243,9 +251,32 @@ namespace Controllers.Modem
         /// </summary>
         public ObservableCollection<IDeviceViewModel> Devices { get; set; }
 
-        public IDeviceViewModel Paired { get; set; }
+        /// <summary>
+        /// The receiver the modem is paired with, or is to be paired with (chosen from Devices).
+        /// </summary>
+        public IDeviceViewModel Paired
+        {
+            get { return _paired; }
+            set
+            {
+                _paired = value;
+                RaisePropertyChanged(nameof(Paired));
+            }
+        }
 
-        public string PairedBlt { get; set; }
+        /// <summary>
+        /// The Paired receiver's Bluetooth port that holds this modem ("/dev/blt/a"); empty when
+        /// none does.
+        /// </summary>
+        public string PairedBlt
+        {
+            get { return _pairedBlt; }
+            set
+            {
+                _pairedBlt = value;
+                RaisePropertyChanged(nameof(PairedBlt));
+            }
+        }
 
         public Task<OperationResult> SwitchModemType()
         {
@@ -292,9 +323,19 @@ namespace Controllers.Modem
             get { return Modem.DataInterface; }
         }
 
-        public Task<OperationResult> SetModemRoute()
+        /// <summary>
+        /// Routes the modem's data to ExpectedDataInteface and reads the route back: Configured
+        /// when the modem then reports that port.
+        /// </summary>
+        public async Task<OperationResult> SetModemRoute()
         {
-            throw new NotSupportedException("Setting the modem route is not available.");
+            State = ModemState.SetRoute;
+            LastState = State;
+            var set = await _model.SetDataInterface(ExpectedDataInteface);
+            await CheckRoute();
+            Result = set && Result == OperationResult.Sucsess && DataInterface == ExpectedDataInteface ? OperationResult.Sucsess : OperationResult.Error;
+            State = Result == OperationResult.Sucsess ? ModemState.Configured : ModemState.Error;
+            return Result;
         }
 
         /// <summary>
@@ -362,14 +403,41 @@ namespace Controllers.Modem
 
         public bool Inited { get; private set; }
 
-        public Task CheckPaired()
+        /// <summary>
+        /// The pairing panel's Paired box: a modem that is not paired is paired with the receiver
+        /// chosen in Paired (on its Bluetooth port a), a paired one is unpaired from it (on the port
+        /// that holds it). The pairing ends out of command mode, so the modem is read again in
+        /// command mode after it.
+        /// </summary>
+        public async Task CheckPaired()
         {
-            throw new NotSupportedException("Checking the paired receiver is not available.");
+            if (!(Paired is IGnssViewModel gnss)) return;
+            var pairing = !BltModeOn;
+            var port = pairing || string.IsNullOrEmpty(PairedBlt) ? "a" : PairedBlt;
+            var processor = new PairProcessor(gnss.Modems, Session, port[port.Length - 1]);
+            bool ok;
+            using (processor.Subscribe(this))
+            {
+                ok = pairing ? await processor.Pair() : await processor.Unpair();
+            }
+            ok &= await _model.TryOpenSession();
+            SetModemInfo();
+            await CheckPairedGnss(gnss);
+            // The processor may end before its completion notice reaches this model.
+            State = !ok ? ModemState.Error : pairing ? ModemState.Paired : ModemState.Unpaired;
         }
 
-        public Task<bool> CheckPairedGnss(IGnssViewModel gnssModel)
+        /// <summary>
+        /// True when the receiver holds this modem on one of its Bluetooth ports; it is then the
+        /// Paired receiver and PairedBlt that port.
+        /// </summary>
+        public async Task<bool> CheckPairedGnss(IGnssViewModel gnssModel)
         {
-            throw new NotSupportedException("Checking the paired receiver is not available.");
+            var address = (OwnAddress ?? string.Empty).Replace(":", string.Empty);
+            var port = address.Length == 0 ? string.Empty : await gnssModel.Modems.CheckDevicesForUnpairingAsync(address);
+            if (port.Length > 0) Paired = gnssModel;
+            if (Paired == gnssModel) PairedBlt = port;
+            return port.Length > 0;
         }
 
         #endregion

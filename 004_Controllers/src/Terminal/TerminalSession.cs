@@ -26,7 +26,7 @@ namespace Controllers.Terminal
         public TerminalSession(TransportBase transport)
         {
             _session = new CharCommunicationSession(transport);
-            _session.LinkReplyConsumer(new ActionBlock<IChunk<string>>(chunk => Data = string.Concat(chunk.Data)));
+            _session.LinkReplyConsumer(new ActionBlock<IChunk<string>>(chunk => { if (chunk != null) Data = string.Concat(chunk.Data); }));
         }
 
         /// <summary>

@@ -40,7 +40,7 @@ namespace NetViewModem.Tests.ControllersTests
             _ui.Dispose();
         }
 
-        private static MainViewModel Main(ConnectionProtocolType protocol)
+        internal static MainViewModel Main(ConnectionProtocolType protocol)
         {
             var communication = new CommunicationViewModel(
                 new List<ConnectionProtocolType> {protocol},
@@ -51,7 +51,7 @@ namespace NetViewModem.Tests.ControllersTests
         /// <summary>
         /// The blank TCP channel the view model lists, pointed at a local port.
         /// </summary>
-        private static IConnectionChannel TcpChannel(MainViewModel main, int port)
+        internal static IConnectionChannel TcpChannel(MainViewModel main, int port)
         {
             var channel = main.CommunicationViewModel.Ports.Single();
             var tcp = (TcpPort) channel.Port;
@@ -62,7 +62,7 @@ namespace NetViewModem.Tests.ControllersTests
             return channel;
         }
 
-        private static async Task<T> WaitFor<T>(Func<T> probe) where T : class
+        internal static async Task<T> WaitFor<T>(Func<T> probe) where T : class
         {
             var end = DateTime.UtcNow + Wait;
             while (DateTime.UtcNow < end)
@@ -75,7 +75,7 @@ namespace NetViewModem.Tests.ControllersTests
             throw new TimeoutException();
         }
 
-        private static async Task Finished(Task task)
+        internal static async Task Finished(Task task)
         {
             Assert.Same(task, await Task.WhenAny(task, Task.Delay(Wait)));
             await task;
@@ -327,7 +327,7 @@ namespace NetViewModem.Tests.ControllersTests
         /// Stands in for the WPF UI thread: the connect strategies schedule their registration on
         /// TaskScheduler.FromCurrentSynchronizationContext(), so ConnectAsync is started here.
         /// </summary>
-        private sealed class UiThread : SynchronizationContext, IDisposable
+        internal sealed class UiThread : SynchronizationContext, IDisposable
         {
             private readonly BlockingCollection<Action> _queue = new BlockingCollection<Action>();
 
