@@ -404,7 +404,7 @@ namespace Controllers.Modem
         public bool Inited { get; private set; }
 
         /// <summary>
-        /// The pairing panel's Paired box: a modem that is not paired is paired with the receiver
+        /// The pairing panel's Pair / unpair: a modem that is not paired is paired with the receiver
         /// chosen in Paired (on its Bluetooth port a), a paired one is unpaired from it (on the port
         /// that holds it). The pairing ends out of command mode, so the modem is read again in
         /// command mode after it.
@@ -413,6 +413,7 @@ namespace Controllers.Modem
         {
             if (!(Paired is IGnssViewModel gnss)) return;
             var pairing = !BltModeOn;
+            if (!pairing) await CheckPairedGnss(gnss);
             var port = pairing || string.IsNullOrEmpty(PairedBlt) ? "a" : PairedBlt;
             var processor = new PairProcessor(gnss.Modems, Session, port[port.Length - 1]);
             bool ok;
