@@ -53,6 +53,9 @@ namespace Controllers
 		private readonly string DefaultFwUri = "http://firmware.example/cgi-bin/gnss/cgi";
 		private const string KeyFwUri = "FwUri";
 
+		private readonly string DefaultOafUri = "http://oaf.example/services/OAFService";
+		private const string KeyOafUri = "OafUri";
+
 		private const string KeyFwCredential = "FwCredential";
 	    private readonly string DefaultFwCredential = "FW_USER:FW_PASSWORD";
 
@@ -309,6 +312,30 @@ namespace Controllers
 			    try
 			    {
 			        Configuration.Set(KeyFwUri, value);
+			    }
+			    catch (UnauthorizedAccessException)
+			    {
+			        Configuration.ConfigSource.AutoSave = false;
+			    }
+			}
+		}
+
+		/// <summary>
+		/// Address of the receiver options (OAF) service.
+		/// </summary>
+		public String OafUri
+		{
+			get
+			{
+				if (!KeyExists(KeyOafUri))
+					OafUri = DefaultOafUri;
+				return Configuration.GetString(KeyOafUri);
+			}
+			set
+			{
+			    try
+			    {
+			        Configuration.Set(KeyOafUri, value);
 			    }
 			    catch (UnauthorizedAccessException)
 			    {

@@ -38,6 +38,7 @@ namespace ReceiverStandIn
                 _params[path] = space < 0 ? string.Empty : line.Substring(space + 1).Trim();
                 if (readOnly) _readOnly.Add(path);
             }
+            _defaults = new Dictionary<string, string>(_params);
         }
 
         public int Port { get; private set; }
@@ -133,7 +134,7 @@ namespace ReceiverStandIn
             {
                 if (!_params.ContainsKey(path)) return "{1,,unknown parameter}";
                 if (_readOnly.Contains(path)) return "{2,,read only parameter}";
-                var error = SetCalibration(path, ref value);
+                var error = SetCalibration(path, ref value) ?? SetAction(path, ref value);
                 if (error != null) return error;
                 _params[path] = value;
                 if (path == "/par/spectr/start") _spectrumStep = 0;

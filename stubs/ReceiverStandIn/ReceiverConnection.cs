@@ -13,9 +13,10 @@ namespace ReceiverStandIn
     /// <summary>
     /// Answers print, set, list, em and dm lines (and a bare "%comment%") with RE/ER replies that
     /// carry the sender's comment, and sends the messages ordered with "em,/wrap/ID,..." as
-    /// "&gt;&gt;" wrap frames with that ID. Other ports are accepted but stream nothing here.
+    /// "&gt;&gt;" wrap frames with that ID, and those ordered with "em,,..." unwrapped on this
+    /// connection. Other ports are accepted but stream nothing here.
     /// </summary>
-    internal class ReceiverConnection
+    internal partial class ReceiverConnection
     {
         private class Ordered
         {
@@ -110,6 +111,7 @@ namespace ReceiverStandIn
             var parts = text.Split(new[] { ',' }, 3);
             var first = parts.Length > 1 ? parts[1].Trim() : string.Empty;
             var second = parts.Length > 2 ? parts[2].Trim() : string.Empty;
+            if (ExecuteAction(parts[0].Trim().ToLowerInvariant(), first, second, comment)) return;
             switch (parts[0].Trim().ToLowerInvariant())
             {
                 case "print":
@@ -146,11 +148,12 @@ namespace ReceiverStandIn
         }
 
         /// <summary>
-        /// ID of a "/wrap/ID" port; null for any other port.
+        /// ID of a "/wrap/ID" port, CurrentPort for none; null for any other port.
         /// </summary>
         private static byte? WrapId(string port)
         {
             const string prefix = "/wrap/";
+            if (port.Length == 0) return CurrentPort;
             if (port.StartsWith(prefix) && byte.TryParse(port.Substring(prefix.Length), out var id)) return id;
             return null;
         }
@@ -245,15 +248,15 @@ namespace ReceiverStandIn
                 foreach (var d in due)
                 {
                     var message = Encode(d.Value, now);
-                    if (message != null) Write(GreisFrames.Wrap(d.Key, message), false);
+                    if (message != null) Write(d.Key == CurrentPort ? message : GreisFrames.Wrap(d.Key, message), false);
                 }
             }
         }
 
         /// <summary>
         /// RT ([~~]) and ET ([::]) carry the time of day, RD the date, PG the reference position,
-        /// SI, NN, EL, AZ and EC the satellites of "/sim/sky", sP, Sp and ms the spectra (Spectrum.cs);
-        /// others are not produced.
+        /// SI, NN, EL, AZ and EC the satellites of "/sim/sky", sP, Sp and ms the spectra (Spectrum.cs),
+        /// sj and sa the spoofing reports (Actions.cs); others are not produced.
         /// </summary>
         private byte[] Encode(string name, DateTime now)
         {
@@ -277,6 +280,9 @@ namespace ReceiverStandIn
                     return _receiver.NewSpectrumMessage();
                 case "ms":
                     return _receiver.RadioScanMessage();
+                case "sj":
+                case "sa":
+                    return _receiver.SpoofMessage(name);
                 case "SI":
                 case "NN":
                 case "EL":

@@ -17,8 +17,6 @@ namespace Controllers.Receiver
     /// </summary>
     public partial class GnssViewModel
     {
-        private const string OafServiceAddress = "http://oaf.example/services/OAFService";
-
         private List<OptInfo> _options;
 
         #region receiver options
@@ -122,10 +120,10 @@ namespace Controllers.Receiver
         #region OAF service
 
         /// <summary>
-        /// A new client of the OAF service (SOAP over HTTP).
+        /// A new client of the OAF service (SOAP over HTTP) at Config.OafUri.
         /// </summary>
         public OAFServiceInterfaceClient OafServiceClient =>
-            new OAFServiceInterfaceClient(new BasicHttpBinding(), new EndpointAddress(OafServiceAddress));
+            new OAFServiceInterfaceClient(new BasicHttpBinding(), new EndpointAddress(Config.Instance.OafUri));
 
         /// <summary>
         /// True when the service has an option file ready for this receiver and this computer.

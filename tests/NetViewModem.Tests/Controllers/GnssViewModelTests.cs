@@ -80,16 +80,16 @@ namespace NetViewModem.Tests.ControllersTests
         [Fact]
         public async Task ActionStartAndFinishMoveTheActivityStatus()
         {
-            using (var rig = await Rig.OpenAsync())
+            using (var rig = await Rig.OpenAsync("-/par/pos/pd/reset"))
             {
                 var model = rig.Model;
 
                 model.StartAction(ReceiverAction.InitParameters);
                 Assert.Equal(ReceiverAction.InitParameters, model.ActivityStatus.Activity);
                 Assert.Equal(OperationResult.Started, model.ActivityStatus.Result);
-                Assert.Equal(OperationResult.Error, model.GetActionResult(await model.InitParam()));
+                Assert.Equal(OperationResult.Error, model.GetActionResult(await model.ResetRtk()));
                 Assert.Equal(OperationResult.Error, model.ActivityStatus.Result);
-                Assert.Contains("unknown command", model.ActivityStatus.ActionError);
+                Assert.Contains("unknown parameter", model.ActivityStatus.ActionError);
 
                 model.ClearAction();
                 model.StartAction(ReceiverAction.Reset);

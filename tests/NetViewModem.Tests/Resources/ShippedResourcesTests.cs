@@ -80,7 +80,7 @@ namespace NetViewModem.Tests.ResourcesTests
         /// </summary>
         [Theory]
         [InlineData("ParamsMarkup.xml", "Receiver", "/par/imu/mode,/par/imu/msint,/par/log/a/name,/par/log/b/name,/par/raw/msint,/par/rcv/id,/par/rcv/model,/par/rcv/sn,/par/rcv/vendor,/par/rcv/ver/board,/par/rcv/ver/main")]
-        [InlineData("ModemsMarkup.xml", "Modem", "/par/modem/c/mode,/par/modem/c/port,/par/modem/c/state")]
+        [InlineData("ModemsMarkup.xml", "Modem", "/par/modem/c/id,/par/modem/c/mode,/par/modem/c/model,/par/modem/c/port,/par/modem/c/state")]
         public void MarkupIsOneTabOfDescribedParameters(string file, string tab, string shown)
         {
             // MarkupBuilder reads the categories of the document's first node.

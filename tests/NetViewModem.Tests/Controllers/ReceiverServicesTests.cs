@@ -1,0 +1,110 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Text;
+using System.Threading.Tasks;
+using Controllers;
+using NetInterfaces;
+using NetViewModem.Tests.UtilitiesTests;
+using Xunit;
+using static Gnss.GreisParamUtilities;
+
+namespace NetViewModem.Tests.ControllersTests
+{
+    /// <summary>
+    /// The menu bar's resets, the receiver's options, the options service and the real-time
+    /// logger, through GnssViewModel against the stand-ins.
+    /// </summary>
+    public class ReceiverServicesTests
+    {
+        /// <summary>
+        /// A reset keeps the parameters; an NVRAM clear puts them back to their defaults.
+        /// </summary>
+        [Fact]
+        public async Task ResetKeepsParametersAndNvramClearRestoresThem()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            {
+                var model = rig.Model;
+                Assert.Equal(string.Empty, await model.SendCommands(new[] { Set("msint", "/par/raw/msint", "50") }));
+
+                Assert.Equal(string.Empty, await model.ResetReceiver());
+                Assert.Equal("50", (await model.GetSingleReply(Print("msint", "/par/raw/msint"))).Reply.Trim());
+
+                Assert.Equal(string.Empty, await model.ClearNVRam());
+                Assert.Equal("100", (await model.GetSingleReply(Print("msint", "/par/raw/msint"))).Reply.Trim());
+                Assert.Equal(2, rig.StandIn.Restarts);
+            }
+        }
+
+        /// <summary>
+        /// The options are read as the receiver lists them; an option line it refuses is named.
+        /// </summary>
+        [Fact]
+        public async Task OptionsAreReadAndARefusedOptionIsNamed()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            {
+                var model = rig.Model;
+                await model.LoadOptions();
+
+                Assert.Equal(new[] { "GPS", "RTK", "SPOOF" }, model.Options.Select(o => o.Option));
+                var spoof = model.Options.Last();
+                Assert.Equal(new[] { "1", "0", "1", "2027-06-30" }, new[] { spoof.CurrentRaw, spoof.PurchasedRaw, spoof.LeasedRaw, spoof.Date });
+
+                var result = await model.UploadOptions(new[] { "set,/par/opt/RTK,{1,1,0,}" });
+                Assert.Equal(0, result.Loaded);
+                Assert.Equal(new[] { "RTK" }, result.Errors);
+            }
+        }
+
+        /// <summary>
+        /// The options service at Config.OafUri has no options for the receiver and refuses the
+        /// download.
+        /// </summary>
+        [Fact]
+        public async Task OptionsServiceRefuses()
+        {
+            var service = new OptionsService.Service();
+            service.Start(0);
+            var old = Config.Instance.OafUri;
+            Config.Instance.OafUri = "http://127.0.0.1:" + service.Port + "/services/OAFService";
+            try
+            {
+                using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+                {
+                    Assert.False(await rig.Model.CheckOptions(rig.Model.OafServiceClient));
+                    var error = await Assert.ThrowsAsync<InvalidOperationException>(() => rig.Model.DownloadOptions(rig.Model.OafServiceClient, TimeSpan.FromSeconds(10)));
+                    Assert.Equal("access_is_denied", error.Message);
+                }
+            }
+            finally
+            {
+                Config.Instance.OafUri = old;
+                service.Stop();
+            }
+        }
+
+        /// <summary>
+        /// The logger takes over the session's link and writes the receiver's messages into a
+        /// file of the job's folder and prefix until the job's file count is done.
+        /// </summary>
+        [Fact]
+        public async Task RealTimeLoggerWritesTheStreamIntoAFile()
+        {
+            using (var folder = new TempFolder())
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            {
+                var job = new ScheduleJob { Path = folder.Path, Period = 2, FileCount = 1, Prefics = "rt_", Interval = 0.1, MessagesTimeout = 5, Messages = OutputMessages.Telneren };
+                var logger = await rig.Model.LockRealTimeChannel(rig.Model.Sessions.Single(), job);
+                await Task.Run(() => logger.Start());
+                rig.Model.ReleaseRealTimeChannel();
+
+                Assert.Equal(LocalResources.Properties.Resources.Finished, logger.Status);
+                var file = Directory.GetFiles(folder.Path, "rt_*.telneren").OrderBy(f => f).First();
+                Assert.True(logger.Counter >= 1);
+                Assert.Contains("~~005", Encoding.ASCII.GetString(File.ReadAllBytes(file)));
+            }
+        }
+    }
+}
