@@ -322,7 +322,7 @@ namespace ReceiverControls
         Title = LocalResources.Properties.Resources.SaveConfigurationString,
         InitialDirectory = Config.Instance.LastPathLoadedScript,
         AddExtension = true,
-        DefaultExt = "conf",
+        DefaultExt = "tcl",
         FileName = id
         };
       // Only Cancel yields an empty name, and the caller treats that as cancellation.

@@ -22,11 +22,12 @@ namespace ReceiverStandIn
         /// <summary>
         /// Reset switches: a set to "yes" (/par/reset) or "on" (the others) runs the reset and
         /// the switch reads back "no"/"off"; the receiver reset stops every message output. A
-        /// modem driver's mode sets its state (off, scan, else ready). Null when path is none of
-        /// these or the value is taken; else the error.
+        /// modem driver's mode sets its state (off, scan, else ready); the LNA gain is a whole
+        /// number of dB. Null when path is none of these or the value is taken; else the error.
         /// </summary>
         private string SetAction(string path, ref string value)
         {
+            if (path == "/par/lna/gain" && !int.TryParse(value, NumberStyles.Integer, CultureInfo.InvariantCulture, out _)) return "{2,,wrong value}";
             var mode = _modemMode.Match(path);
             if (mode.Success && _params.ContainsKey("/par/modem/" + mode.Groups[1].Value + "/state"))
                 _params["/par/modem/" + mode.Groups[1].Value + "/state"] = value == "off" || value == "scan" ? value : "ready";

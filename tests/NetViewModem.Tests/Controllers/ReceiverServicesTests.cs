@@ -1,9 +1,14 @@
 using System;
+using System.Collections.Concurrent;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Controllers;
+using DorvoTor.Messages;
+using Gnss.Greis;
+using Gnss.Messages;
 using NetInterfaces;
 using NetViewModem.Tests.UtilitiesTests;
 using Xunit;
@@ -34,6 +39,69 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal(string.Empty, await model.ClearNVRam());
                 Assert.Equal("100", (await model.GetSingleReply(Print("msint", "/par/raw/msint"))).Reply.Trim());
                 Assert.Equal(2, rig.StandIn.Restarts);
+            }
+        }
+
+        /// <summary>
+        /// The Messages screen's Apply sends an edited rate (with no flags: "0x") and a removal,
+        /// which the receiver takes; Restore brings the set's own messages back.
+        /// </summary>
+        [Fact]
+        public async Task MessageSetIsEditedAndRestored()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            {
+                var model = rig.Model;
+                var set = model.PortsOut.PredifSets.Single();
+                Assert.Equal(string.Empty, await model.GetPredifSetsMessages(set));
+                var messages = set.Messages.Cast<EditableOutMsg>().ToArray();
+                messages[0].Rate = "2";
+                messages[0].Edited = true;
+                messages[2].Removed = true;
+
+                Assert.Equal(string.Empty, await model.SendCommands(set.GetApplyPacket()));
+                Assert.Equal(string.Empty, await model.GetPredifSetsMessages(set));
+                Assert.Equal(new[] { "RT:2", "PG:1" }, set.Messages.Select(m => m.MsgID + ":" + m.RateDub));
+
+                Assert.Equal(string.Empty, await model.GetActionReply((GreisCommand)set.InitCommand));
+                Assert.Equal(string.Empty, await model.GetPredifSetsMessages(set));
+                Assert.Equal(new[] { "RT:1", "PG:1", "GGA:5" }, set.Messages.Select(m => m.MsgID + ":" + m.RateDub));
+            }
+        }
+
+        private sealed class SpoofRecorder : IGnssMessageProcessor
+        {
+            public readonly BlockingCollection<TelnerenMessage> Messages = new BlockingCollection<TelnerenMessage>();
+
+            public void ProcessMessage(TelnerenMessage message, IEnumerable<byte> slotsToremove)
+            {
+                Messages.Add(message);
+            }
+        }
+
+        /// <summary>
+        /// With spoof mode set on, detection gets the receiver's "sj" reports, naming the
+        /// spoofed satellite.
+        /// </summary>
+        [Fact]
+        public async Task SpoofDetectionGetsReportsOnceTheModeIsOn()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            {
+                var model = rig.Model;
+                var recorder = new SpoofRecorder();
+                model.SpoofProcessor.MessageProcessor = recorder;
+                Assert.False(await model.CheckSpoof());
+                Assert.Equal(string.Empty, await model.SetSpoofMode(true));
+                Assert.True(await model.CheckSpoof());
+
+                await model.StartSpoofDetect();
+                Assert.True(recorder.Messages.TryTake(out var message, 3000));
+                await model.StopSpoofDetect();
+
+                var sj = Assert.IsType<SpoofSjMessage>(message);
+                Assert.Equal(1, sj.Spoofed);
+                Assert.Equal(new short[] { 12 }, sj.Peaks.Where(p => p.SecondPeak > 0).Select(p => p.Num));
             }
         }
 
