@@ -6,6 +6,8 @@ using System.Linq;
 using System.Text;
 using System.Threading.Tasks;
 using Controllers;
+using Controllers.Receiver;
+using ModemSpectraData;
 using DorvoTor.Messages;
 using Gnss.Greis;
 using Gnss.Messages;
@@ -23,10 +25,11 @@ namespace NetViewModem.Tests.ControllersTests
     public class ReceiverServicesTests
     {
         /// <summary>
-        /// A reset keeps the parameters; an NVRAM clear puts them back to their defaults.
+        /// A reset keeps the parameters; an NVRAM clear puts them back to their defaults; a file
+        /// system init leaves no file.
         /// </summary>
         [Fact]
-        public async Task ResetKeepsParametersAndNvramClearRestoresThem()
+        public async Task ResetKeepsParametersNvramClearRestoresThemAndInitFsEmptiesTheFiles()
         {
             using (var rig = await GnssViewModelTests.Rig.OpenAsync())
             {
@@ -39,6 +42,11 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal(string.Empty, await model.ClearNVRam());
                 Assert.Equal("100", (await model.GetSingleReply(Print("msint", "/par/raw/msint"))).Reply.Trim());
                 Assert.Equal(2, rig.StandIn.Restarts);
+
+                await model.RefreshFileList();
+                Assert.NotEmpty(model.TelnerenFiles);
+                Assert.Equal(string.Empty, await model.InitFs());
+                Assert.Empty(model.TelnerenFiles);
             }
         }
 
@@ -66,6 +74,31 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal(string.Empty, await model.GetActionReply((GreisCommand)set.InitCommand));
                 Assert.Equal(string.Empty, await model.GetPredifSetsMessages(set));
                 Assert.Equal(new[] { "RT:1", "PG:1", "GGA:5" }, set.Messages.Select(m => m.MsgID + ":" + m.RateDub));
+            }
+        }
+
+        /// <summary>
+        /// The radio spectrum puts the inner modem into scan mode, reads the scan range once the
+        /// modem scans, and gives the modem its mode back when stopped.
+        /// </summary>
+        [Fact]
+        public async Task RadioScanRunsOnTheInnerModemAndRestoresItsMode()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            {
+                var model = rig.Model;
+                model.CreateRadioSpecProc();
+                var scan = (RadioSpectrum)model.RadioSpecCollector;
+
+                Assert.True(await scan.Init());
+                Assert.Equal(string.Empty, await scan.WaitForParams());
+                var range = (ModemSpectrumParams)scan.SpectrumParams;
+                Assert.Equal(new[] { 403000, 403050, 25 }, new[] { range.MinFreq, range.MaxFreq, range.FreqStep });
+                Assert.Equal("UHF0815", range.Id);
+
+                await scan.Stop();
+                Assert.True(await model.Modems.RefreshInternalPortAndStateAsync());
+                Assert.True(model.Modems.IsInternalModemReady);
             }
         }
 
