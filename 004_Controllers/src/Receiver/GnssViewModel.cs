@@ -651,7 +651,7 @@ namespace Controllers.Receiver
 
         public async Task<bool> CheckPairedModem(IModemViewModel modem)
         {
-            return !string.IsNullOrEmpty(modem.OwnAddress) && await Modems.CheckBltAsync(modem.OwnAddress);
+            return !string.IsNullOrEmpty(modem.OwnAddress) && await Modems.CheckBltAsync(modem.OwnAddress.Replace(":", string.Empty));
         }
 
         private async Task EndDaisyChain()

@@ -137,6 +137,7 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal("/dev/blt/a", modem.PairedBlt);
                 Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
                 Assert.Equal("001122334455", held);
+                Assert.True(await gnss.CheckPairedModem(modem));
                 Assert.Equal("1234", _radio.Setting("BTPIN", true));
                 Assert.True(_radio.CommandMode);
 
