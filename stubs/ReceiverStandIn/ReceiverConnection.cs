@@ -14,7 +14,7 @@ namespace ReceiverStandIn
     /// Answers print, set, list, em and dm lines (and a bare "%comment%") with RE/ER replies that
     /// carry the sender's comment, and sends the messages ordered with "em,/wrap/ID,..." as
     /// "&gt;&gt;" wrap frames with that ID, and those ordered with "em,,..." unwrapped on this
-    /// connection. Other ports are accepted but stream nothing here.
+    /// connection. Other ports stream nothing; log ports record (Files.cs).
     /// </summary>
     internal partial class ReceiverConnection
     {
@@ -65,6 +65,7 @@ namespace ReceiverStandIn
                 {
                     for (var i = 0; i < read; i++)
                     {
+                        if (_inDtp) { DtpByte(buffer[i]); continue; }
                         if (buffer[i] != '\n')
                         {
                             line.Add(buffer[i]);
@@ -135,11 +136,18 @@ namespace ReceiverStandIn
                         break;
                     }
                     Order(WrapId(first), second);
+                    _receiver.LogOrder(first, second);
                     Reply(false, comment, string.Empty);
                     break;
                 case "dm":
                     Disable(parts.Length > 1 ? first : null, second);
+                    _receiver.LogStop(first);
                     Reply(false, comment, string.Empty);
+                    break;
+                case "get":
+                case "put":
+                case "remove" when first.StartsWith("\"/log/"):
+                    FileCommand(parts[0].Trim().ToLowerInvariant(), first, second, comment);
                     break;
                 default:
                     Reply(true, comment, "{0,,unknown command}");
@@ -162,7 +170,7 @@ namespace ReceiverStandIn
         /// "/msg/vendor/{A,B}:period", "/msg/vendor/A:{period,...}" or "A" to names and period
         /// (seconds, 1 when absent).
         /// </summary>
-        private static string[] Messages(string spec, out double period)
+        internal static string[] Messages(string spec, out double period)
         {
             period = 1;
             var depth = 0;
@@ -228,6 +236,7 @@ namespace ReceiverStandIn
             while (!_closed)
             {
                 Thread.Sleep(5);
+                if (_inDtp) continue;
                 var now = DateTime.UtcNow;
                 if (_receiver.IdleTimeout > TimeSpan.Zero && now - _lastCommand > _receiver.IdleTimeout)
                 {
@@ -258,7 +267,7 @@ namespace ReceiverStandIn
         /// SI, NN, EL, AZ and EC the satellites of "/sim/sky", sP, Sp and ms the spectra (Spectrum.cs),
         /// sj and sa the spoofing reports (Actions.cs); others are not produced.
         /// </summary>
-        private byte[] Encode(string name, DateTime now)
+        internal byte[] Encode(string name, DateTime now)
         {
             var tod = BitConverter.GetBytes((uint)now.TimeOfDay.TotalMilliseconds);
             switch (name)

@@ -278,6 +278,8 @@ namespace Communication.Gnss
               }
           // end of processing of each new byte from the incoming parsing buffer
             } // end of EOB search and packet acceptance state
+          // A damaged end byte rejects the block, so the sender resends it.
+          else { _currentState = States.ReceiverHeaderSearch; SendNak(); break; }
           } // end of if loop
         } // end of while loop
       }  // end of ReceiverPacketBuilder
@@ -409,6 +411,8 @@ namespace Communication.Gnss
           // receiver is sending <nak> to the transmitter and expecting the SOH to be sent from 
           // the transmitter.
           case States.ReceiverFileInitiation:
+            // An error reply to the request ends the transfer at once.
+            if (recv.Length > 1 && recv[0] == 'E' && recv[1] == 'R' && DetectCancellation(recv)) { _receiverUserBlock.Set(); break; }
 
             // Disable the initiation timer if enabled
             if (_receiverFileInitiationTimer != null)
@@ -721,18 +725,20 @@ namespace Communication.Gnss
       protected override bool ValidateChecksum ()
         {
         // create the block byte for the start of the packet
-        _lastCrc = _lastBlock ? _crc.ComputeChecksum (new[] {LAST}, _lastCrc)
+        var crc = _lastBlock ? _crc.ComputeChecksum (new[] {LAST}, _lastCrc)
                               : _crc.ComputeChecksum (new[] {ORDINAL}, _lastCrc);
 
         // Compute the checksum of the packet length bytes
-        _lastCrc = _crc.ComputeChecksum (_numCountBytes, _lastCrc);
+        crc = _crc.ComputeChecksum (_numCountBytes, crc);
 
         // Compute the checksum of the data bytes
-        _lastCrc = _crc.ComputeChecksum (_dataPacketReceived, _lastCrc);
+        crc = _crc.ComputeChecksum (_dataPacketReceived, crc);
         // CRC bytes arrive little-endian, as BitConverter wrote them on the sending side.
         var checkSum = BitConverter.ToUInt16 (_errorCheck, 0);
 
-        return _lastCrc == checkSum;
+        // Only a good block moves the running CRC on, so its resend is checked from the same value.
+        if (crc == checkSum) _lastCrc = crc;
+        return crc == checkSum;
         }
 
         public override void SendCancelByte()

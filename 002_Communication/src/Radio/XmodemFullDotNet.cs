@@ -259,13 +259,16 @@ namespace Communication.Radio
         /// </summary>
         public virtual TerminationReasonEnum Receive(System.IO.Stream allDataReceivedBuffer = null)
         {
-            // An error reply that came before the transfer started has already ended it.
-            if (_terminateSend)
-                return _terminationReason;
             _allDataReceivedBuffer = allDataReceivedBuffer;
             _expectingFirstPacket = true;
             FileInitiation();
-            _currentState = States.ReceiverFileInitiation;
+            lock (_dispatchLocker)
+            {
+                // An error reply that came before the transfer started has already ended it.
+                if (_terminateSend)
+                    return _terminationReason;
+                _currentState = States.ReceiverFileInitiation;
+            }
             _receiverFileInitiationTimer = new Timer(SendFileInitiation, null, 0, ReceiverTimeoutMillisec);
             _receiverUserBlock.WaitOne();
             StopReceiverTimers();

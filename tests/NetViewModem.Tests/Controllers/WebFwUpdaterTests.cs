@@ -12,6 +12,7 @@ using Xunit;
 
 namespace NetViewModem.Tests.ControllersTests
 {
+    [Collection("FwUri")]
     public class WebFwUpdaterTests
     {
         private const string Ns = "http://xml.dravirix.com/schemas/soap/UpdateService";

@@ -79,7 +79,7 @@ namespace NetViewModem.Tests.ResourcesTests
         /// MarkupBuilder finds a control for each of them.
         /// </summary>
         [Theory]
-        [InlineData("ParamsMarkup.xml", "Receiver", "/par/imu/mode,/par/imu/msint,/par/log/a/name,/par/log/b/name,/par/raw/msint,/par/rcv/id,/par/rcv/model,/par/rcv/sn,/par/rcv/vendor,/par/rcv/ver/board,/par/rcv/ver/main")]
+        [InlineData("ParamsMarkup.xml", "Receiver", "/par/imu/mode,/par/imu/msint,/par/log/a/append,/par/log/a/epochs,/par/log/a/name,/par/log/b/append,/par/log/b/epochs,/par/log/b/name,/par/raw/msint,/par/rcv/id,/par/rcv/model,/par/rcv/sn,/par/rcv/vendor,/par/rcv/ver/board,/par/rcv/ver/main")]
         [InlineData("ModemsMarkup.xml", "Modem", "/par/modem/c/id,/par/modem/c/mode,/par/modem/c/model,/par/modem/c/port,/par/modem/c/state")]
         public void MarkupIsOneTabOfDescribedParameters(string file, string tab, string shown)
         {

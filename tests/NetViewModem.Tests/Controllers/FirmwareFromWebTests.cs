@@ -1,0 +1,66 @@
+using System.IO;
+using System.Threading.Tasks;
+using Controllers;
+using FirmwareService;
+using Gnss;
+using ICSharpCode.SharpZipLib.Zip;
+using NetInterfaces;
+using NetViewModem.Tests.UtilitiesTests;
+using Utilities;
+using Xunit;
+
+namespace NetViewModem.Tests.ControllersTests
+{
+    /// <summary>
+    /// In the collection of the other tests that set Config.FwUri, so none runs beside it.
+    /// </summary>
+    [Collection("FwUri")]
+    public class FirmwareFromWebTests
+    {
+        /// <summary>
+        /// The receiver menu's firmware from the web: the lookup at Config.FwUri (the firmware
+        /// stand-in) names the newest release for the board, GnssViewModel downloads it, and its
+        /// files, unzipped and checked as FwUploader does, are put to the receiver.
+        /// </summary>
+        [Fact]
+        public async Task FirmwareIsLookedUpDownloadedAndPutToTheReceiver()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync("ro /par/rcv/ver/board TRIUMPH2_10", "ro /par/rcv/ver/hw 121"))
+            using (var temp = new TempFolder())
+            {
+                var model = rig.Model;
+                await model.Init();
+                var image = new byte[3000];
+                image[13] = 121;
+                Directory.CreateDirectory(temp.File("release/stable"));
+                foreach (var name in new[] { "TRIUMPH2-3.9.10", "TRIUMPH2-3.9.7", "TRIUMPH1-3.9.12" })
+                    using (var zip = new ZipOutputStream(File.Create(temp.File("release/stable/" + name + ".zip"))))
+                    {
+                        zip.PutNextEntry(new ZipEntry(name + "/1_main.ldr"));
+                        zip.Write(image, 0, image.Length);
+                    }
+                var server = new FirmwareServer(temp.Path);
+                server.Start(0);
+                var old = Config.Instance.FwUri;
+                Config.Instance.FwUri = server.Url;
+                try
+                {
+                    var uri = FwUploadUtils.GetFirmwareUrl(model.Model, model.Serial, model.Id, model.Board, model.Revision, true, true);
+                    Assert.EndsWith("/TRIUMPH2-3.9.10.zip", uri);
+                    Assert.Equal(OperationResult.Success, await model.DownloadFw(uri, temp.File("fw.zip")));
+                    ZipUtilities.ExtractZipFile(temp.File("fw.zip"), string.Empty, temp.File("fw"));
+                    var files = FwUtilities.GetSortedFileList(temp.File("fw/TRIUMPH2-3.9.10"));
+                    Assert.True(FwUtilities.CheckFwFilesForHw(files, model.Hw));
+
+                    Assert.Equal(OperationResult.Success, await model.UpdateFw(files.ToArray(), null));
+                    Assert.Equal(image, rig.StandIn.ReadFile("/upgrade/1_main.ldr"));
+                }
+                finally
+                {
+                    Config.Instance.FwUri = old;
+                    server.Stop();
+                }
+            }
+        }
+    }
+}
