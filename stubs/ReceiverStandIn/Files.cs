@@ -141,6 +141,11 @@ namespace ReceiverStandIn
                 lock (_connections) encoder = _connections.FirstOrDefault();
                 lock (_params)
                 {
+                    if (_logPorts.Count == 0)
+                    {
+                        _recorder = null;
+                        return;
+                    }
                     foreach (var port in _logPorts.Where(p => p.Value.Next <= now))
                     {
                         port.Value.Next = now.AddSeconds(port.Value.Period);
