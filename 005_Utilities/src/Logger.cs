@@ -73,13 +73,17 @@ namespace Utilities
                     // nothing.
                     if (_logType == LogType.File)
                     {
-                        _source.TraceEvent(eventType,
-                            (int) eventType, message);
-                        // Flushed after every event so the file stays current if the process dies.
-                        foreach (TraceListener listener in _source.Listeners)
+                        // One writer at a time: the file listener's writer is not thread-safe.
+                        lock (_source)
                         {
-                            listener.IndentSize = 4;
-                            listener.Flush();
+                            _source.TraceEvent(eventType,
+                                (int) eventType, message);
+                            // Flushed after every event so the file stays current if the process dies.
+                            foreach (TraceListener listener in _source.Listeners)
+                            {
+                                listener.IndentSize = 4;
+                                listener.Flush();
+                            }
                         }
                     }
                     else

@@ -48,7 +48,8 @@ namespace NetViewModem.Tests.UtilitiesTests
 
                 var locked = temp.File("locked.zip");
                 MakeZip(locked, "secret");
-                Assert.ThrowsAny<ZipException>(() => ZipUtilities.ExtractZipFile(locked, "wrong", Path.Combine(temp.Path, "locked")));
+                // The one-byte password check lets 1 wrong password in 256 through; inflating then fails.
+                Assert.ThrowsAny<ICSharpCode.SharpZipLib.SharpZipBaseException>(() => ZipUtilities.ExtractZipFile(locked, "wrong", Path.Combine(temp.Path, "locked")));
             }
         }
     }
