@@ -127,14 +127,8 @@ namespace ModemStandIn
                     while ((read = stream.Read(buffer, 0, buffer.Length)) > 0)
                     {
                         text += Encoding.ASCII.GetString(buffer, 0, read);
-                        string command;
-                        while ((command = NextCommand(ref text)) != null)
-                        {
-                            var answer = Answer(command);
-                            if (answer == null) continue;
-                            var bytes = Encoding.ASCII.GetBytes(answer);
-                            stream.Write(bytes, 0, bytes.Length);
-                        }
+                        var bytes = Encoding.ASCII.GetBytes(Feed(ref text));
+                        stream.Write(bytes, 0, bytes.Length);
                     }
                 }
             }
@@ -143,6 +137,19 @@ namespace ModemStandIn
                 // Link closed.
             }
             lock (_clients) _clients.Remove(client);
+        }
+
+        /// <summary>
+        /// The replies to the commands the text holds; text keeps what is not a command yet. A
+        /// link to the modem (its own TCP port, or a receiver's port passing a terminal through)
+        /// hands it what it reads.
+        /// </summary>
+        public string Feed(ref string text)
+        {
+            var answers = new StringBuilder();
+            string command;
+            while ((command = NextCommand(ref text)) != null) answers.Append(Answer(command));
+            return answers.ToString();
         }
 
         /// <summary>

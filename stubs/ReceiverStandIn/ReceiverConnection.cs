@@ -38,6 +38,7 @@ namespace ReceiverStandIn
             _receiver = receiver;
             _client = client;
             _stream = client.GetStream();
+            Term = receiver.NewTerm();
         }
 
         public void Start()
@@ -63,6 +64,7 @@ namespace ReceiverStandIn
                 int read;
                 while (!_closed && (read = _stream.Read(buffer, 0, buffer.Length)) > 0)
                 {
+                    if (!_inDtp && Echo(buffer, read)) continue;
                     for (var i = 0; i < read; i++)
                     {
                         if (_inDtp) { DtpByte(buffer[i]); continue; }
@@ -113,6 +115,7 @@ namespace ReceiverStandIn
             var first = parts.Length > 1 ? parts[1].Trim() : string.Empty;
             var second = parts.Length > 2 ? parts[2].Trim() : string.Empty;
             if (ExecuteAction(parts[0].Trim().ToLowerInvariant(), first, second, comment)) return;
+            if (ExecuteTerm(parts[0].Trim().ToLowerInvariant(), first, comment)) return;
             switch (parts[0].Trim().ToLowerInvariant())
             {
                 case "print":

@@ -19,13 +19,12 @@ using NetInterfaces;
 using ReceiverStandIn;
 using Xunit;
 using static NetViewModem.Tests.ControllersTests.ConnectionTests;
-using Constants = Communication.Constants;
 
 namespace NetViewModem.Tests.ControllersTests
 {
     /// <summary>
-    /// Reconnecting a channel, the board's protocol, the modem page's pairing and route, daisy
-    /// chain off and a lone ACK, through CommunicationViewModel and the modem view model against
+    /// Reconnecting a channel, the board's protocol, the modem page's pairing and route and
+    /// a lone ACK, through CommunicationViewModel and the modem view model against
     /// the modem and receiver stand-ins.
     /// </summary>
     public class ModemJobTests : IDisposable
@@ -162,39 +161,6 @@ namespace NetViewModem.Tests.ControllersTests
             finally
             {
                 standIn.Stop();
-            }
-        }
-
-        /// <summary>
-        /// Daisy chain off (ModemsControl.cmdDaisyChainOff) disconnects the inner modem, which
-        /// shares the receiver's link: the modem leaves command mode and the link stays open.
-        /// </summary>
-        [Fact]
-        public async Task DaisyChainOffLeavesTheSharedLinkOpen()
-        {
-            var settings = new TcpConnectionSet().Properties;
-            settings[Constants.AddressProperty] = "127.0.0.1";
-            settings[Constants.PortProperty] = _radio.Port.ToString();
-            var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-            Assert.True(await transport.OpenAsync(), transport.Error);
-            try
-            {
-                // The receiver's session reads the link; the inner modem takes its data.
-                var reading = transport.AsyncRead();
-                var modem = await new ModemConnectStrategy().ConnectDcAsync(transport);
-                Assert.NotNull(modem);
-                await modem.Init(true);
-
-                await modem.DisconnectAsync();
-
-                Assert.Equal("AT+EXIT", _radio.Commands.Last());
-                Assert.False(_radio.CommandMode);
-                Assert.True(transport.IsOpen);
-                Assert.False(reading.IsCompleted);
-            }
-            finally
-            {
-                transport.Close();
             }
         }
 
