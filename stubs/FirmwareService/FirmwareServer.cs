@@ -3,12 +3,12 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using StandIns;
 using System.Xml.Linq;
 
 namespace FirmwareService
@@ -24,7 +24,7 @@ namespace FirmwareService
         private const string FwNs = "http://xml.dravirix.com/schemas/soap/FirmwareService";
         private const string UpdateNs = "http://xml.dravirix.com/schemas/soap/UpdateService";
         private readonly string _folder;
-        private TcpListener _listener;
+        private LoopbackListener _listener;
 
         public FirmwareServer(string folder)
         {
@@ -40,34 +40,13 @@ namespace FirmwareService
 
         public void Start(int port)
         {
-            _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            new Thread(AcceptLoop) { IsBackground = true, Name = "firmware accept" }.Start();
+            _listener = new LoopbackListener(port, client => new Thread(() => Serve(client)) { IsBackground = true, Name = "firmware client" }.Start(), "firmware accept");
+            Port = _listener.Port;
         }
 
         public void Stop()
         {
             _listener?.Stop();
-        }
-
-        private void AcceptLoop()
-        {
-            try
-            {
-                while (true)
-                {
-                    var client = _listener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true, Name = "firmware client" }.Start();
-                }
-            }
-            catch (SocketException)
-            {
-                // Listener stopped.
-            }
-            catch (ObjectDisposedException)
-            {
-            }
         }
 
         private void Serve(TcpClient client)

@@ -1,6 +1,6 @@
 // A stand-in for the firmware and update service: console entry point.
 using System;
-using System.Threading;
+using StandIns;
 
 namespace FirmwareService
 {
@@ -14,18 +14,7 @@ namespace FirmwareService
         {
             var server = new FirmwareServer(args.Length > 1 ? args[1] : ".");
             server.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
-            Console.WriteLine("PORT " + server.Port);
-            Console.Out.Flush();
-
-            var stop = new ManualResetEvent(false);
-            Console.CancelKeyPress += (s, e) =>
-            {
-                e.Cancel = true;
-                stop.Set();
-            };
-            stop.WaitOne();
-            server.Stop();
-            return 0;
+            return StandInConsole.Run(server.Port, server.Stop);
         }
     }
 }

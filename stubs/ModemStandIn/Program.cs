@@ -1,6 +1,6 @@
 // A stand-in for the AW radio modem device: console entry point.
 using System;
-using System.Threading;
+using StandIns;
 
 namespace ModemStandIn
 {
@@ -14,18 +14,7 @@ namespace ModemStandIn
         {
             var modem = new RadioModem();
             modem.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
-            Console.WriteLine("PORT " + modem.Port);
-            Console.Out.Flush();
-
-            var stop = new ManualResetEvent(false);
-            Console.CancelKeyPress += (s, e) =>
-            {
-                e.Cancel = true;
-                stop.Set();
-            };
-            stop.WaitOne();
-            modem.Stop();
-            return 0;
+            return StandInConsole.Run(modem.Port, modem.Stop);
         }
     }
 }

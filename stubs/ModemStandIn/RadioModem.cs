@@ -1,11 +1,11 @@
 // A stand-in for the AW radio modem device: listens on 127.0.0.1 and answers the AT commands of its command mode.
 using System;
 using System.Collections.Generic;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Text.RegularExpressions;
 using System.Threading;
+using StandIns;
 
 namespace ModemStandIn
 {
@@ -42,7 +42,7 @@ namespace ModemStandIn
         private readonly List<string> _commands = new List<string>();
         private readonly List<TcpClient> _clients = new List<TcpClient>();
         private Dictionary<string, string> _saved;
-        private TcpListener _listener;
+        private LoopbackListener _listener;
 
         public RadioModem()
         {
@@ -75,10 +75,12 @@ namespace ModemStandIn
 
         public void Start(int port)
         {
-            _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Start();
-            Port = ((IPEndPoint) _listener.LocalEndpoint).Port;
-            new Thread(AcceptLoop) {IsBackground = true, Name = "modem accept"}.Start();
+            _listener = new LoopbackListener(port, client =>
+            {
+                lock (_clients) _clients.Add(client);
+                new Thread(() => Serve(client)) {IsBackground = true, Name = "modem link"}.Start();
+            }, "modem accept");
+            Port = _listener.Port;
         }
 
         public void Stop()
@@ -88,26 +90,6 @@ namespace ModemStandIn
             {
                 foreach (var client in _clients) client.Close();
                 _clients.Clear();
-            }
-        }
-
-        private void AcceptLoop()
-        {
-            try
-            {
-                while (true)
-                {
-                    var client = _listener.AcceptTcpClient();
-                    lock (_clients) _clients.Add(client);
-                    new Thread(() => Serve(client)) {IsBackground = true, Name = "modem link"}.Start();
-                }
-            }
-            catch (SocketException)
-            {
-                // Listener stopped.
-            }
-            catch (ObjectDisposedException)
-            {
             }
         }
 

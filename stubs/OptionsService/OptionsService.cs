@@ -2,10 +2,10 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
 using System.Text;
 using System.Threading;
+using StandIns;
 using System.Xml.Linq;
 
 namespace OptionsService
@@ -19,39 +19,19 @@ namespace OptionsService
     {
         private const string Ns = "http://xml.dravirix.com/schemas/soap/OAFService";
         private const string SoapNs = "http://schemas.xmlsoap.org/soap/envelope/";
-        private TcpListener _listener;
+        private LoopbackListener _listener;
 
         public int Port { get; private set; }
 
         public void Start(int port)
         {
-            _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            new Thread(AcceptLoop) { IsBackground = true, Name = "options service" }.Start();
+            _listener = new LoopbackListener(port, client => new Thread(() => Serve(client)) { IsBackground = true }.Start(), "options service");
+            Port = _listener.Port;
         }
 
         public void Stop()
         {
             _listener?.Stop();
-        }
-
-        private void AcceptLoop()
-        {
-            try
-            {
-                while (true)
-                {
-                    var client = _listener.AcceptTcpClient();
-                    new Thread(() => Serve(client)) { IsBackground = true }.Start();
-                }
-            }
-            catch (SocketException)
-            {
-            }
-            catch (ObjectDisposedException)
-            {
-            }
         }
 
         /// <summary>
@@ -114,17 +94,7 @@ namespace OptionsService
         {
             var service = new Service();
             service.Start(args.Length > 0 ? int.Parse(args[0]) : 0);
-            Console.WriteLine("PORT " + service.Port);
-            Console.Out.Flush();
-            var stop = new ManualResetEvent(false);
-            Console.CancelKeyPress += (s, e) =>
-            {
-                e.Cancel = true;
-                stop.Set();
-            };
-            stop.WaitOne();
-            service.Stop();
-            return 0;
+            return StandInConsole.Run(service.Port, service.Stop);
         }
     }
 }

@@ -1,6 +1,6 @@
 // A stand-in for the GNSS receiver device: console entry point.
 using System;
-using System.Threading;
+using StandIns;
 
 namespace ReceiverStandIn
 {
@@ -15,18 +15,7 @@ namespace ReceiverStandIn
             var port = args.Length > 0 ? int.Parse(args[0]) : 0;
             var receiver = new Receiver(args.Length > 1 ? args[1] : null);
             receiver.Start(port);
-            Console.WriteLine("PORT " + receiver.Port);
-            Console.Out.Flush();
-
-            var stop = new ManualResetEvent(false);
-            Console.CancelKeyPress += (s, e) =>
-            {
-                e.Cancel = true;
-                stop.Set();
-            };
-            stop.WaitOne();
-            receiver.Stop();
-            return 0;
+            return StandInConsole.Run(receiver.Port, receiver.Stop);
         }
     }
 }

@@ -3,9 +3,8 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net;
 using System.Net.Sockets;
-using System.Threading;
+using StandIns;
 
 namespace ReceiverStandIn
 {
@@ -19,7 +18,7 @@ namespace ReceiverStandIn
         private readonly HashSet<string> _readOnly = new HashSet<string>();
         private readonly List<ReceiverConnection> _connections = new List<ReceiverConnection>();
         private readonly List<string> _commands = new List<string>();
-        private TcpListener _listener;
+        private LoopbackListener _listener;
 
         /// <summary>
         /// Reads the store from paramsFile (default: params.txt beside the program).
@@ -73,10 +72,8 @@ namespace ReceiverStandIn
 
         public void Start(int port)
         {
-            _listener = new TcpListener(IPAddress.Loopback, port);
-            _listener.Start();
-            Port = ((IPEndPoint)_listener.LocalEndpoint).Port;
-            new Thread(AcceptLoop) { IsBackground = true, Name = "receiver accept" }.Start();
+            _listener = new LoopbackListener(port, Accept, "receiver accept");
+            Port = _listener.Port;
         }
 
         public void Stop()
@@ -87,25 +84,11 @@ namespace ReceiverStandIn
             foreach (var connection in connections) connection.Close();
         }
 
-        private void AcceptLoop()
+        private void Accept(TcpClient client)
         {
-            try
-            {
-                while (true)
-                {
-                    var client = _listener.AcceptTcpClient();
-                    var connection = new ReceiverConnection(this, client);
-                    lock (_connections) _connections.Add(connection);
-                    connection.Start();
-                }
-            }
-            catch (SocketException)
-            {
-                // Listener stopped.
-            }
-            catch (ObjectDisposedException)
-            {
-            }
+            var connection = new ReceiverConnection(this, client);
+            lock (_connections) _connections.Add(connection);
+            connection.Start();
         }
 
         internal void Forget(ReceiverConnection connection)
