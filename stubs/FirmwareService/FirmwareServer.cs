@@ -3,11 +3,9 @@ using System;
 using System.Collections.Generic;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Security;
 using System.Text;
 using System.Text.RegularExpressions;
-using System.Threading;
 using StandIns;
 using System.Xml.Linq;
 
@@ -15,7 +13,7 @@ namespace FirmwareService
 {
     /// <summary>
     /// HTTP on 127.0.0.1. The lookup ("...FirmwareService#URL") gives the newest receiver firmware
-    /// in folder/branch/versiontype (e.g. release/stable) whose name starts with the board name;
+    /// in folder/branch/versiontype (e.g. release/stable) for the board, ranked by the version in its name;
     /// the update query ("...UpdateService#GetUpdateInfo") the newest version folder in
     /// folder/updates/uuid/mode/version (its one file). "GET /files/path" serves folder/path.
     /// </summary>
@@ -40,7 +38,7 @@ namespace FirmwareService
 
         public void Start(int port)
         {
-            _listener = new LoopbackListener(port, client => new Thread(() => Serve(client)) { IsBackground = true, Name = "firmware client" }.Start(), "firmware accept");
+            _listener = HttpRequest.Listen(port, Answer, "firmware service");
             Port = _listener.Port;
         }
 
@@ -49,64 +47,30 @@ namespace FirmwareService
             _listener?.Stop();
         }
 
-        private void Serve(TcpClient client)
+        private void Answer(HttpRequest request, Stream stream)
         {
-            using (client)
-            using (var stream = client.GetStream())
+            if (request.Method == "GET" && request.Target.StartsWith("/files/"))
             {
-                try
-                {
-                    var head = new List<byte>();
-                    while (!Encoding.ASCII.GetString(head.ToArray()).EndsWith("\r\n\r\n"))
-                    {
-                        var b = stream.ReadByte();
-                        if (b < 0) return;
-                        head.Add((byte)b);
-                    }
-                    var lines = Encoding.ASCII.GetString(head.ToArray()).Split(new[] { "\r\n" }, StringSplitOptions.RemoveEmptyEntries);
-                    var headers = lines.Skip(1).Where(l => l.Contains(':'))
-                        .ToDictionary(l => l.Substring(0, l.IndexOf(':')).Trim().ToLowerInvariant(), l => l.Substring(l.IndexOf(':') + 1).Trim());
-                    if (headers.TryGetValue("expect", out var expect) && expect.StartsWith("100"))
-                        Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 100 Continue\r\n\r\n"));
-                    var body = new byte[headers.TryGetValue("content-length", out var length) ? int.Parse(length) : 0];
-                    for (var read = 0; read < body.Length;)
-                    {
-                        var n = stream.Read(body, read, body.Length - read);
-                        if (n <= 0) return;
-                        read += n;
-                    }
-                    var request = lines[0].Split(' ');
-                    headers.TryGetValue("soapaction", out var action);
-                    Answer(stream, request[0], Uri.UnescapeDataString(request[1]), (action ?? string.Empty).Trim('"'), body);
-                }
-                catch (IOException)
-                {
-                }
-            }
-        }
-
-        private void Answer(Stream stream, string method, string target, string action, byte[] body)
-        {
-            if (method == "GET" && target.StartsWith("/files/"))
-            {
-                var path = Path.GetFullPath(Path.Combine(_folder, target.Substring(7)));
+                var path = Path.GetFullPath(Path.Combine(_folder, request.Target.Substring(7)));
                 if (path.StartsWith(_folder + Path.DirectorySeparatorChar) && File.Exists(path))
-                    Respond(stream, "200 OK", "application/octet-stream", File.ReadAllBytes(path));
+                    HttpRequest.Respond(stream, "200 OK", "application/octet-stream", File.ReadAllBytes(path));
                 else
-                    Respond(stream, "404 Not Found", "text/plain", Encoding.ASCII.GetBytes("no such file"));
+                    HttpRequest.Respond(stream, "404 Not Found", "text/plain", Encoding.ASCII.GetBytes("no such file"));
                 return;
             }
-            if (method != "POST")
+            if (request.Method != "POST")
             {
-                Respond(stream, "405 Method Not Allowed", "text/plain", new byte[0]);
+                HttpRequest.Respond(stream, "405 Method Not Allowed", "text/plain", new byte[0]);
                 return;
             }
-            var xml = XDocument.Parse(Encoding.UTF8.GetString(body));
+            request.Headers.TryGetValue("soapaction", out var action);
+            action = (action ?? string.Empty).Trim('"');
+            var xml = XDocument.Parse(Encoding.UTF8.GetString(request.Body));
             string reply;
             if (action == FwNs + "#URL")
             {
                 var file = Newest(Files(Value(xml, "Branch"), Value(xml, "VersionType"))
-                    .Where(f => Path.GetFileName(f).StartsWith(Value(xml, "BoardName"), StringComparison.OrdinalIgnoreCase)), Path.GetFileNameWithoutExtension);
+                    .Where(f => ForBoard(Path.GetFileName(f), Value(xml, "BoardName"))), f => FileVersion.Match(Path.GetFileNameWithoutExtension(f)).Value);
                 reply = "<URLResponse xmlns=\"" + FwNs + "\"><URLResponseBODY><URL>" + (file == null ? string.Empty : SecurityElement.Escape(FileUrl(file))) +
                         "</URL><CredentialsStatus>successful</CredentialsStatus><RequestStatus>" + (file == null ? "failed" : "successful") +
                         "</RequestStatus></URLResponseBODY></URLResponse>";
@@ -125,10 +89,10 @@ namespace FirmwareService
             }
             else
             {
-                Respond(stream, "500 Internal Server Error", "text/plain", Encoding.ASCII.GetBytes("unknown action " + action));
+                HttpRequest.Respond(stream, "500 Internal Server Error", "text/plain", Encoding.ASCII.GetBytes("unknown action " + action));
                 return;
             }
-            Respond(stream, "200 OK", "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(
+            HttpRequest.Respond(stream, "200 OK", "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(
                 "<?xml version=\"1.0\" encoding=\"utf-8\"?><soap:Envelope xmlns:soap=\"http://schemas.xmlsoap.org/soap/envelope/\"><soap:Body>" +
                 reply + "</soap:Body></soap:Envelope>"));
         }
@@ -148,7 +112,24 @@ namespace FirmwareService
         }
 
         /// <summary>
-        /// The item whose key has the highest version (its numbers compared in order); null when none.
+        /// Whether a firmware file is for that board, as the program's board-name check takes it:
+        /// "triumph" files start with "triumph1", an "...hda" board's with the part before "hda",
+        /// any other's with the board name.
+        /// </summary>
+        private static bool ForBoard(string fileName, string board)
+        {
+            var hda = board.IndexOf("hda", StringComparison.OrdinalIgnoreCase);
+            var prefix = board.Equals("triumph", StringComparison.OrdinalIgnoreCase) ? board + "1" : hda >= 0 ? board.Substring(0, hda) : board;
+            return fileName.StartsWith(prefix, StringComparison.OrdinalIgnoreCase);
+        }
+
+        /// <summary>
+        /// The version in a firmware file's name, the last "-x.y.z" or "_x_y_z".
+        /// </summary>
+        private static readonly Regex FileVersion = new Regex(@"-\d+\.\d+\.\d+|_\d+_\d+_\d+", RegexOptions.RightToLeft);
+
+        /// <summary>
+        /// The item whose key (a version) is the highest, its numbers compared in order; null when none.
         /// </summary>
         private static string Newest(IEnumerable<string> items, Func<string, string> key)
         {
@@ -158,19 +139,6 @@ namespace FirmwareService
         private string FileUrl(string path)
         {
             return Url + "files/" + string.Join("/", path.Substring(_folder.Length + 1).Split(Path.DirectorySeparatorChar).Select(Uri.EscapeDataString));
-        }
-
-        private static void Respond(Stream stream, string status, string type, byte[] body)
-        {
-            Write(stream, Encoding.ASCII.GetBytes("HTTP/1.1 " + status + "\r\nContent-Type: " + type + "\r\nContent-Length: " + body.Length +
-                                                  "\r\nConnection: close\r\n\r\n"));
-            Write(stream, body);
-        }
-
-        private static void Write(Stream stream, byte[] bytes)
-        {
-            stream.Write(bytes, 0, bytes.Length);
-            stream.Flush();
         }
     }
 }

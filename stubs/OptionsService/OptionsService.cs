@@ -2,9 +2,7 @@
 using System;
 using System.IO;
 using System.Linq;
-using System.Net.Sockets;
 using System.Text;
-using System.Threading;
 using StandIns;
 using System.Xml.Linq;
 
@@ -25,7 +23,7 @@ namespace OptionsService
 
         public void Start(int port)
         {
-            _listener = new LoopbackListener(port, client => new Thread(() => Serve(client)) { IsBackground = true }.Start(), "options service");
+            _listener = HttpRequest.Listen(port, Answer, "options service");
             Port = _listener.Port;
         }
 
@@ -34,42 +32,9 @@ namespace OptionsService
             _listener?.Stop();
         }
 
-        /// <summary>
-        /// One request per connection: the headers, a body of Content-Length bytes, the reply.
-        /// </summary>
-        private void Serve(TcpClient client)
+        private static void Answer(HttpRequest request, Stream stream)
         {
-            using (client)
-            {
-                try
-                {
-                    var stream = client.GetStream();
-                    var head = new StringBuilder();
-                    while (!head.ToString().EndsWith("\r\n\r\n"))
-                    {
-                        var b = stream.ReadByte();
-                        if (b < 0) return;
-                        head.Append((char)b);
-                    }
-                    var length = head.ToString().Split('\n').Select(l => l.Split(new[] { ':' }, 2))
-                        .Where(p => p.Length == 2 && p[0].Trim().Equals("Content-Length", StringComparison.OrdinalIgnoreCase))
-                        .Select(p => int.Parse(p[1].Trim())).FirstOrDefault();
-                    var body = new byte[length];
-                    for (var read = 0; read < length;)
-                    {
-                        var n = stream.Read(body, read, length - read);
-                        if (n <= 0) return;
-                        read += n;
-                    }
-                    var reply = Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(body)));
-                    var header = Encoding.ASCII.GetBytes("HTTP/1.1 200 OK\r\nContent-Type: text/xml; charset=utf-8\r\nContent-Length: " + reply.Length + "\r\nConnection: close\r\n\r\n");
-                    stream.Write(header, 0, header.Length);
-                    stream.Write(reply, 0, reply.Length);
-                }
-                catch (IOException)
-                {
-                }
-            }
+            HttpRequest.Respond(stream, "200 OK", "text/xml; charset=utf-8", Encoding.UTF8.GetBytes(Answer(Encoding.UTF8.GetString(request.Body))));
         }
 
         private static string Answer(string request)

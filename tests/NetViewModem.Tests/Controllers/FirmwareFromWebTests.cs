@@ -19,13 +19,14 @@ namespace NetViewModem.Tests.ControllersTests
     {
         /// <summary>
         /// The receiver menu's firmware from the web: the lookup at Config.FwUri (the firmware
-        /// stand-in) names the newest release for the board, GnssViewModel downloads it, and its
+        /// stand-in) names the newest release for the board (a TRIUMPH takes TRIUMPH1 files, not
+        /// another board's that starts alike), GnssViewModel downloads it, and its
         /// files, unzipped and checked as FwUploader does, are put to the receiver.
         /// </summary>
         [Fact]
         public async Task FirmwareIsLookedUpDownloadedAndPutToTheReceiver()
         {
-            using (var rig = await GnssViewModelTests.Rig.OpenAsync("ro /par/rcv/ver/board TRIUMPH2_10", "ro /par/rcv/ver/hw 121"))
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync("ro /par/rcv/ver/board TRIUMPH_10", "ro /par/rcv/ver/hw 121"))
             using (var temp = new TempFolder())
             {
                 var model = rig.Model;
@@ -33,7 +34,7 @@ namespace NetViewModem.Tests.ControllersTests
                 var image = new byte[3000];
                 image[13] = 121;
                 Directory.CreateDirectory(temp.File("release/stable"));
-                foreach (var name in new[] { "TRIUMPH2-3.9.10", "TRIUMPH2-3.9.7", "TRIUMPH1-3.9.12" })
+                foreach (var name in new[] { "TRIUMPH2-3.9.10", "TRIUMPH1-3.9.7", "TRIUMPH1-3.9.12" })
                     using (var zip = new ZipOutputStream(File.Create(temp.File("release/stable/" + name + ".zip"))))
                     {
                         zip.PutNextEntry(new ZipEntry(name + "/1_main.ldr"));
@@ -46,10 +47,10 @@ namespace NetViewModem.Tests.ControllersTests
                 try
                 {
                     var uri = FwUploadUtils.GetFirmwareUrl(model.Model, model.Serial, model.Id, model.Board, model.Revision, true, true);
-                    Assert.EndsWith("/TRIUMPH2-3.9.10.zip", uri);
+                    Assert.EndsWith("/TRIUMPH1-3.9.12.zip", uri);
                     Assert.Equal(OperationResult.Success, await model.DownloadFw(uri, temp.File("fw.zip")));
                     ZipUtilities.ExtractZipFile(temp.File("fw.zip"), string.Empty, temp.File("fw"));
-                    var files = FwUtilities.GetSortedFileList(temp.File("fw/TRIUMPH2-3.9.10"));
+                    var files = FwUtilities.GetSortedFileList(temp.File("fw/TRIUMPH1-3.9.12"));
                     Assert.True(FwUtilities.CheckFwFilesForHw(files, model.Hw));
 
                     Assert.Equal(OperationResult.Success, await model.UpdateFw(files.ToArray(), null));
