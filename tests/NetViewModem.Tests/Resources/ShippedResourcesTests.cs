@@ -4,17 +4,13 @@ using System.IO;
 using System.Linq;
 using System.Threading.Tasks;
 using System.Xml.Linq;
-using Communication;
-using Communication.Transport;
 using Controllers.Receiver;
-using Gnss;
 using Gnss.Greis;
 using NetFwBase;
+using NetViewModem.Tests.GnssTests;
 using ReceiverControls.ManualConsole;
-using ReceiverStandIn;
 using Utilities;
 using Xunit;
-using Constants = Communication.Constants;
 
 namespace NetViewModem.Tests.ResourcesTests
 {
@@ -75,18 +71,13 @@ namespace NetViewModem.Tests.ResourcesTests
         }
 
         /// <summary>
-        /// Each screen layout is one tab whose groups and items all resolve in FwBase.xml, so
-        /// MarkupBuilder finds a control for each of them.
+        /// The parameters a layout's tab shows, as MarkupBuilder builds its controls.
         /// </summary>
-        [Theory]
-        [InlineData("ParamsMarkup.xml", "Receiver", "/par/imu/mode,/par/imu/msint,/par/log/a/append,/par/log/a/epochs,/par/log/a/name,/par/log/b/append,/par/log/b/epochs,/par/log/b/name,/par/raw/msint,/par/rcv/id,/par/rcv/model,/par/rcv/sn,/par/rcv/vendor,/par/rcv/ver/board,/par/rcv/ver/main")]
-        [InlineData("ModemsMarkup.xml", "Modem", "/par/modem/c/id,/par/modem/c/mode,/par/modem/c/model,/par/modem/c/port,/par/modem/c/state")]
-        public void MarkupIsOneTabOfDescribedParameters(string file, string tab, string shown)
+        private static IEnumerable<string> Shown(string file, string tab)
         {
             // MarkupBuilder reads the categories of the document's first node.
             var root = (XContainer)XDocument.Load(Shipped(file)).Nodes().First();
-            var category = Assert.IsType<Category>(Assert.Single(new XmlMarkupReader(root).GetCategories()));
-            Assert.Equal(tab, category.Name);
+            var category = new XmlMarkupReader(root).GetCategories().OfType<Category>().Single(c => c.Name == tab);
 
             var names = new List<string>();
             foreach (var group in category.Items.OfType<Group>())
@@ -97,7 +88,53 @@ namespace NetViewModem.Tests.ResourcesTests
                 foreach (var item in group.Items.OfType<NetFwBase.GroupItem>().Where(i => string.IsNullOrEmpty(i.Handler) || i.Handler.EndsWith("Handler")))
                     names.Add(Assert.Single(Resolve(item.Path, false)).Name);
             }
-            Assert.Equal(shown.Split(','), names.OrderBy(n => n, StringComparer.Ordinal));
+            return names.OrderBy(n => n, StringComparer.Ordinal);
+        }
+
+        /// <summary>
+        /// Each screen layout's tab has groups and items that all resolve in FwBase.xml, so
+        /// MarkupBuilder finds a control for each of them.
+        /// </summary>
+        [Theory]
+        [InlineData("ParamsMarkup.xml", "Receiver", "/par/imu/mode,/par/imu/msint,/par/log/a/append,/par/log/a/epochs,/par/log/a/name,/par/log/b/append,/par/log/b/epochs,/par/log/b/name,/par/raw/msint,/par/rcv/id,/par/rcv/model,/par/rcv/sn,/par/rcv/vendor,/par/rcv/ver/board,/par/rcv/ver/main")]
+        [InlineData("ModemsMarkup.xml", "Modem", "/par/modem/c/id,/par/modem/c/mode,/par/modem/c/model,/par/modem/c/port,/par/modem/c/state")]
+        public void MarkupTabsAreOfDescribedParameters(string file, string tab, string shown)
+        {
+            Assert.Equal(shown.Split(','), Shown(file, tab));
+        }
+
+        /// <summary>
+        /// The Wi-Fi ad hoc preset (Parameters.SetWiFiAdHoc) fills the WLAN tab, and its save
+        /// (ControlBase.GetSaveCommand through GetParams) sets the receiver.
+        /// </summary>
+        [Fact]
+        public async Task WiFiAdHocPresetIsSetThroughTheWlanTab()
+        {
+            using (var rig = await ReceiverRig.OpenAsync())
+            {
+                var model = new GnssViewModel(rig.Receiver);
+                var preset = new Dictionary<string, string>
+                {
+                    ["/par/net/wlan/ap/ssid"] = "\"WIFI " + model.Model + " " + model.Serial + "\"",
+                    ["/par/net/wlan/ap/id"] = "\"00:00:00:00:00:00\"",
+                    ["/par/net/dhcp/server/mode"] = "on",
+                    ["/par/net/dhcp/client/mode"] = "off",
+                    ["/par/net/wlan/ap/mode"] = "wpa",
+                    ["/par/net/wlan/ip/addr"] = "192.168.0.1",
+                    ["/par/net/wlan/ip/gw"] = "192.168.0.1",
+                    ["/par/net/wlan/ip/mask"] = "255.255.255.192",
+                    ["/par/net/wlan/mode"] = "adhoc",
+                    ["/par/net/passwd"] = "\"1234\"",
+                    ["/par/dev/tcp/a/imode"] = "cmd",
+                    ["/par/dev/tcp/b/imode"] = "cmd"
+                };
+                Assert.Equal(preset.Keys.OrderBy(n => n, StringComparer.Ordinal), Shown("ParamsMarkup.xml", "WLAN"));
+
+                await model.GetParams(preset.Select(p => (IGreisCommand)new GreisCommand(GreisCommandType.set, p.Key, p.Key, p.Value, "")).ToArray());
+
+                foreach (var p in preset)
+                    Assert.Equal(p.Value, rig.Param(p.Key));
+            }
         }
 
         /// <summary>
@@ -126,21 +163,11 @@ namespace NetViewModem.Tests.ResourcesTests
         [Fact]
         public async Task SavedConfigurationScriptRunsWithTheShippedHeader()
         {
-            var standIn = new Receiver(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "params.txt"));
-            standIn.Start(0);
+            var rig = await ReceiverRig.OpenAsync();
             var script = Path.GetTempFileName();
             try
             {
-                var settings = new TcpConnectionSet().Properties;
-                settings[Constants.AddressProperty] = "127.0.0.1";
-                settings[Constants.PortProperty] = standIn.Port.ToString();
-                var transport = TransportFactory.CreateTransport(TcpProperties.ParseProperty(settings));
-                Assert.True(await transport.OpenAsync(), transport.Error);
-                var connection = new GnssConnectionModel(transport);
-                connection.StartAsync();
-                Assert.True(await connection.OpenSession());
-                var model = new GnssViewModel(new GnssReceiver(connection.Id, connection.Model, connection.Vendor));
-                await model.AddSession(connection.Session);
+                var model = new GnssViewModel(rig.Receiver);
 
                 // Parameters.FinishConfigurationScript and SaveConfigurationToScript.
                 var command = new GreisCommand(GreisCommandType.Sso, "/par/raw/msint", "/par/raw/msint", "200", "").GetCommand.TrimStart();
@@ -155,16 +182,12 @@ namespace NetViewModem.Tests.ResourcesTests
                 Assert.Equal("Setup Receiver...", output.Printed.First());
                 Assert.Contains("{none} {} {/par/raw/msint}", output.Printed);
                 Assert.Equal("Script finished", output.Printed.Last());
-                Assert.True(standIn.TryGet("/par/raw/msint", out var msint));
-                Assert.Equal("200", msint);
-
-                model.RcModel.Dispose();
-                connection.Session.Dispose();
+                Assert.Equal("200", rig.Param("/par/raw/msint"));
             }
             finally
             {
                 File.Delete(script);
-                standIn.Stop();
+                rig.Dispose();
             }
         }
     }
