@@ -335,6 +335,7 @@ namespace Controllers.Modem
             await CheckRoute();
             Result = set && Result == OperationResult.Sucsess && DataInterface == ExpectedDataInteface ? OperationResult.Sucsess : OperationResult.Error;
             State = Result == OperationResult.Sucsess ? ModemState.Configured : ModemState.Error;
+            LastState = State;
             return Result;
         }
 

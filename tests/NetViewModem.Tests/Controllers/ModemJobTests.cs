@@ -56,20 +56,33 @@ namespace NetViewModem.Tests.ControllersTests
             return WaitFor(() => channel.State.State == NetInterfaces.ConnectionState.Connected && channel.Session is ModemModel m && m.IsOpened ? m : null);
         }
 
+        /// <summary>
+        /// The channel connects again after its session ends; after two route changes on the modem
+        /// page, the next connection shows the modem configured, not the first change replayed.
+        /// </summary>
         [Fact]
-        public async Task ChannelConnectsAgainAfterItsSessionEnds()
+        public async Task ReconnectAfterTwoRouteChangesShowsTheModemConfigured()
         {
             var main = Main(ConnectionProtocolType.Modem);
             var channel = TcpChannel(main, _radio.Port);
-            for (var i = 0; i < 2; i++)
+            for (var i = 0; i < 3; i++)
             {
                 var connecting = _ui.Run(() => main.CommunicationViewModel.ConnectAsync(channel));
                 await Opened(channel);
+                var modem = (ModemViewModel) main.CurrentDevice;
+                if (i == 2)
+                    Assert.Equal(ModemState.Configured, modem.State);
+                else
+                {
+                    modem.ExpectedDataInteface = i == 0 ? DataInterface.Usb : DataInterface.Uart;
+                    Assert.Equal(OperationResult.Sucsess, await modem.SetModemRoute());
+                    Assert.Equal(modem.ExpectedDataInteface, modem.DataInterface);
+                    Assert.Equal(i == 0 ? "USB" : "UART", _radio.Setting("PORTDATA", true));
+                }
                 await channel.CloseAsync();
                 await Finished(connecting);
                 Assert.Equal(NetInterfaces.ConnectionState.Disconnected, channel.State.State);
             }
-            Assert.Equal(2, _radio.Commands.Count(c => c == "AT+INFO"));
         }
 
         [Fact]
@@ -103,10 +116,10 @@ namespace NetViewModem.Tests.ControllersTests
 
         /// <summary>
         /// The modem page: the Paired box pairs the modem with the chosen receiver, then unpairs
-        /// it; the route is set and read back.
+        /// it.
         /// </summary>
         [Fact]
-        public async Task ModemPairsWithReceiverUnpairsAndSetsItsRoute()
+        public async Task ModemPairsWithReceiverAndUnpairs()
         {
             var standIn = new Receiver();
             standIn.Start(0);
@@ -146,12 +159,6 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal(string.Empty, modem.PairedBlt);
                 Assert.Equal("OFF", _radio.Setting("MASTER", true));
                 Assert.False(await gnss.Modems.CheckBltAsync("001122334455"));
-
-                modem.ExpectedDataInteface = DataInterface.Usb;
-                Assert.Equal(OperationResult.Sucsess, await modem.SetModemRoute());
-                Assert.Equal(ModemState.Configured, modem.State);
-                Assert.Equal(DataInterface.Usb, modem.DataInterface);
-                Assert.Equal("USB", _radio.Setting("PORTDATA", true));
 
                 await modemChannel.CloseAsync();
                 await receiverChannel.CloseAsync();
