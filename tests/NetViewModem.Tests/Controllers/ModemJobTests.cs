@@ -15,6 +15,7 @@ using Controllers.Modem;
 using Controllers.Receiver;
 using Controllers.Terminal;
 using ModemStandIn;
+using NetViewModem.Tests.GnssTests;
 using NetInterfaces;
 using ReceiverStandIn;
 using Xunit;
@@ -122,6 +123,54 @@ namespace NetViewModem.Tests.ControllersTests
         public async Task ModemPairsWithReceiverAndUnpairs()
         {
             var standIn = new Receiver();
+            await OnModemPage(standIn, async (gnss, modem) =>
+            {
+                await modem.CheckPaired();
+                Assert.Equal(ModemState.Paired, modem.State);
+                Assert.True(modem.BltModeOn);
+                Assert.Equal("0007801A2B3C", modem.DestAddr);
+                Assert.Equal("/dev/blt/a", modem.PairedBlt);
+                Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
+                Assert.Equal("001122334455", held);
+                Assert.True(await gnss.CheckPairedModem(modem));
+                Assert.Equal("1234", _radio.Setting("BTPIN", true));
+                Assert.True(_radio.CommandMode);
+
+                await modem.CheckPaired();
+                Assert.Equal(ModemState.Unpaired, modem.State);
+                Assert.False(modem.BltModeOn);
+                Assert.Equal(string.Empty, modem.PairedBlt);
+                Assert.Equal("OFF", _radio.Setting("MASTER", true));
+                Assert.False(await gnss.Modems.CheckBltAsync("001122334455"));
+            });
+        }
+
+        /// <summary>
+        /// A pairing step the modem refuses (the receiver's PIN is too long for it) ends the
+        /// pairing in Error, nothing is saved, and the receiver's port gets back its address.
+        /// </summary>
+        [Fact]
+        public async Task RefusedPairingRestoresTheReceiverPort()
+        {
+            var standIn = StandInLink.NewStandIn("ro /par/blt/pin 12345", "/par/dev/blt/a/addr 00:07:80:00:00:01");
+            await OnModemPage(standIn, async (gnss, modem) =>
+            {
+                await modem.CheckPaired();
+                Assert.Equal(ModemState.Error, modem.State);
+                Assert.Contains("AT+BTPIN=12345", _radio.Commands);
+                Assert.DoesNotContain("AT+SAVE", _radio.Commands);
+                Assert.Contains(standIn.Commands, c => c.Contains("001122334455"));
+                Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
+                Assert.Equal("00:07:80:00:00:01", held);
+            });
+        }
+
+        /// <summary>
+        /// Connects the receiver stand-in, then the modem, as the board does; runs the job with
+        /// the receiver chosen in the modem page's Paired box, then closes both channels.
+        /// </summary>
+        private async Task OnModemPage(Receiver standIn, Func<IGnssViewModel, ModemViewModel, Task> job)
+        {
             standIn.Start(0);
             try
             {
@@ -140,25 +189,9 @@ namespace NetViewModem.Tests.ControllersTests
                 await Opened(modemChannel);
                 var modem = main.Devices.OfType<ModemViewModel>().Single(m => m.Inited);
                 Assert.Contains(gnss, modem.Devices);
-
                 modem.Paired = gnss;
-                await modem.CheckPaired();
-                Assert.Equal(ModemState.Paired, modem.State);
-                Assert.True(modem.BltModeOn);
-                Assert.Equal("0007801A2B3C", modem.DestAddr);
-                Assert.Equal("/dev/blt/a", modem.PairedBlt);
-                Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
-                Assert.Equal("001122334455", held);
-                Assert.True(await gnss.CheckPairedModem(modem));
-                Assert.Equal("1234", _radio.Setting("BTPIN", true));
-                Assert.True(_radio.CommandMode);
 
-                await modem.CheckPaired();
-                Assert.Equal(ModemState.Unpaired, modem.State);
-                Assert.False(modem.BltModeOn);
-                Assert.Equal(string.Empty, modem.PairedBlt);
-                Assert.Equal("OFF", _radio.Setting("MASTER", true));
-                Assert.False(await gnss.Modems.CheckBltAsync("001122334455"));
+                await job(gnss, modem);
 
                 await modemChannel.CloseAsync();
                 await receiverChannel.CloseAsync();
