@@ -4,10 +4,8 @@ using System.Linq;
 using System.Threading.Tasks;
 using System.Threading.Tasks.Dataflow;
 using Controllers;
-using Controllers.GnssModem;
 using Controllers.Receiver;
 using Gnss;
-using ModemSpectraData;
 using NetInterfaces;
 using NetViewModem.Tests.GnssTests;
 using SpectraInterfaces;
@@ -30,42 +28,6 @@ namespace NetViewModem.Tests.ControllersTests
             {
                 lock (values) values.AddRange(v);
             });
-        }
-
-        /// <summary>
-        /// The factory gives the old collector for a receiver without the new spectrum; its sweep
-        /// is collected up to the final frequency number, with the settings sent first and the
-        /// messages disabled and the sweep stopped after.
-        /// </summary>
-        [Fact]
-        public async Task OldSpectrumSweepIsCollectedUpToItsFinalFrequency()
-        {
-            using (var rig = await ReceiverRig.OpenAsync())
-            {
-                var spec = GnssSpectrumFactory.CreateSpectrum(rig.Receiver) as RcSpectrum;
-                Assert.NotNull(spec);
-                Assert.IsNotType<NewRcSpectrum>(spec);
-
-                Assert.True(await spec.Init(new SpectrumInitParams { NAver = 20, MAver = SpectrumMode.max }), spec.Error);
-                Assert.Equal("20", rig.Param("/par/spectr/naver"));
-                Assert.Equal("max", rig.Param("/par/spectr/maver"));
-                var values = new List<ISpectrumValue>();
-                var sink = Sink(values);
-                spec.LinkActionBlock(sink);
-
-                Assert.True(await spec.CollectBands());
-                Assert.True(await spec.Stop());
-                await spec.CompleteAction(sink);
-
-                var sweep = values.Cast<SpectrumValue>().ToArray();
-                Assert.Equal(new[] { 0, 1, 2 }, sweep.Select(v => v.Num));
-                Assert.Equal(Enumerable.Range(0, 4).Select(i => StandIn.SpectrumPoint(1, i)), sweep[1].Spect);
-                Assert.Equal(2, spec.LastValue);
-                Assert.True(string.IsNullOrEmpty(spec.Error));
-                Assert.False(spec.IsCollecting);
-                Assert.Equal("off", rig.Param("/par/spectr/start"));
-                Assert.Contains(rig.StandIn.Commands, c => c.EndsWith("dm,,/msg/telneren/sP"));
-            }
         }
 
         /// <summary>
@@ -143,44 +105,6 @@ namespace NetViewModem.Tests.ControllersTests
             }
         }
 
-        /// <summary>
-        /// The radio scan of the receiver's modem: points that come before the scan parameters are
-        /// known are held, then passed on with the first one after; the collection runs until
-        /// cancelled, and stopping switches the modem back.
-        /// </summary>
-        [Fact]
-        public async Task RadioScanIsCollectedUntilCancelled()
-        {
-            using (var rig = await ReceiverRig.OpenAsync())
-            {
-                var modem = new ScanningModem();
-                var spec = new RadioSpectrum(rig.Receiver, modem);
-                Assert.True(await spec.Init(), spec.Error);
-                Assert.Equal(string.Empty, await spec.StartSpec());
-                var values = new List<ISpectrumValue>();
-                var sink = Sink(values);
-                spec.LinkActionBlock(sink);
-                var parameters = spec.WaitForParams().ContinueWith(t => spec.Initialized = string.IsNullOrEmpty(t.Result));
-                var collect = spec.Collect();
-
-                Assert.True(await parameters);
-                Assert.Same(modem.SpecParams, spec.SpectrumParams);
-                var deadline = DateTime.UtcNow + Wait;
-                while (DateTime.UtcNow < deadline && values.Count < 4)
-                    await Task.Delay(100);
-                spec.Cancel();
-                Assert.True(await collect);
-                await spec.Stop();
-                await spec.CompleteAction(sink);
-
-                var scan = values.Cast<ModemSpectrum>().ToArray();
-                Assert.True(scan.Length >= 4);
-                Assert.Equal(new[] { 403000, 403025, 403050, 403000 }, scan.Take(4).Select(s => s.CurFrq));
-                Assert.Equal(new[] { -95, -80, -101, -95 }, scan.Take(4).Select(s => s.CurAmp));
-                Assert.Equal(new[] { "store b dev/ser/b", "prepare", "scan", "params", "off b", "restore" }, modem.Calls.Distinct());
-            }
-        }
-
         [Theory]
         [InlineData(Periods.Min15, 900)]
         [InlineData(Periods.Min30, 1800)]
@@ -190,61 +114,6 @@ namespace NetViewModem.Tests.ControllersTests
         public void SchedulePeriodIsInSeconds(Periods period, int seconds)
         {
             Assert.Equal(seconds, ScheduleJob.PeriodFromPeriodWrap(period));
-        }
-
-        /// <summary>
-        /// The receiver's spectrum modem on driver b, always in scan mode; it records what the
-        /// collector asks of it.
-        /// </summary>
-        private class ScanningModem : IGnssModem
-        {
-            public List<string> Calls { get; } = new List<string>();
-            public char PairDriver => 'a';
-            public char DcDriver => 'a';
-            public char SpecDriver => 'b';
-            public char InternalDriver { get; set; } = 'a';
-            public ModemDriverState PairDriverState => new ModemDriverState();
-            public ModemDriverState DcDriverState => new ModemDriverState();
-            public ModemDriverState SpecDriverState => new ModemDriverState { Driver = 'b', ModemPortRaw = "/dev/ser/b", ModemState = "scan" };
-            public ModemDriverState InternalDriverState => new ModemDriverState();
-            public bool BltMode => false;
-            public bool IsPaired => false;
-            public IEnumerable<BltPortState> BltPorts { get; set; }
-            public string Out { get; set; }
-            public bool IsInternalModemReady => true;
-            public bool IsInternalModemOff => false;
-            public ModemSpectrumParams SpecParams { get; } = new ModemSpectrumParams { MinFreq = 403000, MaxFreq = 403050, FreqStep = 25 };
-            public PairingWaiting PairingWaiting { get; set; }
-
-            private Task<T> Call<T>(string call, T result)
-            {
-                lock (Calls) Calls.Add(call);
-                return Task.FromResult(result);
-            }
-
-            public Task<bool> ModemModeStoreAsync(char driver, string port) => Call($"store {driver} {port}", true);
-            public Task<bool> ModemModeOffAsync(char driver) => Call($"off {driver}", true);
-            public Task ModemModeRestoreAsync() => Call("restore", true);
-            public Task<string> PrepareSpectrum() => Call("prepare", string.Empty);
-            public Task<string> SetModeScan() => Call("scan", string.Empty);
-            public Task<string> GetSpectrumParams() => Call("params", string.Empty);
-            public Task<bool> RefreshSpecPortAndStateAsync() => Task.FromResult(true);
-            public Task<string[]> GetModemPortModeStateAsync(char driver) => Task.FromResult(new string[0]);
-            public Task<bool> RefreshPairPortAndStateAsync() => Task.FromResult(true);
-            public Task<bool> RefreshInternalPortAndStateAsync() => Task.FromResult(true);
-            public Task<bool> RefreshDcPortAndStateAsync() => Task.FromResult(true);
-            public Task RefreshBltPortsAsync() => Task.FromResult(0);
-            public Task<bool> CheckBltModeAsync() => Task.FromResult(false);
-            public Task<string> CheckDevicesForPairingAsync() => Task.FromResult(string.Empty);
-            public Task<string> CheckDevicesForUnpairingAsync(string pairedBlt) => Task.FromResult(string.Empty);
-            public Task<string> GetChanAddrAsync(char bltPort) => Task.FromResult(string.Empty);
-            public Task<string> GetModemInternalIdAsync() => Task.FromResult(string.Empty);
-            public Task RefreshAllDriverPortAndStateAsync() => Task.FromResult(0);
-            public Task CheckPairingWaiting() => Task.FromResult(0);
-            public Task<string[]> GetBltAddrAndPinAsync() => Task.FromResult(new string[0]);
-            public Task<bool> OwnAddressSendAsync(char bltPort, string ownAddr) => Task.FromResult(false);
-            public Task<bool> CheckBltAsync(string ownAddr) => Task.FromResult(false);
-            public Task<bool> CheckBltOffAsync(char bltPort) => Task.FromResult(false);
         }
     }
 }

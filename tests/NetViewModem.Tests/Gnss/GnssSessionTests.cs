@@ -137,11 +137,6 @@ namespace NetViewModem.Tests.GnssTests
             }
         }
 
-        /// <summary>
-        /// Wrap channel 50 has no link, which used to stall everything behind its first message;
-        /// channel 4 is taken by a link on TelnerenRawSource (as IndGyroStreamer makes it), which
-        /// the decoder link for ids below 50 used to take first.
-        /// </summary>
         [Fact]
         public async Task WrapMessagesReachTheirLinksWhateverTheirId()
         {
