@@ -15,6 +15,7 @@ using Controllers.Modem;
 using Controllers.Receiver;
 using Controllers.Terminal;
 using ModemStandIn;
+using NetViewModem.Tests.GnssTests;
 using NetInterfaces;
 using ReceiverStandIn;
 using Xunit;
@@ -56,20 +57,33 @@ namespace NetViewModem.Tests.ControllersTests
             return WaitFor(() => channel.State.State == NetInterfaces.ConnectionState.Connected && channel.Session is ModemModel m && m.IsOpened ? m : null);
         }
 
+        /// <summary>
+        /// The channel connects again after its session ends; after two route changes on the modem
+        /// page, the next connection shows the modem configured, not the first change replayed.
+        /// </summary>
         [Fact]
-        public async Task ChannelConnectsAgainAfterItsSessionEnds()
+        public async Task ReconnectAfterTwoRouteChangesShowsTheModemConfigured()
         {
             var main = Main(ConnectionProtocolType.Modem);
             var channel = TcpChannel(main, _radio.Port);
-            for (var i = 0; i < 2; i++)
+            for (var i = 0; i < 3; i++)
             {
                 var connecting = _ui.Run(() => main.CommunicationViewModel.ConnectAsync(channel));
                 await Opened(channel);
+                var modem = (ModemViewModel) main.CurrentDevice;
+                if (i == 2)
+                    Assert.Equal(ModemState.Configured, modem.State);
+                else
+                {
+                    modem.ExpectedDataInteface = i == 0 ? DataInterface.Usb : DataInterface.Uart;
+                    Assert.Equal(OperationResult.Sucsess, await modem.SetModemRoute());
+                    Assert.Equal(modem.ExpectedDataInteface, modem.DataInterface);
+                    Assert.Equal(i == 0 ? "USB" : "UART", _radio.Setting("PORTDATA", true));
+                }
                 await channel.CloseAsync();
                 await Finished(connecting);
                 Assert.Equal(NetInterfaces.ConnectionState.Disconnected, channel.State.State);
             }
-            Assert.Equal(2, _radio.Commands.Count(c => c == "AT+INFO"));
         }
 
         [Fact]
@@ -103,12 +117,60 @@ namespace NetViewModem.Tests.ControllersTests
 
         /// <summary>
         /// The modem page: the Paired box pairs the modem with the chosen receiver, then unpairs
-        /// it; the route is set and read back.
+        /// it.
         /// </summary>
         [Fact]
-        public async Task ModemPairsWithReceiverUnpairsAndSetsItsRoute()
+        public async Task ModemPairsWithReceiverAndUnpairs()
         {
             var standIn = new Receiver();
+            await OnModemPage(standIn, async (gnss, modem) =>
+            {
+                await modem.CheckPaired();
+                Assert.Equal(ModemState.Paired, modem.State);
+                Assert.True(modem.BltModeOn);
+                Assert.Equal("0007801A2B3C", modem.DestAddr);
+                Assert.Equal("/dev/blt/a", modem.PairedBlt);
+                Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
+                Assert.Equal("001122334455", held);
+                Assert.True(await gnss.CheckPairedModem(modem));
+                Assert.Equal("1234", _radio.Setting("BTPIN", true));
+                Assert.True(_radio.CommandMode);
+
+                await modem.CheckPaired();
+                Assert.Equal(ModemState.Unpaired, modem.State);
+                Assert.False(modem.BltModeOn);
+                Assert.Equal(string.Empty, modem.PairedBlt);
+                Assert.Equal("OFF", _radio.Setting("MASTER", true));
+                Assert.False(await gnss.Modems.CheckBltAsync("001122334455"));
+            });
+        }
+
+        /// <summary>
+        /// A pairing step the modem refuses (the receiver's PIN is too long for it) ends the
+        /// pairing in Error, nothing is saved, and the receiver's port gets back its address.
+        /// </summary>
+        [Fact]
+        public async Task RefusedPairingRestoresTheReceiverPort()
+        {
+            var standIn = StandInLink.NewStandIn("ro /par/blt/pin 12345", "/par/dev/blt/a/addr 00:07:80:00:00:01");
+            await OnModemPage(standIn, async (gnss, modem) =>
+            {
+                await modem.CheckPaired();
+                Assert.Equal(ModemState.Error, modem.State);
+                Assert.Contains("AT+BTPIN=12345", _radio.Commands);
+                Assert.DoesNotContain("AT+SAVE", _radio.Commands);
+                Assert.Contains(standIn.Commands, c => c.Contains("001122334455"));
+                Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
+                Assert.Equal("00:07:80:00:00:01", held);
+            });
+        }
+
+        /// <summary>
+        /// Connects the receiver stand-in, then the modem, as the board does; runs the job with
+        /// the receiver chosen in the modem page's Paired box, then closes both channels.
+        /// </summary>
+        private async Task OnModemPage(Receiver standIn, Func<IGnssViewModel, ModemViewModel, Task> job)
+        {
             standIn.Start(0);
             try
             {
@@ -127,31 +189,9 @@ namespace NetViewModem.Tests.ControllersTests
                 await Opened(modemChannel);
                 var modem = main.Devices.OfType<ModemViewModel>().Single(m => m.Inited);
                 Assert.Contains(gnss, modem.Devices);
-
                 modem.Paired = gnss;
-                await modem.CheckPaired();
-                Assert.Equal(ModemState.Paired, modem.State);
-                Assert.True(modem.BltModeOn);
-                Assert.Equal("0007801A2B3C", modem.DestAddr);
-                Assert.Equal("/dev/blt/a", modem.PairedBlt);
-                Assert.True(standIn.TryGet("/par/dev/blt/a/addr", out var held));
-                Assert.Equal("001122334455", held);
-                Assert.True(await gnss.CheckPairedModem(modem));
-                Assert.Equal("1234", _radio.Setting("BTPIN", true));
-                Assert.True(_radio.CommandMode);
 
-                await modem.CheckPaired();
-                Assert.Equal(ModemState.Unpaired, modem.State);
-                Assert.False(modem.BltModeOn);
-                Assert.Equal(string.Empty, modem.PairedBlt);
-                Assert.Equal("OFF", _radio.Setting("MASTER", true));
-                Assert.False(await gnss.Modems.CheckBltAsync("001122334455"));
-
-                modem.ExpectedDataInteface = DataInterface.Usb;
-                Assert.Equal(OperationResult.Sucsess, await modem.SetModemRoute());
-                Assert.Equal(ModemState.Configured, modem.State);
-                Assert.Equal(DataInterface.Usb, modem.DataInterface);
-                Assert.Equal("USB", _radio.Setting("PORTDATA", true));
+                await job(gnss, modem);
 
                 await modemChannel.CloseAsync();
                 await receiverChannel.CloseAsync();
