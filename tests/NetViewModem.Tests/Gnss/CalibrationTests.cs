@@ -201,5 +201,28 @@ namespace NetViewModem.Tests.GnssTests
                 Assert.False(compass.IsStarted);
             }
         }
+
+        /// <summary>
+        /// The levels rule's branches beside the magnitude limit (CalibrationScreenTests): under a
+        /// model's matrix check (MatrixCheck; its setter is internal) offsets within Config's
+        /// limits (the strict ones for the report) and off-diagonal terms 0, of a full list;
+        /// without it, no term exactly 1.
+        /// </summary>
+        [Theory]
+        [InlineData(1f, "{1.0021,0,0,0.9987,0,1.0012,8.5,-1.5,0.75,999.25,24.5}", true, false)]
+        [InlineData(1f, "{1.0021,0,0,0.9987,0,1.0012,2.5,-10.5,0.75,999.25,24.5}", false, false)]
+        [InlineData(1f, "{1.0021,0.02,0,0.9987,0,1.0012,2.5,-1.5,0.75,999.25,24.5}", false, false)]
+        [InlineData(1f, "{1.0021,0,0,0.9987,0,1.0012,2.5,-1.5,0.75,999.25}", false, false)]
+        [InlineData(float.Epsilon, "{1.0021,0,0,0.9987,0,1.0012,12,-1.5,0.75,900,24.5}", true, true)]
+        [InlineData(float.Epsilon, "{1,0,0,1,0,1,0,0,0,1000,25}", false, false)]
+        public void LevelsResultIsJudgedByTheRule(float matrixCheck, string calibParams, bool calibrated, bool strong)
+        {
+            var levels = new CalibAccelDevice { CalibParamsRaw = calibParams, Result = true };
+            typeof(CalibAccelDevice).GetProperty("MatrixCheck").SetValue(levels, matrixCheck);
+
+            Assert.Equal(calibrated, levels.IsCalibrated);
+            Assert.Equal(strong, levels.IsStrongCalibrated);
+            Assert.Equal(strong ? "Passed" : "Failed", levels.ReportParams["result"]);
+        }
     }
 }
