@@ -109,14 +109,17 @@ namespace ReceiverStandIn
         }
 
         /// <summary>
-        /// Null on success, else the GREIS error body.
+        /// Null on success, else the GREIS error body. An option ("/par/opt/...") is a licence:
+        /// no set of one is taken, whatever params.txt says. A quoted value ("name", "") is
+        /// stored as its content.
         /// </summary>
         internal string TrySet(string path, string value)
         {
             lock (_params)
             {
                 if (!_params.ContainsKey(path)) return "{1,,unknown parameter}";
-                if (_readOnly.Contains(path)) return "{2,,read only parameter}";
+                if (_readOnly.Contains(path) || path.StartsWith("/par/opt/")) return "{2,,read only parameter}";
+                if (value.Length > 1 && value[0] == '"' && value[value.Length - 1] == '"') value = value.Substring(1, value.Length - 2);
                 var error = SetCalibration(path, ref value) ?? SetAction(path, ref value);
                 if (error != null) return error;
                 _params[path] = value;

@@ -131,28 +131,24 @@ namespace NetViewModem.Tests.ControllersTests
         }
 
         /// <summary>
-        /// The receiver's option list is read with each option's values; option lines are counted
-        /// as loaded only when the receiver accepts them, a refused one is named.
+        /// The receiver's option list is read with each option's values; the receiver takes no
+        /// option line, and each refused one is named.
         /// </summary>
         [Fact]
         public async Task OptionsAreReadAndRefusedLinesNamed()
         {
-            using (var rig = await Rig.OpenAsync("/par/opt/GPS {1,1,0,2030-01-01}", "ro /par/opt/RTK {0,0,0,0}"))
+            using (var rig = await Rig.OpenAsync())
             {
                 var model = rig.Model;
 
                 await model.LoadOptions();
-                var gps = model.Options.Single(o => o.Option == "GPS");
-                Assert.Equal("1", gps.CurrentRaw);
-                Assert.Equal("1", gps.PurchasedRaw);
-                Assert.Equal("0", gps.LeasedRaw);
-                Assert.Equal("2030-01-01", gps.Date);
-                Assert.Contains(model.Options, o => o.Option == "RTK");
+                Assert.Equal(new[] { "GPS", "RTK", "SPOOF" }, model.Options.Select(o => o.Option));
+                var spoof = model.Options.Last();
+                Assert.Equal(new[] { "1", "0", "1", "2027-06-30" }, new[] { spoof.CurrentRaw, spoof.PurchasedRaw, spoof.LeasedRaw, spoof.Date });
 
                 var result = await model.UploadOptions(new[] { "set,/par/opt/GPS,{1,1,1,2031-01-01}", "set,/par/opt/RTK,{1,1,1,2031-01-01}" });
-                Assert.Equal(2, result.Count);
-                Assert.Equal(1, result.Loaded);
-                Assert.Equal(new[] { "RTK" }, result.Errors);
+                Assert.Equal(0, result.Loaded);
+                Assert.Equal(new[] { "GPS", "RTK" }, result.Errors);
                 model.InvalidateOptions();
                 Assert.Null(model.Options);
             }

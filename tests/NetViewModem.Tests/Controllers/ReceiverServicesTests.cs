@@ -19,8 +19,8 @@ using static Gnss.GreisParamUtilities;
 namespace NetViewModem.Tests.ControllersTests
 {
     /// <summary>
-    /// The menu bar's resets, the receiver's options, the options service and the real-time
-    /// logger, through GnssViewModel against the stand-ins.
+    /// The menu bar's resets, the options service and the real-time logger, through GnssViewModel
+    /// against the stand-ins.
     /// </summary>
     public class ReceiverServicesTests
     {
@@ -135,27 +135,6 @@ namespace NetViewModem.Tests.ControllersTests
                 var sj = Assert.IsType<SpoofSjMessage>(message);
                 Assert.Equal(1, sj.Spoofed);
                 Assert.Equal(new short[] { 12 }, sj.Peaks.Where(p => p.SecondPeak > 0).Select(p => p.Num));
-            }
-        }
-
-        /// <summary>
-        /// The options are read as the receiver lists them; an option line it refuses is named.
-        /// </summary>
-        [Fact]
-        public async Task OptionsAreReadAndARefusedOptionIsNamed()
-        {
-            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
-            {
-                var model = rig.Model;
-                await model.LoadOptions();
-
-                Assert.Equal(new[] { "GPS", "RTK", "SPOOF" }, model.Options.Select(o => o.Option));
-                var spoof = model.Options.Last();
-                Assert.Equal(new[] { "1", "0", "1", "2027-06-30" }, new[] { spoof.CurrentRaw, spoof.PurchasedRaw, spoof.LeasedRaw, spoof.Date });
-
-                var result = await model.UploadOptions(new[] { "set,/par/opt/RTK,{1,1,0,}" });
-                Assert.Equal(0, result.Loaded);
-                Assert.Equal(new[] { "RTK" }, result.Errors);
             }
         }
 
