@@ -42,8 +42,9 @@ namespace ReceiverStandIn
 
         /// <summary>
         /// "init,path": /par/ sets the writable parameters back to their defaults, /dev/nvm/a
-        /// does that and restarts, /dev/blk/a deletes every file of /log, a list parameter is
-        /// emptied and "/msg/SET/" gets the set's default messages. Null, or the error.
+        /// does that and restarts, /dev/blk/a stops the log ports and deletes every file of /log
+        /// with its content, a list parameter is emptied and "/msg/SET/" gets the set's default
+        /// messages. Null, or the error.
         /// </summary>
         internal string Init(string path)
         {
@@ -58,8 +59,12 @@ namespace ReceiverStandIn
                         if (path == "/dev/nvm/a") Restart();
                         return null;
                     case "/dev/blk/a":
+                        foreach (var port in _logPorts.Keys.ToList()) LogStop("/dev/log/" + port);
                         foreach (var file in _params.Keys.Where(k => k.StartsWith("/log/")).ToList())
+                        {
                             _params.Remove(file);
+                            _files.Remove(file);
+                        }
                         foreach (var log in _params.Keys.Where(k => k.StartsWith("/par/log/") && k.EndsWith("/name")).ToList())
                             _params[log] = string.Empty;
                         return null;

@@ -43,10 +43,11 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal("100", (await model.GetSingleReply(Print("msint", "/par/raw/msint"))).Reply.Trim());
                 Assert.Equal(2, rig.StandIn.Restarts);
 
-                await model.RefreshFileList();
-                Assert.NotEmpty(model.TelnerenFiles);
+                Assert.Equal(string.Empty, await model.CreateFile("rec.jps", 'b'));
+                Assert.Equal(string.Empty, await model.StartFile('b', 0.05));
                 Assert.Equal(string.Empty, await model.InitFs());
                 Assert.Empty(model.TelnerenFiles);
+                Assert.Null(await model.GetFileContentAsync("rec.jps", TimeSpan.FromSeconds(10)));
             }
         }
 
