@@ -4,6 +4,7 @@ using System.Collections.Generic;
 using System.Globalization;
 using System.Linq;
 using System.Text.RegularExpressions;
+using System.Threading;
 
 namespace ReceiverStandIn
 {
@@ -11,8 +12,13 @@ namespace ReceiverStandIn
     {
         private static readonly Regex _msgValue = new Regex(@"^\{([\d.]+),([\d.]+),(\d+),0x([0-9A-Fa-f]*)\}$");
         private static readonly Regex _modemMode = new Regex(@"^/par/modem/(\w)/mode$");
+        private static readonly Regex _fwDotted = new Regex(@"-(\d+)\.(\d+)\.(\d+)");
+        private static readonly Regex _fwUnderscored = new Regex(@"_(\d+)_(\d+)_(\d+)");
+        private const int FirmwareWait = 300, RebootTime = 500;
         private Dictionary<string, string> _defaults;
         private int _spoofSlot;
+        private Timer _reboot;
+        private string _firmware;
 
         /// <summary>
         /// Number of restarts ("set,/par/reset,yes" and NVRAM clears) so far.
@@ -129,6 +135,40 @@ namespace ReceiverStandIn
             List<ReceiverConnection> connections;
             lock (_connections) connections = _connections.ToList();
             foreach (var connection in connections) connection.StopStreams();
+        }
+
+        /// <summary>
+        /// A firmware file taken in /upgrade: once no other follows for FirmwareWait ms, the
+        /// receiver restarts with it. Its name's version ("-3.9.10", else "_3_9_10", as the
+        /// program reads firmware names) is then the receiver's ("/par/rcv/ver/main").
+        /// </summary>
+        private void TakeFirmware(string path)
+        {
+            var version = _fwDotted.Match(path);
+            if (!version.Success) version = _fwUnderscored.Match(path);
+            if (version.Success) _firmware = string.Join(".", version.Groups.Cast<Group>().Skip(1).Select(g => g.Value));
+            if (_reboot == null) _reboot = new Timer(_ => Reboot());
+            _reboot.Change(FirmwareWait, Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// A put to /upgrade holds the restart until its file is taken.
+        /// </summary>
+        internal void HoldReboot()
+        {
+            lock (_params) _reboot?.Change(Timeout.Infinite, Timeout.Infinite);
+        }
+
+        /// <summary>
+        /// Every connection closes; the receiver listens again on its port RebootTime ms later.
+        /// </summary>
+        private void Reboot()
+        {
+            Stop();
+            Thread.Sleep(RebootTime);
+            lock (_params)
+                if (_firmware != null) _params["/par/rcv/ver/main"] = _firmware;
+            Start(Port);
         }
 
         /// <summary>

@@ -47,6 +47,7 @@ namespace ReceiverStandIn
                 Reply(error.Length > 0, comment, error);
                 return;
             }
+            if (command == "put" && path.StartsWith("/upgrade/")) _receiver.HoldReboot();
             _dtp = new BlockingCollection<byte>();
             _dtpLast = false;
             _inDtp = true;

@@ -50,7 +50,8 @@ namespace ReceiverStandIn
         }
 
         /// <summary>
-        /// Stores a file put to /log (then listed with its size) or /upgrade (a firmware, taken).
+        /// Stores a file put to /log (then listed with its size) or /upgrade (a firmware, taken:
+        /// the receiver restarts with it, Actions.cs).
         /// </summary>
         internal void WriteFile(string path, byte[] data)
         {
@@ -58,6 +59,7 @@ namespace ReceiverStandIn
             {
                 _files[path] = data.ToList();
                 if (path.StartsWith("/log/")) Resize(path);
+                else TakeFirmware(path);
             }
         }
 

@@ -1,6 +1,8 @@
 using System.IO;
 using System.Threading.Tasks;
+using Communication;
 using Controllers;
+using Controllers.Receiver;
 using FirmwareService;
 using Gnss;
 using ICSharpCode.SharpZipLib.Zip;
@@ -20,15 +22,22 @@ namespace NetViewModem.Tests.ControllersTests
         /// <summary>
         /// The receiver menu's firmware from the web: the lookup at Config.FwUri (the firmware
         /// stand-in) names the newest release for the board, GnssViewModel downloads it, and its
-        /// files, unzipped and checked as FwUploader does, are put to the receiver.
+        /// files, unzipped and checked as FwUploader does, are put to the receiver. It restarts,
+        /// the channel comes back after FwUploader's RestoreDelay, with the new version.
         /// </summary>
         [Fact]
-        public async Task FirmwareIsLookedUpDownloadedAndPutToTheReceiver()
+        public async Task FirmwareFromTheWebRestartsTheReceiverWithIt()
         {
-            using (var rig = await GnssViewModelTests.Rig.OpenAsync("ro /par/rcv/ver/board TRIUMPH2_10", "ro /par/rcv/ver/hw 121"))
+            var standIn = GnssTests.StandInLink.NewStandIn("ro /par/rcv/ver/board TRIUMPH2_10", "ro /par/rcv/ver/hw 121");
+            standIn.Start(0);
+            using (var ui = new ConnectionTests.UiThread())
             using (var temp = new TempFolder())
             {
-                var model = rig.Model;
+                var main = ConnectionTests.Main(ConnectionProtocolType.GNSS);
+                var channel = ConnectionTests.TcpChannel(main, standIn.Port);
+                var connecting = ui.Run(() => main.CommunicationViewModel.ConnectAsync(channel));
+                var model = await ConnectionTests.WaitFor(() => main.CurrentDevice as GnssViewModel);
+                var session = await ConnectionTests.WaitFor(() => channel.Session);
                 await model.Init();
                 var image = new byte[3000];
                 image[13] = 121;
@@ -36,7 +45,7 @@ namespace NetViewModem.Tests.ControllersTests
                 foreach (var name in new[] { "TRIUMPH2-3.9.10", "TRIUMPH2-3.9.7", "TRIUMPH1-3.9.12" })
                     using (var zip = new ZipOutputStream(File.Create(temp.File("release/stable/" + name + ".zip"))))
                     {
-                        zip.PutNextEntry(new ZipEntry(name + "/1_main.ldr"));
+                        zip.PutNextEntry(new ZipEntry(name + "/1_" + name + ".ldr"));
                         zip.Write(image, 0, image.Length);
                     }
                 var server = new FirmwareServer(temp.Path);
@@ -52,13 +61,19 @@ namespace NetViewModem.Tests.ControllersTests
                     var files = FwUtilities.GetSortedFileList(temp.File("fw/TRIUMPH2-3.9.10"));
                     Assert.True(FwUtilities.CheckFwFilesForHw(files, model.Hw));
 
+                    model.RestoreDelay = 2000;
                     Assert.Equal(OperationResult.Success, await model.UpdateFw(files.ToArray(), null));
-                    Assert.Equal(image, rig.StandIn.ReadFile("/upgrade/1_main.ldr"));
+                    await ConnectionTests.WaitFor(() => channel.Session == session ? null : channel.Session);
+                    await model.Init();
+                    Assert.Equal("3.9.10", model.FWVersion);
+                    await channel.CloseAsync();
+                    await ConnectionTests.Finished(connecting);
                 }
                 finally
                 {
                     Config.Instance.FwUri = old;
                     server.Stop();
+                    standIn.Stop();
                 }
             }
         }
