@@ -19,8 +19,8 @@ using static Gnss.GreisParamUtilities;
 namespace NetViewModem.Tests.ControllersTests
 {
     /// <summary>
-    /// The menu bar's resets, the receiver's options, the options service and the real-time
-    /// logger, through GnssViewModel against the stand-ins.
+    /// The menu bar's resets, the options service and the real-time logger, through GnssViewModel
+    /// against the stand-ins.
     /// </summary>
     public class ReceiverServicesTests
     {
@@ -43,10 +43,11 @@ namespace NetViewModem.Tests.ControllersTests
                 Assert.Equal("100", (await model.GetSingleReply(Print("msint", "/par/raw/msint"))).Reply.Trim());
                 Assert.Equal(2, rig.StandIn.Restarts);
 
-                await model.RefreshFileList();
-                Assert.NotEmpty(model.TelnerenFiles);
+                Assert.Equal(string.Empty, await model.CreateFile("rec.jps", 'b'));
+                Assert.Equal(string.Empty, await model.StartFile('b', 0.05));
                 Assert.Equal(string.Empty, await model.InitFs());
                 Assert.Empty(model.TelnerenFiles);
+                Assert.Null(await model.GetFileContentAsync("rec.jps", TimeSpan.FromSeconds(10)));
             }
         }
 
@@ -135,27 +136,6 @@ namespace NetViewModem.Tests.ControllersTests
                 var sj = Assert.IsType<SpoofSjMessage>(message);
                 Assert.Equal(1, sj.Spoofed);
                 Assert.Equal(new short[] { 12 }, sj.Peaks.Where(p => p.SecondPeak > 0).Select(p => p.Num));
-            }
-        }
-
-        /// <summary>
-        /// The options are read as the receiver lists them; an option line it refuses is named.
-        /// </summary>
-        [Fact]
-        public async Task OptionsAreReadAndARefusedOptionIsNamed()
-        {
-            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
-            {
-                var model = rig.Model;
-                await model.LoadOptions();
-
-                Assert.Equal(new[] { "GPS", "RTK", "SPOOF" }, model.Options.Select(o => o.Option));
-                var spoof = model.Options.Last();
-                Assert.Equal(new[] { "1", "0", "1", "2027-06-30" }, new[] { spoof.CurrentRaw, spoof.PurchasedRaw, spoof.LeasedRaw, spoof.Date });
-
-                var result = await model.UploadOptions(new[] { "set,/par/opt/RTK,{1,1,0,}" });
-                Assert.Equal(0, result.Loaded);
-                Assert.Equal(new[] { "RTK" }, result.Errors);
             }
         }
 

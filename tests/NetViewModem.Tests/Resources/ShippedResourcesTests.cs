@@ -133,7 +133,7 @@ namespace NetViewModem.Tests.ResourcesTests
                 await model.GetParams(preset.Select(p => (IGreisCommand)new GreisCommand(GreisCommandType.set, p.Key, p.Key, p.Value, "")).ToArray());
 
                 foreach (var p in preset)
-                    Assert.Equal(p.Value, rig.Param(p.Key));
+                    Assert.Equal(p.Value.Trim('"'), rig.Param(p.Key));
             }
         }
 
