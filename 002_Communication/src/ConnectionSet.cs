@@ -7,8 +7,8 @@ using Utilities;
 
 namespace Communication {
     /// <summary>
-    /// Base settings for a connection. The plain base reports a serial channel but fills its
-    /// properties with the TCP defaults.
+    /// Base settings for a connection. The plain base reports a serial channel and fills its
+    /// properties with the serial defaults.
     /// </summary>
     public class ConnectionSet : EditedSettings
     {
@@ -65,7 +65,7 @@ namespace Communication {
 
         public virtual Dictionary<string, string> GetDictionary()
         {
-            return GetTcpDictionary();
+            return GetSerDictionary();
         }
 
 	    public override EditedSettings CopySettings() {
