@@ -69,6 +69,10 @@ namespace Communication.Gnss
 
       // Stream mode sends and moves on without waiting, so acknowledgements are counted later in
       // PortDataReceived against _blockNum.
+      // _blockNum counts frames sent; the end of the transfer is detected when _ackNum catches up
+      // with it.
+      _blockNum++;
+
       _session.Send(dataToSend);
 
       // The state is switched before the checksum goes out so an ACK arriving while the rest of
@@ -78,10 +82,6 @@ namespace Communication.Gnss
       _session.Send (checkSum);  // 2 bytes
 
       _session.Send(new byte[] { EOB }); 
-
-      // _blockNum counts frames sent; the end of the transfer is detected when _ackNum catches up
-      // with it.
-      _blockNum++;
 
       _packetSuccessfullySent = true;
       }
@@ -185,9 +185,15 @@ namespace Communication.Gnss
           // check for ACK first
           if (Array.IndexOf (recv, ACK) > -1)
           {
-            // Acknowledgements are only counted, not matched to a block, so several ACK bytes in
-            // one buffer still count as one.
-            _ackNum++;
+            // Acknowledgements are only counted, not matched to a block; every ACK byte in the
+            // buffer is counted.
+            foreach (var b in recv)
+              {
+              if (b == ACK)
+                {
+                _ackNum++;
+                }
+              }
 
             // now look for panic retransmits while close to the end of the xmission. This   
             // occurs when the block transfer far exceeds the receiver speed, since
@@ -235,6 +241,8 @@ namespace Communication.Gnss
 
       _lastSendBlock = true;
 
+      _waitForResponseFromReceiver.Reset();
+
       // An empty packet is not sent, so a file that fills its blocks exactly ends with no LAST
       // frame.
       if(_numUserDataBytesAddedToCurrentPacket>0){
@@ -248,8 +256,6 @@ namespace Communication.Gnss
       // ReceivedData event. This causes the code to look immediately for an ACK from the receiver. The 
       // state looking for the packet header is there in case the transmitter (for some reason) fails
       // to send the EOT character after an ACK message.
-      _waitForResponseFromReceiver.Reset();
-
       _currentState = States.SenderAwaitingEndOfFileConfirmation;
 
       // This waits with no timeout; only a final ACK, or whatever else sets the handle, releases
