@@ -155,7 +155,14 @@ namespace Communication.Transport
 				{
 					if (_comPort.IsOpen)
 					{
-						ClearBuffers();
+						try
+						{
+							ClearBuffers();
+						}
+						catch (IOException ex)
+						{
+							Logger.TraceError(ex);
+						}
 						_comPort.Close();
 					}
 					else { _comPort.Dispose(); }
@@ -281,6 +288,11 @@ namespace Communication.Transport
 				Logger.TraceError(exception);
 			}
 			catch (UnauthorizedAccessException exception)
+			{
+				Error = exception.Message;
+				Logger.TraceError(exception);
+			}
+			catch (ArgumentException exception)
 			{
 				Error = exception.Message;
 				Logger.TraceError(exception);
