@@ -261,7 +261,7 @@ namespace Communication.Transport
 			}
 			if (disposing)
 			{
-				TcpClientClose();
+				Close();
 			}
 			_disposed = true;
 			base.Dispose(disposing);
