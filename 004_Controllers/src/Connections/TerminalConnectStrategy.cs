@@ -17,8 +17,9 @@ namespace Controllers.Connections
 				mainModel.AddTerminalViewModel(terminalModel);
 				channel.Session = session;
 				// Waits until the session's start task ends, then finalises the view.
-				await Task.WhenAny(session.StartAsync());
+				var started = await Task.WhenAny(session.StartAsync());
 				terminalModel.Finish();
+				await started;
 			}
 			catch (Exception ex)
 			{
