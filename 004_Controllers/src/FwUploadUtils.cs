@@ -93,7 +93,7 @@ namespace Controllers
                         HardwareID = hardwareId,
                         BoardName = boardName,
                         Revision = revision,
-                        Branch = branch.Release,
+                        Branch = release ? branch.Release : branch.Beta,
                         Version = "",
                         VersionType = stable ? versiontype.Stable : versiontype.Latest
                     }

@@ -78,5 +78,36 @@ namespace NetViewModem.Tests.ControllersTests
                 }
             }
         }
+
+        /// <summary>
+        /// The menu's beta firmware (release and stable both false) is looked up on the beta
+        /// branch's latest files.
+        /// </summary>
+        [Fact]
+        public void BetaFirmwareIsTakenFromTheBetaBranch()
+        {
+            using (var temp = new TempFolder())
+            {
+                foreach (var folder in new[] { "release/stable", "beta/latest" })
+                {
+                    Directory.CreateDirectory(temp.File(folder));
+                    File.WriteAllText(temp.File(folder + "/TRIUMPH1-3.9.12.zip"), folder);
+                }
+                var server = new FirmwareServer(temp.Path);
+                server.Start(0);
+                var old = Config.Instance.FwUri;
+                Config.Instance.FwUri = server.Url;
+                try
+                {
+                    var uri = FwUploadUtils.GetFirmwareUrl("TRIUMPH1", "1", "121", "TRIUMPH", "3", false, false);
+                    Assert.EndsWith("/beta/latest/TRIUMPH1-3.9.12.zip", uri);
+                }
+                finally
+                {
+                    Config.Instance.FwUri = old;
+                    server.Stop();
+                }
+            }
+        }
     }
 }
