@@ -54,6 +54,7 @@ namespace Controllers.Processors
         private async Task<bool> Pair(bool pair)
         {
             Pairing = pair;
+            _check = false;
             // The channel address in use before pairing is kept so it can be restored if the modem
             // process fails.
             _cashChanAddr = await _gnssModem.GetChanAddrAsync(_blt);
@@ -134,13 +135,14 @@ namespace Controllers.Processors
                 }
             }
             
-            // _check keeps its value from earlier runs when no check was done in this call.
+            // _check is false when no check was done in this call.
             return _check;
 
         }
         private async Task<bool> PairSigma(bool pair)
         {
             Pairing = pair;
+            _check = false;
             // Unpairing sends empty address and PIN; only pairing asks the receiver for them.
             DestAddr = string.Empty;
             BltPin = string.Empty;
@@ -217,6 +219,7 @@ namespace Controllers.Processors
 
         private async Task StartCheking()
         {
+            _checkCounter = 0;
             _cancellationTokenSource = new CancellationTokenSource();
             try
             {
@@ -246,8 +249,8 @@ namespace Controllers.Processors
 
         private async Task CheckPair(bool pair)
         {
-            // _checkCounter is never reset here, so the ten-try limit counts across all checks
-            // made by this instance.
+            // _checkCounter is reset when a check starts, so the ten-try limit counts the tries
+            // of the current check only.
             _checkCounter++;
             _pairMonitor.Notify(new PairingStatus
             {
@@ -277,6 +280,7 @@ namespace Controllers.Processors
 
         private async Task StartSigmsCheking()
         {
+            _checkCounter = 0;
             _cancellationTokenSource = new CancellationTokenSource();
             try
             {
