@@ -129,7 +129,7 @@ namespace Controllers.Spoofing {
 				// Expires when nothing arrived within 10 seconds of linking, or 10 seconds after
 				// the last report.
 				if( IsWaiting && DateTime.Now - _started > ExpiredTimeSpan ) return true;
-				if( IsLinked && DateTime.Now - LastMessage > ExpiredTimeSpan ) return true;
+				if( IsLinked && LastMessage != new DateTime() && DateTime.Now - LastMessage > ExpiredTimeSpan ) return true;
 				return false;
 			}
 		}
