@@ -48,12 +48,13 @@ namespace Utilities
             double dY;
             double dZ;
             ENUtoXYZOffsets(coordinates.X, coordinates.Y, coordinates.Z,  offsets.N, offsets.E, offsets.U, out dX, out dY, out dZ, coordinates.Ellipsoid);
-            // The new point gets the default ellipsoid, not the input's.
+            // The new point keeps the input's ellipsoid.
             return new Cartesian
             {
                 X = coordinates.X + dX,
                 Y = coordinates.Y + dY,
-                Z = coordinates.Z + dZ
+                Z = coordinates.Z + dZ,
+                Ellipsoid = coordinates.Ellipsoid
             };
         }
 
@@ -69,7 +70,8 @@ namespace Utilities
             {
                 X = coordinates.X - dX,
                 Y = coordinates.Y - dY,
-                Z = coordinates.Z - dZ
+                Z = coordinates.Z - dZ,
+                Ellipsoid = coordinates.Ellipsoid
             };
         }
 
@@ -87,18 +89,16 @@ namespace Utilities
             double z;
             Transformation.BLHtoXYZ(coordinates.BRad, coordinates.LRad, coordinates.H, out x, out y, out z, coordinates.Ellipsoid.SemiMajorAxis, coordinates.Ellipsoid.Flattening);
 
-            // The temporary cartesian gets the default WGS 84 ellipsoid rather than the input's,
-            // so the offset rotation always uses WGS 84 even when the conversions on either side
-            // use another ellipsoid.
-            var cC = AddOffsetsToCartesian(new Cartesian { X = x, Y = y, Z = z }, offsets);
+            // The temporary cartesian gets the input's ellipsoid, so the offset rotation uses the
+            // same ellipsoid as the conversions on either side.
+            var cC = AddOffsetsToCartesian(new Cartesian { X = x, Y = y, Z = z, Ellipsoid = coordinates.Ellipsoid }, offsets);
 
             double b;
             double l;
             double h;
             Transformation.XYZtoBLH(cC.X, cC.Y, cC.Z, out b, out l, out h, coordinates.Ellipsoid.SemiMajorAxis, coordinates.Ellipsoid.Flattening);
-            // The result carries the default ellipsoid and a null EllipsoidString, not those of
-            // the input.
-            return new Geodetic(b,l,h);
+            // The result carries the ellipsoid and EllipsoidString of the input.
+            return new Geodetic(b,l,h) { EllipsoidString = coordinates.EllipsoidString, Ellipsoid = coordinates.Ellipsoid };
         }
 
         public static Geodetic DeductOffsetsFromGeodetic(Geodetic coordinates, ENU offsets)
@@ -111,13 +111,13 @@ namespace Utilities
             double z;
             Transformation.BLHtoXYZ(coordinates.BRad, coordinates.LRad, coordinates.H, out x, out y, out z, coordinates.Ellipsoid.SemiMajorAxis, coordinates.Ellipsoid.Flattening);
 
-            var cC = DeductOffsetsFromCartesian(new Cartesian { X = x, Y = y, Z = z }, offsets);
+            var cC = DeductOffsetsFromCartesian(new Cartesian { X = x, Y = y, Z = z, Ellipsoid = coordinates.Ellipsoid }, offsets);
 
             double b;
             double l;
             double h;
             Transformation.XYZtoBLH(cC.X, cC.Y, cC.Z, out b, out l, out h, coordinates.Ellipsoid.SemiMajorAxis, coordinates.Ellipsoid.Flattening);
-            return new Geodetic(b, l, h);
+            return new Geodetic(b, l, h) { EllipsoidString = coordinates.EllipsoidString, Ellipsoid = coordinates.Ellipsoid };
         }
 
         /// <summary>

@@ -62,6 +62,24 @@ namespace NetViewModem.Tests.UtilitiesTests
         }
 
         [Fact]
+        public void OffsetsOnAnotherEllipsoidMoveThePointByTheirLengthOnIt()
+        {
+            var clarke = Ellipsoid.ELL_CLARKE_1866;
+            var start = new Geodetic(0) { BDeg = 45.0, LDeg = 10.0, H = 100.0, Ellipsoid = clarke, EllipsoidString = "CLARKE" };
+            var offsets = new ENU { N = 1000.0, E = 500.0, U = 10.0 };
+
+            var moved = GeodeticUtilities.AddOffsetsToGeodetic(start, offsets);
+
+            // The moved point is read on its own ellipsoid, as the screens do with it.
+            double x0, y0, z0, x1, y1, z1;
+            Transformation.BLHtoXYZ(start.BRad, start.LRad, start.H, out x0, out y0, out z0, clarke.SemiMajorAxis, clarke.Flattening);
+            Transformation.BLHtoXYZ(moved.BRad, moved.LRad, moved.H, out x1, out y1, out z1, moved.Ellipsoid.SemiMajorAxis, moved.Ellipsoid.Flattening);
+            var length = Math.Sqrt(1000.0 * 1000.0 + 500.0 * 500.0 + 10.0 * 10.0);
+            Assert.Equal(length, Math.Sqrt((x1 - x0) * (x1 - x0) + (y1 - y0) * (y1 - y0) + (z1 - z0) * (z1 - z0)), 3);
+            Assert.Equal("CLARKE", moved.EllipsoidString);
+        }
+
+        [Fact]
         public void LocalOffsetsOnTheEquatorMapToTheExpectedAxes()
         {
             // At latitude 0, longitude 0: east is +Y, north is +Z and up is +X.
