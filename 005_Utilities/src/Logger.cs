@@ -52,9 +52,9 @@ namespace Utilities
                 }         
             }
             var filter = new TextWriterTraceListener(file);
-            // Start and Stop events are below Information in the filter mask and are dropped by
-            // this listener even though the switch passes everything.
-            filter.Filter = new EventTypeFilter(SourceLevels.Information);
+            // Information and more severe levels pass, as do Start and Stop events; Verbose
+            // entries are dropped by this listener even though the switch passes everything.
+            filter.Filter = new EventTypeFilter(SourceLevels.Information | SourceLevels.ActivityTracing);
             
             filter.TraceOutputOptions |= TraceOptions.DateTime ;
             _source.Listeners.Add(filter);
