@@ -19,8 +19,8 @@ namespace Utilities
             if (_logFile != null)
                 StopLog();
 
-            // OpenOrCreate writes from the start of an existing file without truncating it.
-            _logFile = new FileStream(fileName, FileMode.OpenOrCreate, FileAccess.Write);
+            // Create truncates an existing file before writing from its start.
+            _logFile = new FileStream(fileName, FileMode.Create, FileAccess.Write);
         }
 
         public void StopLog()
