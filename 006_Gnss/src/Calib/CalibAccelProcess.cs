@@ -236,7 +236,8 @@ namespace Gnss.Calib
         {
             if (GyroProcess != null && GyroProcess.IsActivated)
             {
-                await GyroProcess.SaveCalibrate();
+                var gyroError = await GyroProcess.SaveCalibrate();
+                if (!string.IsNullOrEmpty(gyroError)) return gyroError;
             }
             return await base.SaveCalibrate();
         }
