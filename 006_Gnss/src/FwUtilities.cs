@@ -251,7 +251,7 @@ namespace Gnss
             {
                 // Only the first space-separated token of the current version is used; underscores
                 // in the new name become dots so "1_2_3" contains "1.2.3".
-                return newFw.Trim().Replace("_", ".").Contains(curFwParts[0]);
+                return Regex.IsMatch(newFw.Trim().Replace("_", "."), "(?<![0-9])" + Regex.Escape(curFwParts[0]) + "(?![0-9])");
             }
             return false;
         }

@@ -80,6 +80,19 @@ namespace NetViewModem.Tests.ControllersTests
         }
 
         /// <summary>
+        /// The firmware named by the file is the one installed only when its whole version is the
+        /// receiver's, not when the receiver's version is a part of another.
+        /// </summary>
+        [Theory]
+        [InlineData("TRIUMPH1_3_9_12", true)]
+        [InlineData("TRIUMPH1-3.9.120", false)]
+        [InlineData("TRIUMPH1-13.9.12", false)]
+        public void FirmwareIsUpToDateOnlyForTheWholeVersion(string file, bool upToDate)
+        {
+            Assert.Equal(upToDate, FwUtilities.CheckFwUpToDate(file, "3.9.12 Dec,14,2026"));
+        }
+
+        /// <summary>
         /// The menu's beta firmware (release and stable both false) is looked up on the beta
         /// branch's latest files.
         /// </summary>
