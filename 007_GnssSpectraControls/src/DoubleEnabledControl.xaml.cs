@@ -32,7 +32,7 @@ namespace GnssSpectraControls
             if (harm == null)
                 return;
 
-            if (_harm != null)
+            if (_harm != null && _harm != harm)
             {
                 _harm.Checked = false;
                 ChangedCommand.ItemChangedCommand.Execute(_harm, null);
@@ -55,10 +55,10 @@ namespace GnssSpectraControls
             if (txtB == null)
                 return;
             double d;
-            // A failed parse leaves d at 0, and 0 is stored. Only digits and a '.' point parse;
-            // signs or grouping give 0.
-            double.TryParse(txtB.Text, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out d);
-            harm.Value = d;
+            // A failed parse keeps the current value. Only digits and a '.' point parse; signs or
+            // grouping are refused.
+            if (double.TryParse(txtB.Text, NumberStyles.AllowDecimalPoint, CultureInfo.InvariantCulture, out d))
+                harm.Value = d;
             // The option is announced first unchecked and then checked with the new value, so
             // listeners see a full off and on change.
             harm.Checked = true;
