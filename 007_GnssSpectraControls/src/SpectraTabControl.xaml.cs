@@ -100,7 +100,7 @@ namespace GnssSpectraControls
             string[] notEmptyBands = spectrumData.Where(sp => sp.IsNotEmpty).Select(sp => sp.Band).ToArray();
             string[] notAvailableBands = spectrumData.Where(sp => sp.NotAvailable).Select(sp => sp.Band).ToArray();
             string[] ajmBands = spectrumData.Where(sp => sp.Ajm).Select(sp => sp.Band).ToArray();
-            IEnumerable<PlotListItem> plotListItems = InitPlotList(bands, notEmptyBands, notAvailableBands, ajmBands, "");
+            IEnumerable<PlotListItem> plotListItems = InitPlotList(bands, notEmptyBands, notAvailableBands, ajmBands, "") ?? Enumerable.Empty<PlotListItem>();
             ListSource.Clear();
             foreach (PlotListItem pl in plotListItems)
             {
@@ -505,7 +505,8 @@ namespace GnssSpectraControls
                               System.Windows.Threading.DispatcherPriority.Background);
 
                         // The stream is read after the dispatcher work has completed. Its position
-                        // is left wherever SaveImage stopped writing.
+                        // is rewound to the start before decoding.
+                        ms.Position = 0;
                         bi.BeginInit();
                         bi.StreamSource = ms;
                         bi.EndInit();
@@ -844,11 +845,15 @@ namespace GnssSpectraControls
                 if (item != null && _chart != null)
                 {
                     // Only the tab currently holding the shared chart releases it. This clears
-                    // that band's data so its memory is freed and the next band starts from an
-                    // empty plotter; Control is nulled so the item no longer claims the chart.
+                    // that band's data when a file backs it, so its memory is freed, and the next
+                    // band starts from an empty plotter; Control is nulled so the item no longer
+                    // claims the chart.
                     if (item.Control == _chart)
                     {
-                        item.SpectrumData?.Clear();
+                        if (!string.IsNullOrEmpty(item.DataPath) && File.Exists(item.DataPath))
+                        {
+                            item.SpectrumData?.Clear();
+                        }
                         _chart.ClearPlotter();
                         _chart.ClearData();
                         item.Control = null;
