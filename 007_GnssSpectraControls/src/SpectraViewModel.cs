@@ -475,11 +475,11 @@ namespace GnssSpectraControls
         }
 
         /// <summary>
-        /// The harmonic switch drives the Mid overlay on the control.
+        /// The harmonic switch drives the harmonic markers on the control.
         /// </summary>
         public void ShowHarm(bool visibility)
         {
-            ((ISpectrumPlotControl)SpecContol).ShowMid(visibility);
+            ((ISpectrumPlotControl)SpecContol).ShowHarm(visibility);
         }
 
         public void ShowPlots(SpectrumInfoBase receiverSpectrums, int ant = 0)
