@@ -188,7 +188,7 @@ namespace GnssSpectraControls
             double delta = spectrumData.MinFreq + spectrumData.FreqStep * spectrumData.LastNum - spectrumData.MinFreq;
             if (Math.Abs(delta) < 2)
             {
-                freqAxis.MajorUnit = Math.Round(delta / 10, 4);
+                freqAxis.MajorUnit = Math.Round(Math.Abs(delta) / 10, 4);
                 freqAxis.MinorUnit = freqAxis.MajorUnit / 2;
             }
             else
@@ -339,7 +339,7 @@ namespace GnssSpectraControls
                     spptsL.AddRange(spptsW);
                 }
             }
-            if (larges.Count() == 0) return;
+            if (spptsL.Count == 0) return;
             BeginUpdate();
             // Labels are pinned at Y = 500, the top of the default plot, while the lblMax template
             // shows each point's real Spec through DataObject.
@@ -364,6 +364,7 @@ namespace GnssSpectraControls
         /// </summary>
         private IEnumerable<SpectrumPoint> CollectLargeValues(IEnumerable<SpectrumPoint> larges)
         {
+            if (!larges.Any()) return new List<SpectrumPoint>();
             var psp = larges.FirstOrDefault(sp => sp.Spec > 500);
             var sppts = new List<SpectrumPoint> { psp };
             foreach (var point in larges.Skip(1))
@@ -979,6 +980,8 @@ namespace GnssSpectraControls
             chart.Data.Children.Add(ds);
             if (!sp.IsWideBand) return;
             var numsw = sp.SpectrumWidePoints.Select(p => p.Number - numOffset);
+            if (Math.Abs(sp.FreqStep - FreqStep) > double.Epsilon)
+                numsw = numsw.Select(num => num / FreqStep * sp.FreqStep);
             var specsw = sp.SpectrumWidePoints.Select(p => p.Spec);
             var dsw = new XYDataSeries
             {
