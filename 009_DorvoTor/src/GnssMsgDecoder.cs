@@ -437,8 +437,8 @@ namespace DorvoTor
           index += 4;
           if (index < rawData.Length - 8)
           {
-            indexOfDelimiter = Array.IndexOf(rawData, (byte)0, index);
-            size = indexOfDelimiter - index;
+            indexOfDelimiter = Array.IndexOf(rawData, (byte)0, index, 8);
+            size = indexOfDelimiter >= 0 ? indexOfDelimiter - index : 8;
             result.LogPoint = new byte[size];
             Buffer.BlockCopy(rawData, index, result.LogPoint, 0, size);
             // The log-point field is also a fixed 8-byte slot.

@@ -87,6 +87,13 @@ namespace NetViewModem.Tests.DorvoTorTests
             Assert.Equal(123456, sp.TimeTag);
             Assert.Equal("RF", sp.Mode);
             Assert.Equal('A', sp.Antenna);
+
+            // A log point that fills its 8-byte slot has no closing zero.
+            sp = Assert.IsType<NewSpecMessage>(Decode(Message("Sp",
+                I32(1575420), B(1, 3), I16(4), I16(-100), I16(0), I16(250), I16(-32768),
+                F(1575.42f), F(0.5f), I32(4), Text("L1", 8), I32(123456), Text("RFLOG123", 8), B((byte)'A'))));
+            Assert.Equal("RFLOG123", sp.Mode);
+            Assert.Equal('A', sp.Antenna);
         }
 
         [Fact]
