@@ -20,11 +20,11 @@ namespace DorvoTor.Messages
         public static bool NoData(int value) { return value == NoDataIntVal; }
         public static bool NoData(uint value) { return value == NoDataUIntVal; }
         /// <summary>
-        /// An exact comparison against the float value 2143289344. It is a number, not a bit
-        /// pattern, so a NaN never matches it.
+        /// An exact comparison of the bit pattern against NoDataFloatVal, the NaN whose bits
+        /// are 2143289344.
         /// </summary>
-        public static bool NoData(Single value) { return value == NoDataFloatVal; }
-        public static bool NoData(Double value) { return value == NoDataDoubleVal; }
+        public static bool NoData(Single value) { return BitConverter.ToInt32(BitConverter.GetBytes(value), 0) == BitConverter.ToInt32(BitConverter.GetBytes(NoDataFloatVal), 0); }
+        public static bool NoData(Double value) { return BitConverter.DoubleToInt64Bits(value) == BitConverter.DoubleToInt64Bits(NoDataDoubleVal); }
 
         /// <summary>
         /// Byte.MaxValue shifted right by one, which is 127.
@@ -36,12 +36,12 @@ namespace DorvoTor.Messages
         public static Int32 NoDataIntVal = Int32.MaxValue; //2147483647;
         public static UInt32 NoDataUIntVal = UInt32.MaxValue; //4294967295;
         /// <summary>
-        /// This is the number 2143289344 converted to float, not a reinterpretation of its bits.
+        /// This is the bit pattern 2143289344 reinterpreted as a float (a NaN).
         /// </summary>
-        public static Single NoDataFloatVal = 2143289344;
+        public static Single NoDataFloatVal = BitConverter.ToSingle(BitConverter.GetBytes(2143289344), 0);
         /// <summary>
-        /// Set from a large integer literal, so the value stored is the nearest double.
+        /// The bit pattern 0x7FF8000000000000 (9221120237041090560) reinterpreted as a double (a NaN).
         /// </summary>
-        public static Double NoDataDoubleVal = 9221120237041091000;
+        public static Double NoDataDoubleVal = BitConverter.Int64BitsToDouble(0x7FF8000000000000);
     }
 }
