@@ -55,8 +55,8 @@ namespace DorvoTor
                 if (match.Success)
                 {
                     int messLength;
-                    // A match that fails the group count or the hex parse moves neither forward
-                    // nor out of the loop. It scans the same position again, forever.
+                    // A match that fails the group count or the hex parse moves on by one byte
+                    // to look for the next header.
                     if (match.Groups.Count == 3
                         && int.TryParse(match.Groups[2].Value, NumberStyles.HexNumber, CultureInfo.InvariantCulture, out messLength))
                     {
@@ -89,6 +89,8 @@ namespace DorvoTor
                         else
                             break;
                     }
+                    else
+                        currentPos++;
                 }
                 else
                 {
