@@ -68,8 +68,7 @@ namespace NetFwBase
 
         /// <summary>
         /// Only top-level ReplaceParameter and ReplacePath elements become rules. Any other element
-        /// name is ignored. The cast to XElement throws if the container holds a text or comment
-        /// node.
+        /// name is ignored.
         /// </summary>
         private List<object> GetRulesNodes(XContainer rules)
         {
@@ -77,13 +76,13 @@ namespace NetFwBase
             _pathRules = new List<object>();
             var nodes = new List<object>();
 
-            foreach (XElement parameter in rules.Nodes().ToList())
+            foreach (XElement parameter in rules.Elements().ToList())
             {
                 if (parameter.Name.ToString() == "ReplaceParameter")
                 {
                     var nameP = GetNodeAttribute(parameter, "Name");
                     var searchString = GetNodeAttribute(parameter, "SearchString");
-                    var ruleItems = (from parameterRule in parameter.Nodes().ToList().Cast<XElement>()
+                    var ruleItems = (from parameterRule in parameter.Elements()
                                      where parameterRule.Name == "Parameter"
                                      select GetNodeAttribute(parameterRule, "Name")).ToList();
                     var rule = new ParameterRule
@@ -99,7 +98,7 @@ namespace NetFwBase
                 {
                     var name = GetNodeAttribute(parameter, "Name");
                     var searchString = GetNodeAttribute(parameter, "SearchString");
-                    var ruleItems = (from parameterRule in parameter.Nodes().ToList().Cast<XElement>()
+                    var ruleItems = (from parameterRule in parameter.Elements()
                                      where parameterRule.Name == "Path"
                                      select GetPathRuleItem(parameterRule)).ToList();
                     var rule = new PathRule
@@ -131,7 +130,7 @@ namespace NetFwBase
             if (string.IsNullOrEmpty(res.ReplaceRule))
                 res.ReplaceRule = GetNodeAttribute(parameterRule, "ReplaseRule");
             // Only child Path elements become nested items.
-            var paths = from ruleItem in parameterRule.Nodes().ToList().Cast<XElement>()
+            var paths = from ruleItem in parameterRule.Elements()
                         where ruleItem.Name == "Path"
                         select GetPathRuleItem(ruleItem);
 
@@ -150,7 +149,7 @@ namespace NetFwBase
         private static List<object> GetBaseNodes(XContainer nodes)
         {
             var res = new List<object>();
-            foreach (XElement child in nodes.Nodes().ToList())
+            foreach (XElement child in nodes.Elements().ToList())
             {
                 switch (child.Name.ToString())
                 {
