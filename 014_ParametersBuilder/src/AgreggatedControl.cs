@@ -247,7 +247,7 @@ namespace ParametersBuilder
             // SatNumbers.
             set
             {
-                var valueNoCommad = value;
+                var valueNoCommad = value ?? string.Empty;
                 if (string.IsNullOrEmpty(value))
                 {
                     // An empty value clears SatNumbers, so the positional parse below updates
@@ -262,7 +262,7 @@ namespace ParametersBuilder
 
                 // Only the numbered form rebuilds SatNumbers. The positional form depends on
                 // numbers already learned from an earlier numbered read.
-                if (value.Contains("="))
+                if (value != null && value.Contains("="))
                     ListOnParse(list);
                 else
                     ListParse(list);
