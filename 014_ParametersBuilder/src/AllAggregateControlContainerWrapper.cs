@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 
 namespace ParametersBuilder
@@ -57,13 +58,21 @@ namespace ParametersBuilder
 
             // Children whose aggregate is disabled keep their state. Each write starts that
             // child's own handler, which pushes the value on to its descendants.
+            var last = values.Last();
+            bool lastWritten = false;
             foreach (var enabledControl in values.Where(a => a.Enabled))
             {
                 if (enabledControl.All != AggregateValue.All)
                 {
                     enabledControl.All = AggregateValue.All;
+                    if (enabledControl == last)
+                        lastWritten = true;
                 }
             }
+
+            // The last child raises no notification when it is not written, so signal completion here.
+            if (!lastWritten)
+                Value_PropertyChanged(last, new PropertyChangedEventArgs(PropName));
         }
     }
 }
