@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.ComponentModel;
 using System.Linq;
 
 namespace ParametersBuilder
@@ -54,6 +55,7 @@ namespace ParametersBuilder
         {
             // Only called after UpdateDependent has checked All.HasValue, so .Value does not
             // throw.
+            var lastMatched = controls.Last().Value == (AggregateValue.All.Value ? "y" : "n");
             foreach(var control in controls)
             {
                 // Always writes "y"/"n", even when the children used "on"/"off".
@@ -62,6 +64,10 @@ namespace ParametersBuilder
                 if (control.Value != val)
                     control.Value = val;
             }
+
+            // A last control that already matched raises no change event, so its echo is signalled here.
+            if (lastMatched)
+                Value_PropertyChanged(controls.Last(), new PropertyChangedEventArgs(PropName));
         }
     }
 }
