@@ -5,6 +5,7 @@ using System;
 using System.ComponentModel;
 using System.Globalization;
 using System.Linq;
+using System.Text.RegularExpressions;
 using System.Windows;
 
 namespace ParametersBuilder
@@ -74,8 +75,8 @@ namespace ParametersBuilder
                // text holds "n," or "y,".
                if( ControlBase.Value.Contains( "n," ) || ControlBase.Value.Contains( "y," ) )
                {
-                  ControlBase.Value = ControlBase.Value.Replace( "n", currentMapValue.DependValue );
-                  ControlBase.Value = ControlBase.Value.Replace( "y", currentMapValue.DependValue );
+                  ControlBase.Value = Regex.Replace( ControlBase.Value, @"(?<=^|[{,])[ny](?=[,}]|$)",
+                     currentMapValue.DependValue );
                }
             }
             else
