@@ -176,7 +176,7 @@ namespace ParametersBuilder
 
                     // The item's settings below go to the last control added, which is the control
                     // for the item's last parameter.
-                    var asServiceItem = items.Last() as ControlBase;
+                    var asServiceItem = items.LastOrDefault() as ControlBase;
                     if (asServiceItem == null)
                         return null;
 
