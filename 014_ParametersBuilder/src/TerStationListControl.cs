@@ -31,7 +31,7 @@ namespace ParametersBuilder
                 if (!(Resources[res] is C1.WPF.Toolbar.C1ToolbarCommand command))
                     continue;
                 string keyStr = res.ToString();
-                CommandManager.RegisterClassCommandBinding(this.GetType(), new CommandBinding(command,
+                CommandBindings.Add(new CommandBinding(command,
                     (s, e) => Execute(keyStr, e.Parameter), (s, e) => e.CanExecute = true));
             }
 
