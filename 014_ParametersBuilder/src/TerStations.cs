@@ -48,7 +48,7 @@ namespace ParametersBuilder {
             var lst = new List<TerBeam>();
             // Groups 2 to 8 hold frequency digits, rate digits, name, a one-character region,
             // longitude, access digits, and an elevation that may be empty.
-            var rx = new Regex(@"({(\d+),(\d+),(.+),(\w),(.+),(\d+),(.*)})");
+            var rx = new Regex(@"({(\d+),(\d+),([^{}]+),(\w),([^{}]+),(\d+),([^{}]*)})");
             // All spaces are stripped before matching, so names lose their spaces. Doubled braces
             // are collapsed to single ones.
             var md = rx.Match(value.Replace(" ", "").Replace("{{", "{").Replace("}}", "}"));
