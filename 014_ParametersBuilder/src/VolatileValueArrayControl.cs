@@ -66,7 +66,7 @@ namespace ParametersBuilder
         protected override void AddEmptyValues()
         {
             int i = 0;
-            foreach (var l in LabelArray)
+            foreach (var l in LabelArray ?? new string[0])
             {
                 // Index 0 holds the projection code and is never editable.
                 var arVal = new ArrayParValueWithEnabling { Value = string.Empty, Label = l, Enabled = i>0 };
