@@ -27,7 +27,7 @@ namespace ReceiverControls
                 var keyStr = key.ToString();
                 var commandBinding = new CommandBinding((RoutedCommand)Resources[key],
                     async (s, e) => { await Execute(keyStr, e); },  (s, e) => e.CanExecute = true);
-                CommandManager.RegisterClassCommandBinding(GetType(), commandBinding);
+                CommandBindings.Add(commandBinding);
             }
         }
 
