@@ -32,7 +32,7 @@ namespace ReceiverControls
                          int.TryParse(match.Groups[3].Value, out matchRev))
                     {
                         if (matchMain != main)
-                            return matchMain < main ;
+                            return matchMain > main ;
                         if (matchBuild != build)
                             return matchBuild > build;
                         return matchRev >= rev;
@@ -88,7 +88,7 @@ namespace ReceiverControls
         public static int GetFirmwareHw(string firmwarePath)
         {
             int hw = 0;
-            using (FileStream fileStream = new FileStream(firmwarePath, FileMode.Open))
+            using (FileStream fileStream = new FileStream(firmwarePath, FileMode.Open, FileAccess.Read))
             {
                 fileStream.Seek(0, SeekOrigin.Begin);
                 int counter = 0;
