@@ -65,7 +65,7 @@ namespace ReceiverControls.ManualConsole {
                     // last one.
                     string keyStr = res.ToString();
 
-                    CommandManager.RegisterClassCommandBinding( GetType(),
+                    CommandBindings.Add(
                         new CommandBinding( (RoutedCommand)Resources[res],
                             async ( s, e ) => { await Execute( keyStr, e.OriginalSource ); },
                             ( s, e ) => { e.CanExecute = true; } ) );
