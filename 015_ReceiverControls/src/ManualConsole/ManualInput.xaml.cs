@@ -19,6 +19,8 @@ namespace ReceiverControls.ManualConsole
     {
         public TbOutputStrategy AutoScrollOutput { get; private set; }
 
+        private TerminalViewModel _subscribedTerminal;
+
         public ManualInput()
         {
             InitializeComponent();
@@ -39,7 +41,7 @@ namespace ReceiverControls.ManualConsole
                     continue;
                 }
                 var keyStr = key.ToString();
-                CommandManager.RegisterClassCommandBinding(GetType(), new CommandBinding(command,
+                CommandBindings.Add(new CommandBinding(command,
                     (sender, e) => { Execute(keyStr, sender); }, (sender, e) => { e.CanExecute = true; }));
             }
 
@@ -53,12 +55,19 @@ namespace ReceiverControls.ManualConsole
                 return;
             }
 
+            if (_subscribedTerminal != null)
+            {
+                _subscribedTerminal.Session.PropertyChanged -= OnDataChanged;
+                _subscribedTerminal = null;
+            }
+
             if (capture.Terminal == null)
             {
                 return;
             }
 
-            capture.Terminal.Session.PropertyChanged += OnDataChanged;
+            _subscribedTerminal = capture.Terminal;
+            _subscribedTerminal.Session.PropertyChanged += OnDataChanged;
             // The toolbar's IsLogging triggers read from this DataContext, so only whichever of
             // Start or Stop logging applies is shown.
             manualTb.DataContext = capture.Terminal;
