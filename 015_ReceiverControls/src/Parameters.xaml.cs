@@ -281,11 +281,12 @@ namespace ReceiverControls
       var diffPath = diff;
       var tclExecutor = new ManualConsole.TclExcecuter(model, Manual);
       // The script runs on the thread pool. Because of ConfigureAwait(false), the rest of this
-      // method may run off the UI thread. A result of 0 means Ok, 1 means timeout and is also
-      // reported on the model, and anything else is Error.
+      // method may run off the UI thread. A result of 0 means Ok, 1 means a failure that is also
+      // reported on the model with the executer's error (the timeout text for a send timeout),
+      // and anything else is Error.
       var result = await Task.Run(( ) => tclExecutor.ExecuteScript(diffPath)).ConfigureAwait(false);
       if(result == 1)
-        model.FinishError(LocalResources.Properties.Resources.OperationTimeoutString);
+        model.FinishError(string.IsNullOrEmpty(tclExecutor.Error) ? LocalResources.Properties.Resources.OperationTimeoutString : tclExecutor.Error);
       return result == 0 ?
         NetInterfaces.OperationResult.Ok : 
         NetInterfaces.OperationResult.Error;

@@ -58,11 +58,11 @@ namespace ReceiverControls.ManualConsole
                     int nesLevel = 0;
                     Result r = null;
                     var result = interp.EvaluateFile(path, ref r, ref nesLevel);
-                    // Any non-Ok code, including a send timeout, is reported with the timeout
-                    // text.
+                    // A send timeout is reported with the timeout text; any other non-Ok code
+                    // is reported with the script's error result.
                     if (result != ReturnCode.Ok)
                     {
-                        Error = LocalResources.Properties.Resources.OperationTimeoutString; ;
+                        Error = result == ReturnCode.TimeoutException ? LocalResources.Properties.Resources.OperationTimeoutString : (r != null ? r.ToString() : null);
                         return 1;
                     }
                     else
