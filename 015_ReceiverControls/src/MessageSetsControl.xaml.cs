@@ -27,7 +27,7 @@ namespace ReceiverControls
 				// Every RoutedCommand in the resources is bound here, and its key string is what
 				// Execute dispatches on, so a new command needs both a resource and a matching
 				// case.
-				CommandManager.RegisterClassCommandBinding(this.GetType(), new CommandBinding(command,
+				this.CommandBindings.Add(new CommandBinding(command,
 					async (s, e) => await this.Execute(keyStr, e.OriginalSource as FrameworkElement, e.Parameter),
 					(s, e) => { e.CanExecute = true; }));
 			}
@@ -206,6 +206,7 @@ namespace ReceiverControls
 			if (!string.IsNullOrEmpty(res))
 			{
 				model.FinishError(res);
+				return OperationResult.Error;
 			}
 			return OperationResult.Ok;
 		}
@@ -217,6 +218,7 @@ namespace ReceiverControls
 			if (!string.IsNullOrEmpty(res))
 			{
 				model.FinishError(res);
+				return OperationResult.Error;
 			}
 			return OperationResult.Ok;
 		}
