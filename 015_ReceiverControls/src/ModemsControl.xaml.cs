@@ -33,7 +33,7 @@ namespace ReceiverControls
         {
             InitializeComponent();
 
-            // Every RoutedCommand in Resources gets a class-level binding whose handler receives
+            // Every RoutedCommand in Resources gets an instance binding whose handler receives
             // the resource key as text. Execute switches on that key, so a command's key must
             // equal one of its case labels. Other resources are skipped.
             foreach (var key in this.Resources.Keys)
@@ -44,8 +44,7 @@ namespace ReceiverControls
 #pragma warning disable
                 // CanExecute is always true, so every refusal (no connection, busy receiver)
                 // happens inside Execute and is reported through the model.
-                CommandManager.RegisterClassCommandBinding(
-                    GetType(),
+                CommandBindings.Add(
                     new CommandBinding(cmd,
                         async (s, e) => await Execute(l.ToString(), e),
                         (s, e) => { e.CanExecute = true; }));
