@@ -19,7 +19,7 @@ namespace ReceiverControls.MsgOut
         public MsgSetControl()
         {
             InitializeComponent();
-            // Every RoutedCommand in the control's resources is bound at class level. Its resource
+            // Every RoutedCommand in the control's resources is bound on this instance. Its resource
             // key becomes the switch key in Execute, and CanExecute is always true.
             foreach (var key in Resources.Keys)
             {
@@ -29,7 +29,7 @@ namespace ReceiverControls.MsgOut
                     // The key is copied to a string inside the loop so that each handler
                     // dispatches on its own resource key.
                     var keyStr = key.ToString();
-                    CommandManager.RegisterClassCommandBinding(GetType(),
+                    CommandBindings.Add(
                         new CommandBinding(cmd,
                             (s, e) => Execute(keyStr, e.OriginalSource as FrameworkElement, e.Parameter),
                             (s, e) => e.CanExecute = true
