@@ -22,7 +22,7 @@ namespace ReceiverControls.MsgOut
                 if (cmd != null)
                 {
                     var keyStr = key.ToString();
-                    CommandManager.RegisterClassCommandBinding(GetType(),
+                    CommandBindings.Add(
                         new CommandBinding(cmd,
                             (s, e) => Execute(keyStr, e.OriginalSource as FrameworkElement, e.Parameter),
                             (s, e) => e.CanExecute = true
