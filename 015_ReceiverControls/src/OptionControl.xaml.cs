@@ -28,7 +28,7 @@ namespace ReceiverControls
                     var keyStr = key.ToString();
                     // Each RoutedCommand in the resources gets a binding whose resource key picks
                     // the action in Execute.
-                    CommandManager.RegisterClassCommandBinding(this.GetType(), new CommandBinding(command, async (s, e) => await this.Execute(keyStr), (s, e) => e.CanExecute = true));
+                    this.CommandBindings.Add(new CommandBinding(command, async (s, e) => await this.Execute(keyStr), (s, e) => e.CanExecute = true));
                 }
             }
         }
