@@ -470,8 +470,8 @@ namespace ReceiverControls
       _configurationString.AppendLine();
       _configurationString.AppendLine(@"puts ""Script finished""");
       string fileText;
-      // This is a relative path, so it is resolved against the process's current directory.
-      using(var header = new StreamReader(_tclHeader))
+      // A relative path is resolved against the application's base directory.
+      using(var header = new StreamReader(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, _tclHeader)))
         {
         fileText = header.ReadToEnd();
         // The surrounding spaces are kept, so only a standalone BOARD token is replaced. For
@@ -904,10 +904,17 @@ namespace ReceiverControls
       while(_tokens.Count > 0)
         {
         var token = _tokens.Dequeue();
-        if(!token.IsCancellationRequested)
+        try
           {
-          if(token.Token.CanBeCanceled)
-            token.Cancel();
+          if(!token.IsCancellationRequested)
+            {
+            if(token.Token.CanBeCanceled)
+              token.Cancel();
+            }
+          }
+        catch(ObjectDisposedException)
+          {
+          // The refresh already ended and released its source.
           }
         }
       }
