@@ -42,7 +42,7 @@ namespace ReceiverControls
                 if (this.Resources[key] is RoutedCommand command)
                 {
                     string keyStr = key.ToString();
-                    CommandManager.RegisterClassCommandBinding(this.GetType(),
+                    this.CommandBindings.Add(
                         new CommandBinding(command,
                             async (s, e) =>
                             {
@@ -345,14 +345,23 @@ namespace ReceiverControls
         /// </summary>
         public async void OnError(Exception error)
         {
-
-            if (!(DataContext is IGnssViewModel model))
+            try
             {
-                return;
-            }
+                await Dispatcher.InvokeAsync(async () =>
+                {
+                    if (!(DataContext is IGnssViewModel model))
+                    {
+                        return;
+                    }
 
-            model.FinishError(error.Message);
-            await Execute(nameof(JobResources.cmdStop), null);
+                    model.FinishError(error.Message);
+                    await Execute(nameof(JobResources.cmdStop), null);
+                }).Task.Unwrap();
+            }
+            catch (Exception ex)
+            {
+                Utilities.Logger.TraceError(ex);
+            }
         }
 
         public void OnCompleted()
