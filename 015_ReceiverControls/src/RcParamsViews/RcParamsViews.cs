@@ -80,7 +80,7 @@ namespace ReceiverControls.RcParamsViews
         }
         else
         {
-          param.Value = " \"" + sb.ToString().Trim(new char[]{',', ' '}) + " \"";
+          param.Value = "\"" + sb.ToString().Trim(new char[]{',', ' '}) + "\"";
           sb = new StringBuilder(pair);
           sb.Append(",");
           loadedCount++;
@@ -95,7 +95,7 @@ namespace ReceiverControls.RcParamsViews
       // quoted value.
       if (sb != null)
       {
-        param.Value = " \"" + sb.ToString().Trim(',',' ') + " \"";
+        param.Value = "\"" + sb.ToString().Trim(',',' ') + "\"";
         loadedCount++;
       }
 

@@ -61,6 +61,17 @@ namespace NetViewModem.Tests.ReceiverControlsTests
         }
 
         [Fact]
+        public void HeaderPairsPackedIntoParametersReadBackAlike()
+        {
+            var headers = new String128ArrayPacketViewModel(new ParamsPacketModel(new IParamModel[] { new ParamModel("timing/cggtts/hdrs/0"), new ParamModel("timing/cggtts/hdrs/1") }));
+            var pairs = new System.Collections.Generic.Dictionary<string, string> { { "LAB", "X" }, { "REFDLY", "1.5" } };
+
+            headers.SetValuesFromDict(pairs);
+
+            Assert.Equal(pairs, headers.GetDictFromValues());
+        }
+
+        [Fact]
         public async Task CartesianPositionIsReadIntoDatumAndCoordinates()
         {
             using (var rig = await ReceiverRig.OpenAsync("/par/ref/pos/gps/xyz {W84,+2845456.12340000,-2160954.56780000,+5265993.4321}"))
