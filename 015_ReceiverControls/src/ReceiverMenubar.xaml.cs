@@ -44,11 +44,11 @@ namespace ReceiverControls
                 if (!(Resources[key] is RoutedCommand cmd))
                     continue;
                 var keyStr = key.ToString();
-                // Each RoutedCommand is bound at class level for this control type. The handler
+                // Each RoutedCommand is bound on this control instance. The handler
                 // captures the resource key as a string, so the key doubles as the dispatch name
                 // in Execute. CanExecute is always true, so buttons are never greyed out and every
                 // check happens inside Execute.
-                CommandManager.RegisterClassCommandBinding(GetType(),
+                CommandBindings.Add(
                     new CommandBinding(cmd, async (s, e) => await Execute(keyStr), (s, e) => { e.CanExecute = true; }));
             }
 
@@ -157,16 +157,16 @@ namespace ReceiverControls
                         break;
                     // others commands
                     case "cmdClearAp":
-                        await ClearApList(model);
+                        result = await ClearApList(model);
                         break;
                     case "cmdResetImu":
-                        await ResetImu(model);
+                        result = await ResetImu(model);
                         break;
                     case "cmdResetTilt":
-                        await ResetTilt(model);
+                        result = await ResetTilt(model);
                         break;
                     case "cmdResetIns":
-                        await ResetIns(model);
+                        result = await ResetIns(model);
                         break;
                     // An unknown key returns without calling any Finish method, so the model's
                     // action state stays cleared.
