@@ -38,8 +38,7 @@ namespace ReceiverControls.Rtpk
         {
           // The key is copied per iteration so each handler keeps its own key.
           var keyStr = resKey.ToString();
-          CommandManager.RegisterClassCommandBinding(
-          GetType(),
+          CommandBindings.Add(
           new CommandBinding(
           com,
           async (s, e) =>
@@ -146,30 +145,38 @@ namespace ReceiverControls.Rtpk
     #region Methods
     /// <summary>
     /// Polls every second while the control is visible and connected. When an update returns false
-    /// and nothing is recording, it waits 5 seconds instead. It runs until StopUpdate cancels, and
-    /// any exception ends the loop silently.
+    /// and nothing is recording, it waits 5 seconds instead. It runs until StopUpdate cancels; an
+    /// exception from an update is ignored and polling goes on.
     /// </summary>
     public async Task StartUpdateAsync(IGnssViewModel model)
     {
-      using (_cancelationTokenSource = new CancellationTokenSource())
+      var cts = new CancellationTokenSource();
+      _cancelationTokenSource = cts;
+      using (cts)
       {
         try
         {
-          _cancelationTokenSource.Token.ThrowIfCancellationRequested();
-          while (!_cancelationTokenSource.IsCancellationRequested)
+          cts.Token.ThrowIfCancellationRequested();
+          while (!cts.IsCancellationRequested)
           {
             int timeout = 1000;
             if (this.IsVisible && model.Connected)
             {
+              try
+              {
                 if (model.RtpkViewModel != null)
                   if (!await model.RtpkViewModel.UpdateAsync(model))
                     if (!model.RtpkViewModel.IsRecording)
                       timeout = 5000;
+              }
+              catch (Exception)
+              {
+              }
             }
             // Checked again after the update so that a stop during the await skips the next delay.
             // The delay itself does not take the token, so a stop during it can take up to the
             // full timeout.
-            if (_cancelationTokenSource.IsCancellationRequested)
+            if (cts.IsCancellationRequested)
               break;
             await Task.Delay(timeout);
           }
@@ -179,6 +186,11 @@ namespace ReceiverControls.Rtpk
         }
         catch (Exception)
         {
+        }
+        finally
+        {
+          if (_cancelationTokenSource == cts)
+            _cancelationTokenSource = null;
         }
       }
     }
