@@ -38,8 +38,7 @@ namespace ReceiverControls.Spoofing
 				}
 
 				string keyStr = key.ToString();
-				CommandManager.RegisterClassCommandBinding(
-					this.GetType(),
+				this.CommandBindings.Add(
 					new CommandBinding(
 						command,
 						async (s, e) => { await this.Execute(keyStr, e); },
