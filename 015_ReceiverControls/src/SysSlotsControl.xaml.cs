@@ -34,9 +34,20 @@ namespace ReceiverControls
                     cb.IsChecked = row.Selected;
                 }
             };
-            grid.SelectionChanged += (s, e) =>
+            EventHandler<CellRangeEventArgs> onSelectionChanged = (s, e) =>
             {
                 cb.IsChecked = row.Selected;
+            };
+            // The box follows the selection only while it is in the visual tree.
+            cb.Loaded += (sender, e) =>
+            {
+                grid.SelectionChanged -= onSelectionChanged;
+                grid.SelectionChanged += onSelectionChanged;
+                cb.IsChecked = row.Selected;
+            };
+            cb.Unloaded += (sender, e) =>
+            {
+                grid.SelectionChanged -= onSelectionChanged;
             };
         }
         public override void CreateTopLeftContent(C1FlexGrid grid, Border bdr, CellRange rng)
@@ -62,7 +73,7 @@ namespace ReceiverControls
                     grid.Selection = new CellRange(-1, -1);
                 }
             };
-            grid.SelectionChanged += (s, e) =>
+            EventHandler<CellRangeEventArgs> onSelectionChanged = (s, e) =>
             {
                 var count = grid.Rows.Selected.Count;
                 // With zero rows the count is also zero, so the corner box shows checked.
@@ -77,6 +88,17 @@ namespace ReceiverControls
                     return;
                 }
                 cb.IsChecked = false;
+            };
+            // The box follows the selection only while it is in the visual tree.
+            cb.Loaded += (sender, e) =>
+            {
+                grid.SelectionChanged -= onSelectionChanged;
+                grid.SelectionChanged += onSelectionChanged;
+                onSelectionChanged(grid, null);
+            };
+            cb.Unloaded += (sender, e) =>
+            {
+                grid.SelectionChanged -= onSelectionChanged;
             };
         }
         private CheckBox CreateCheckBox(Border bdr, int row)
