@@ -41,8 +41,8 @@ namespace ReceiverControls.Timing
 
         /// <summary>
         /// Same commands as StartScript without the first three (antenna id, reference position,
-        /// ARP), so the receiver's reference settings are left as they are. Like StartScript, it
-        /// ends by setting the push and rotation modes on.
+        /// ARP), so the receiver's reference settings are left as they are. Unlike StartScript, it
+        /// ends by setting the push and rotation modes off.
         /// </summary>
         public static GreisCommand[] StopScript = new GreisCommand[]{
         new GreisCommand(GreisCommandType.Param, "sync","raw/time/sync","steady"),
@@ -62,8 +62,8 @@ namespace ReceiverControls.Timing
         new GreisCommand(GreisCommandType.Param, "out","out/elm/cur/file/b","0"),
         new GreisCommand(GreisCommandType.Param, "imp","log/imp","0x2"),
         new GreisCommand(GreisCommandType.Param, "rmold","log/rot/rmold","on"),
-        new GreisCommand(GreisCommandType.Param, "push_mode","log/push/mode","on"),
-        new GreisCommand(GreisCommandType.Param, "rot_mole","log/rot/mode","on")
+        new GreisCommand(GreisCommandType.Param, "push_mode","log/push/mode","off"),
+        new GreisCommand(GreisCommandType.Param, "rot_mole","log/rot/mode","off")
         };
 
     }
