@@ -28,10 +28,10 @@ namespace SpectraControls
 				
 				var keyStr = k.ToString();
 
-				// This is a class binding registered each time a toolbar is built, so the handlers
-				// pile up per instance. Each one reads the DataContext of the toolbar that raised
+				// This is an instance binding added each time a toolbar is built, so each toolbar
+				// handles its own commands. Each one reads the DataContext of the toolbar that raised
 				// the command.
-				CommandManager.RegisterClassCommandBinding(GetType(), new CommandBinding(cmd,
+				CommandBindings.Add(new CommandBinding(cmd,
 					delegate(Object s, ExecutedRoutedEventArgs e)
 					{
 						Execute(keyStr, e);
