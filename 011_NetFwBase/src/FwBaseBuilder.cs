@@ -9,13 +9,11 @@ namespace NetFwBase {
     private readonly XmlBaseReader _xmlBaseReader;
     public FwBaseBuilder (XContainer doc) {
       var docElement = doc;
-      // Nodes() counts comments and text as well as elements, so the first node must be the root
-      // element. Otherwise the cast throws.
-      var mainElement = (XContainer)docElement.Nodes ().ToList ()[0];
-      var descriptionElement = (XContainer)mainElement.Nodes ().ToList ()[0];
+      var mainElement = (XContainer)docElement.Elements ().ToList ()[0];
+      var descriptionElement = (XContainer)mainElement.Elements ().ToList ()[0];
       // The first child holds the replace rules and the second the parameter description; the
       // reader takes the description first.
-      var markoupElement = (XContainer)mainElement.Nodes ().ToList ()[1];
+      var markoupElement = (XContainer)mainElement.Elements ().ToList ()[1];
       _xmlBaseReader = new XmlBaseReader (markoupElement, descriptionElement);
     }
     /// <summary>

@@ -28,13 +28,12 @@ namespace ParametersBuilder
 
 
         /// <summary>
-        /// The markup root's first child node is taken as the tab description, so the markup must
-        /// start with that element and not with a comment or text node.
+        /// The markup root's first child element is taken as the tab description.
         /// </summary>
         public MarkupBuilder(XContainer fwBase, XContainer markupBase, ResourceDictionary resources, string model, List<string> bltPorts, string asiq, bool isMultiAnt, bool isLinux, bool isOem)
         {
             var main = markupBase;
-            var tab = main.Nodes().ToList()[0];
+            var tab = main.Elements().ToList()[0];
             _xmlMarkupReader = new XmlMarkupReader((XContainer)tab);
             _resources = resources;
             // The resource dictionary is also handed to GroupHandler through a static property, so

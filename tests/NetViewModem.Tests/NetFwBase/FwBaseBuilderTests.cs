@@ -38,6 +38,21 @@ namespace NetViewModem.Tests.NetFwBaseTests
             "</FwBase>";
 
         [Fact]
+        public void CommentsInTheDescriptionFileAreSkipped()
+        {
+            var commented = "<!-- parameters -->" + FwBase
+                .Replace("<Rules>", "<Rules><!-- rules -->")
+                .Replace("<Parameter Name=\"2\" />", "<!-- two --><Parameter Name=\"2\" />")
+                .Replace("<Path Name=\"pwr\">", "<Path Name=\"pwr\"><!-- power -->");
+
+            Func<string, IEnumerable<string>> names = xml => Flatten(new FwBaseBuilder(XDocument.Parse(xml)).FullTree.Items);
+            Assert.Equal(names(FwBase), names(commented));
+        }
+
+        private static IEnumerable<string> Flatten(IEnumerable<object> items) =>
+            items.SelectMany(i => i is FwPath path ? Flatten(path.Items) : new[] { ((FwParameter)i).Name });
+
+        [Fact]
         public void TemplatesAreExpandedIntoASortedTree()
         {
             var tree = new FwBaseBuilder(XDocument.Parse(FwBase)).FullTree;
