@@ -79,8 +79,7 @@ namespace ParametersBuilder
             // Braces are trimmed, CRLFs removed and empty entries dropped, so "{1,,2}" gives two
             // items. A null value gives a null list.
             var list = value?.Trim(new char[] { '{', '}' }).Replace("\r\n", "").Split(new char[] { ',' }, StringSplitOptions.RemoveEmptyEntries);
-            // Empty or null input produces one blank item per label. This requires LabelArray to
-            // be set.
+            // Empty or null input produces one blank item per label, none without labels.
             if (list == null || list.Count() == 0)
                 AddEmptyValues();
             else
@@ -141,7 +140,7 @@ namespace ParametersBuilder
 
         protected virtual void AddEmptyValues()
         {
-            foreach (var l in LabelArray)
+            foreach (var l in LabelArray ?? new string[0])
             {
                 var arVal = new ArrayParValue { Value = string.Empty, Label = l };
                 arVal.PropertyChanged += Val_PropertyChanged;
