@@ -106,7 +106,7 @@ namespace Gnss
         {
             int hw = 0;
             // Opens the file for reading only the hardware code; a missing file throws.
-            using (FileStream file = new FileStream(firmwarePath, FileMode.Open))
+            using (FileStream file = new FileStream(firmwarePath, FileMode.Open, FileAccess.Read))
             {
                 file.Seek(0, SeekOrigin.Begin);
                 int status;
