@@ -85,8 +85,7 @@ namespace ReceiverControls
         // Copied into a local so each handler dispatches on its own resource key, which must equal
         // a case label in Execute.
         var keyStr = key.ToString();
-        CommandManager.RegisterClassCommandBinding(
-          GetType(),
+        CommandBindings.Add(
           new CommandBinding(
             command,
             async (s, e) => await Execute(keyStr, e.OriginalSource as FrameworkElement, e.Parameter),

@@ -53,8 +53,7 @@ namespace ReceiverControls
                     // The key is copied per resource so each handler dispatches on its own key.
                     // Keys must match the case labels in Execute.
                     var keyStr = res.ToString();
-                    CommandManager.RegisterClassCommandBinding(GetType(),
-                        new CommandBinding(cmd, async (s, e) => await Execute(keyStr), (s, e) => { e.CanExecute = true; }));
+                    CommandBindings.Add(new CommandBinding(cmd, async (s, e) => await Execute(keyStr), (s, e) => { e.CanExecute = true; }));
                 }
             }
         }

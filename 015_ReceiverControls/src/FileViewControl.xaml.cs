@@ -29,7 +29,7 @@ namespace ReceiverControls
                 if (command == null)
                     continue;
                 var keyStr = key.ToString();
-                CommandManager.RegisterClassCommandBinding(GetType(), new CommandBinding(command,
+                CommandBindings.Add(new CommandBinding(command,
                     async (s, e) => await Execute(keyStr, e.Parameter), (s, e) => e.CanExecute = true));
             }
         }

@@ -51,7 +51,7 @@ namespace ReceiverControls
         if (cmd != null)
         {
           var keyStr = res.ToString();
-          CommandManager.RegisterClassCommandBinding(GetType(), new CommandBinding(cmd, async (s, e) => 
+          CommandBindings.Add(new CommandBinding(cmd, async (s, e) => 
           { 
             await Execute(keyStr, e); 
           }, (s, e) => e.CanExecute = true));

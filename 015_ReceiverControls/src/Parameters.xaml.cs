@@ -58,8 +58,7 @@ namespace ReceiverControls
           // The resource key string picks the branch in Execute, so a key renamed in the XAML,
           // such as "cmdSaveCOnf", must match its case label. CanExecute is always true, and
           // Execute itself rejects calls while disconnected.
-          CommandManager.RegisterClassCommandBinding(
-             GetType( ),
+          CommandBindings.Add(
              new CommandBinding(
              cmd,
              new ExecutedRoutedEventHandler(async (s, e) => { await Execute(keyStr, e.OriginalSource); }),
