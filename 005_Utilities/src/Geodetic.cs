@@ -126,25 +126,25 @@ namespace Utilities
         /// </summary>
         public static void ENUtoXYZOffsets(double x, double y, double z, double dn, double de, double du, out double dX, out double dY, out double dZ, Ellipsoid el)
         {
-            double[,] jakoj = Transformation.dENUdXYZ(x, y, z,
+            double[,] rotation = Transformation.dENUdXYZ(x, y, z,
                 el.SemiMajorAxis, el.Flattening);
             // Using the transposed rows takes local ENU offsets back to ECEF, which only works if
             // that matrix is a pure rotation.
-            dX = jakoj[0, 0] * de + jakoj[1, 0] * dn + jakoj[2, 0] * du;
-            dY = jakoj[0, 1] * de + jakoj[1, 1] * dn + jakoj[2, 1] * du;
-            dZ = jakoj[0, 2] * de + jakoj[1, 2] * dn + jakoj[2, 2] * du;
+            dX = rotation[0, 0] * de + rotation[1, 0] * dn + rotation[2, 0] * du;
+            dY = rotation[0, 1] * de + rotation[1, 1] * dn + rotation[2, 1] * du;
+            dZ = rotation[0, 2] * de + rotation[1, 2] * dn + rotation[2, 2] * du;
         }
 
         public static void XYZtoBLHOffsets(double x, double y, double z, float dx, float dy, float dz,
             out float dB, out float dL, out float dH, Ellipsoid el)
         {
-            double[,] jakij = Transformation.dENUdXYZ(x, y, z,
+            double[,] rotation = Transformation.dENUdXYZ(x, y, z,
                 el.SemiMajorAxis, el.Flattening);
             // Applies the matrix without the transpose, ECEF to ENU; despite the names, the
             // outputs are metric east, north and up offsets, not angle changes.
-            dL = (float)(jakij[0, 0] * dx + jakij[0, 1] * dy + jakij[0, 2] * dz); // East
-            dB = (float)(jakij[1, 0] * dx + jakij[1, 1] * dy + jakij[1, 2] * dz); // North
-            dH = (float)(jakij[2, 0] * dx + jakij[2, 1] * dy + jakij[2, 2] * dz); // H
+            dL = (float)(rotation[0, 0] * dx + rotation[0, 1] * dy + rotation[0, 2] * dz); // East
+            dB = (float)(rotation[1, 0] * dx + rotation[1, 1] * dy + rotation[1, 2] * dz); // North
+            dH = (float)(rotation[2, 0] * dx + rotation[2, 1] * dy + rotation[2, 2] * dz); // H
         }
     }
 }

@@ -30,7 +30,7 @@ namespace Utilities
             
             // Log folder is under the user's roaming application data; it is created on each
             // write, not here.
-            _path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DRAVIRIX NET\\Logs");
+            _path = System.IO.Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), Constants.LogPath);
 
             // GetEntryAssembly is null in some hosts (unmanaged callers, test runners); the log is
             // then named after this assembly.
@@ -51,13 +51,13 @@ namespace Utilities
                     TraceError(ex);
                 }         
             }
-            var filter = new TextWriterTraceListener(file);
+            var listener = new TextWriterTraceListener(file);
             // Information and more severe levels pass, as do Start and Stop events; Verbose
             // entries are dropped by this listener even though the switch passes everything.
-            filter.Filter = new EventTypeFilter(SourceLevels.Information | SourceLevels.ActivityTracing);
+            listener.Filter = new EventTypeFilter(SourceLevels.Information | SourceLevels.ActivityTracing);
             
-            filter.TraceOutputOptions |= TraceOptions.DateTime ;
-            _source.Listeners.Add(filter);
+            listener.TraceOutputOptions |= TraceOptions.DateTime ;
+            _source.Listeners.Add(listener);
         }
 
         private static void TraceInternal(TraceEventType eventType, string message)

@@ -79,18 +79,18 @@ namespace Utilities
             var values = ParseGeodeticCoordinats(geodeticValue);
             var list = new List<double>();
 
-            // Despite its name, this holds fractional minutes: minutes + seconds/60. For example,
-            // 30m 36s gives 30.6, and dividing by 60 then adds 0.51 degree.
-            double seconds = int.Parse(values[2]) + (double.Parse(values[3], CultureInfo.InvariantCulture) / 60);
-            double latitude = int.Parse(values[1]) + seconds / 60;
+            // Fractional minutes: minutes + seconds/60. For example, 30m 36s gives 30.6, and
+            // dividing by 60 then adds 0.51 degree.
+            double minutes = int.Parse(values[2]) + (double.Parse(values[3], CultureInfo.InvariantCulture) / 60);
+            double latitude = int.Parse(values[1]) + minutes / 60;
             // Any letter other than "S" is treated as north; only "S" negates the value.
             if (values[0] == "S")
                 list.Add(-latitude);
             else
                 list.Add(latitude);
 
-            seconds = int.Parse(values[6]) + (double.Parse(values[7], CultureInfo.InvariantCulture) / 60);
-            double longitude = int.Parse(values[5]) + seconds / 60;
+            minutes = int.Parse(values[6]) + (double.Parse(values[7], CultureInfo.InvariantCulture) / 60);
+            double longitude = int.Parse(values[5]) + minutes / 60;
             if (values[4] == "W")
                 list.Add(-longitude);
             else

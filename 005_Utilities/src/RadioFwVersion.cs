@@ -33,12 +33,10 @@ namespace Utilities
                     patch = n;
             }
 
-            var verver = new RadioFwVersion
+            return new RadioFwVersion
             {
                 Version = new Version(major, minor, rev, patch)
             };
-
-            return verver;
 
         }
 
