@@ -88,7 +88,7 @@ namespace Communication {
                     channelInfo = Properties[Constants.PortProperty] + " " + Properties[Constants.BaudRateProperty];
                     break;
                 case ConnectionChannelType.USB:
-                    channelInfo = Properties["UsbReceiverId"];
+                    channelInfo = Properties[Constants.IdProperty];
                     break;
             }
 
@@ -155,9 +155,9 @@ namespace Communication {
         /// </summary>
         public static Dictionary<string, string> GeRemoteDictionary()
         {
-            var dict = new Dictionary<string, string> {{"uuid", new UUID().ToString()}};
-            dict.Add("ProtocolType", ConnectionProtocolType.GNSS.ToString());
-            dict.Add("Info", string.Empty);
+            var dict = new Dictionary<string, string> {{Constants.UUIDProperty, new UUID().ToString()}};
+            dict.Add(Constants.ProtocolType, ConnectionProtocolType.GNSS.ToString());
+            dict.Add(Constants.INFO, string.Empty);
             return dict;
         }
 
@@ -167,7 +167,7 @@ namespace Communication {
         public static Dictionary<string, string> GetUsbDictionary() {
             return new Dictionary<string, string>
                        {
-                           {"UsbReceiverId", string.Empty},
+                           {Constants.IdProperty, string.Empty},
                        };
         }
     }

@@ -204,7 +204,6 @@ namespace Communication.Transport
 				{
 					_comPort.DiscardOutBuffer();
 					LastDataTod = DateTime.UtcNow.TimeOfDay.TotalMilliseconds;
-					LastDataTod = LastDataTod;
 					_comPort.BaudRate = value;
 				}
 			}

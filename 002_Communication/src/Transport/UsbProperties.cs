@@ -14,14 +14,14 @@ namespace Communication.Transport
 			string id;
 			try
 			{
-				if (!properties.TryGetValue("UsbReceiverId", out id))
+				if (!properties.TryGetValue(Constants.IdProperty, out id))
 				{
-					throw new Exception(string.Format(CultureInfo.CurrentCulture, Resources.NotValidProperty, "UsbReceiverId"));
+					throw new Exception(string.Format(CultureInfo.CurrentCulture, Resources.NotValidProperty, Constants.IdProperty));
 				}
 			}
 			catch (Exception ex)
 			{
-				throw new Exception(string.Format(CultureInfo.CurrentCulture, Resources.ConnectionSettingsParseError, "Usb", ex.Message));
+				throw new Exception(string.Format(CultureInfo.CurrentCulture, Resources.ConnectionSettingsParseError, Constants.UsbConnectionName, ex.Message));
 			}
 			return new UsbProperties { Id = id};
 		}

@@ -22,7 +22,7 @@ namespace Communication.Transport
         /// Serializes SendBulk calls. The lock is taken per chunk, so the chunks of two concurrent
         /// SendSync calls can interleave.
         /// </summary>
-        private readonly object _lastErrorLocker = new object();
+        private readonly object _sendLocker = new object();
 
         private readonly string _id;
 
@@ -290,7 +290,7 @@ namespace Communication.Transport
                 var requestDescriptor = new UsbNativeStructures.USBIO_DESCRIPTOR_REQUEST
                 {
                     Recipient = UsbNativeConstants.UsbioRequestRecipient.RecipientDevice,
-                    DescriptorType = '\u0002'
+                    DescriptorType = (char)UsbNativeConstants.UsbConfigurationDescriptorType
                 };
 
                 var configDescriptor = new UsbNativeStructures.USB_CONFIGURATION_DESCRIPTOR();
@@ -365,7 +365,7 @@ namespace Communication.Transport
                 ref securityAttributes, //указатель на структуру SECURITY_ATTRIBUTES
                 UsbNativeConstants.OpenExisting, //действие, которое нужно произвести
                 // атрибуты и флаги файла
-                0x40000000,//использовать перекрываемый ввод-вывод с возможностью распаралелливания различных I/O операций.
+                UsbNativeConstants.FileFlagOverlapped,//использовать перекрываемый ввод-вывод с возможностью распаралелливания различных I/O операций.
                 IntPtr.Zero
                 );
 
@@ -382,15 +382,15 @@ namespace Communication.Transport
 
             var setConfiguration = new UsbNativeStructures.USBIO_SET_CONFIGURATION()
             {
-                ConfigurationIndex = 0,
-                NbOfInterfaces = 1,
-                InterfaceList = new UsbNativeStructures.USBIO_INTERFACE_SETTING[32]
+                ConfigurationIndex = UsbNativeConstants.ConfigIndex,
+                NbOfInterfaces = UsbNativeConstants.ConfigNbOfInterfaces,
+                InterfaceList = new UsbNativeStructures.USBIO_INTERFACE_SETTING[UsbNativeConstants.UsbioMaxInterfaces]
             };
 
-            setConfiguration.InterfaceList[0].InterfaceIndex = 0;
-            setConfiguration.InterfaceList[0].AlternateSettingIndex = 0;
+            setConfiguration.InterfaceList[0].InterfaceIndex = UsbNativeConstants.ConfigInterface;
+            setConfiguration.InterfaceList[0].AlternateSettingIndex = UsbNativeConstants.ConfigAltSetting;
             // Matches the 4096-byte read buffer and send chunk size.
-            setConfiguration.InterfaceList[0].MaximumTransferSize = 4096;
+            setConfiguration.InterfaceList[0].MaximumTransferSize = UsbNativeConstants.ConfigTranSize;
 
             var setConfigurationSize = Marshal.SizeOf(setConfiguration);
             var setConfigurationPointer = Marshal.AllocHGlobal(setConfigurationSize);
@@ -472,15 +472,15 @@ namespace Communication.Transport
                 Marshal.PtrToStructure(configDescriptorPointer, typeof (UsbNativeStructures.USB_CONFIGURATION_DESCRIPTOR));
 
             int totalLength = configDescriptor.wTotalLength;
-            // valueToFree is the byte count requested and allocated. It never exceeds the buffer,
+            // requestSize is the byte count requested and allocated. It never exceeds the buffer,
             // so a longer descriptor set is truncated.
-            int valueToFree = Math.Min(Marshal.SizeOf(buffer), totalLength);
+            int requestSize = Math.Min(Marshal.SizeOf(buffer), totalLength);
 
-            var pBuffer = Marshal.AllocHGlobal(valueToFree);
+            var pBuffer = Marshal.AllocHGlobal(requestSize);
             Marshal.StructureToPtr(buffer, pBuffer, false);
 
             if (!UsbNativeUtilities.DeviceIoControl(_usbIoFileWrite.DangerousGetHandle(), ioctl, requestDescriptorPointer,
-                    (uint) requestDescriptorSize, pBuffer, (uint) valueToFree, ref bytesReturned, IntPtr.Zero))
+                    (uint) requestDescriptorSize, pBuffer, (uint) requestSize, ref bytesReturned, IntPtr.Zero))
             {
                 result = Marshal.GetLastWin32Error();
             }
@@ -539,9 +539,9 @@ namespace Communication.Transport
             var numEndpoints = interDescriptor.bNumEndpoints;
             var dwOffset = configDescriptor.bLength + interDescriptor.bLength;
 
-            var sizeUsbDescending = Marshal.SizeOf(new UsbNativeStructures.UsbEndpointDescriptor());
+            var endpointDescriptorSize = Marshal.SizeOf(new UsbNativeStructures.UsbEndpointDescriptor());
 
-            if ((numEndpoints < 2) || cTotal - dwOffset != numEndpoints*sizeUsbDescending)
+            if ((numEndpoints < 2) || cTotal - dwOffset != numEndpoints*endpointDescriptorSize)
             {
                 result = UsbNativeConstants.UsbioErrEndpointHalted;
             }
@@ -573,11 +573,11 @@ namespace Communication.Transport
             endpointAddressWrite = 0;
             endpointAddressRead = 0;
 
-            var sizeUsbDescending = Marshal.SizeOf(new UsbNativeStructures.UsbEndpointDescriptor());
+            var endpointDescriptorSize = Marshal.SizeOf(new UsbNativeStructures.UsbEndpointDescriptor());
 
             for (int totEnd = 0; totEnd < cEndpoints; totEnd++)
             {
-                if (endPointsDArray.EndPoints[totEnd].bLength != sizeUsbDescending)
+                if (endPointsDArray.EndPoints[totEnd].bLength != endpointDescriptorSize)
                 {
                     result = UsbNativeConstants.UsbioErrEndpointHalted;
                 }
@@ -698,7 +698,7 @@ namespace Communication.Transport
         // синхронизирующая отправка 
         private void SendBulk(byte[] bytes)
         {
-            lock (_lastErrorLocker)
+            lock (_sendLocker)
             {
                 try
                 {
