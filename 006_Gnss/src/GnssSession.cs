@@ -189,7 +189,6 @@ namespace Gnss
             // consumer linked after it would never receive data. It is therefore detached first
             // and re-attached after the new link.
             var link = _messTransformBlock.LinkTo(consumer, linkOptions, predicate);
-            var count = SpecLinks.Count;
             SpecLinks.Add(link);
             _nullLinker =  _messTransformBlock.LinkTo(DataflowBlock.NullTarget<IGnssMessage>());
 
@@ -202,7 +201,6 @@ namespace Gnss
         {
             UnlinkNullLinker();
             var link = _messTransformBlock.LinkTo(consumer, linkOptions, predicate);
-            var count = EpochLinks.Count;
             EpochLinks.Add(link);
             _nullLinker = _messTransformBlock.LinkTo(DataflowBlock.NullTarget<IGnssMessage>());
 
@@ -215,7 +213,6 @@ namespace Gnss
         {
             UnlinkNullLinker();
             var link = _messTransformBlock.LinkTo(consumer, linkOptions, predicate);
-            var count = NonEpochLinks.Count;
             NonEpochLinks.Add(link);
             _nullLinker = _messTransformBlock.LinkTo(DataflowBlock.NullTarget<IGnssMessage>());
 
@@ -231,17 +228,14 @@ namespace Gnss
             if (SpecLinks.Contains(link))
             {
                 SpecLinks.Remove(link);
-                var count = SpecLinks.Count;
             }
             else if (EpochLinks.Contains(link))
             {
                 EpochLinks.Remove(link);
-                var count = EpochLinks.Count;
             }
             else if (NonEpochLinks.Contains(link))
             {
                 NonEpochLinks.Remove(link);
-                var count = NonEpochLinks.Count;
             }
         }
 
@@ -467,10 +461,10 @@ namespace Gnss
         /// </summary>
         public int CompareTo(object obj)
         {
-            var channelparams = obj as GnssSession;
-            if (channelparams == null) return 1;
-            if (channelparams.ChannelParams.BlockSize > ChannelParams.BlockSize) return 1;
-            if (channelparams.ChannelParams.BlockSize == ChannelParams.BlockSize) return 0;
+            var other = obj as GnssSession;
+            if (other == null) return 1;
+            if (other.ChannelParams.BlockSize > ChannelParams.BlockSize) return 1;
+            if (other.ChannelParams.BlockSize == ChannelParams.BlockSize) return 0;
             return -1;
         }
 
@@ -494,9 +488,7 @@ namespace Gnss
             // Closing commands are sent only when the user closes the session.
             if(closedByUser && BeforeCloseCommand != null)
             {
-                var reply = await GetReplyAsync(BeforeCloseCommand);
-                var result = reply != null && reply.Length != 0 && reply.All(r => r.Ok);
-
+                await GetReplyAsync(BeforeCloseCommand);
             }
 
             await _session.CloseSessionAsync();
@@ -537,8 +529,8 @@ namespace Gnss
             if (transport.IsNewUsb)
                 return new ChannelParams()
                 {
-                    BlockSize = 8192,
-                    WriteBlockSize = 8192
+                    BlockSize = Communication.Constants.MidBlockSize,
+                    WriteBlockSize = Communication.Constants.MidBlockSize
                 };
             return new ChannelParams
             {
