@@ -221,9 +221,9 @@ namespace Controllers
                         IEnumerable<IPort> oldPorts = Ports.Where(p => p.Port.Type == ConnectionChannelType.SER).Select(c => c.Port);
                         IEnumerable<IPort> removePorts = oldPorts.Where(l2 => !newPorts.Any(l1 => l1.Port == (l2 as ComPort)?.Port));
                         // ToList is needed because removePorts is a lazy query over Ports and
-                        // RemoveNewPorts edits Ports; without the copy the collection would change
+                        // RemoveOldPorts edits Ports; without the copy the collection would change
                         // while it is being read.
-                        RemoveNewPorts(removePorts.ToList());
+                        RemoveOldPorts(removePorts.ToList());
                         // OrderBy buffers the whole filtered sequence before it yields anything.
                         // The check against oldPorts, which reads Ports lazily, is therefore done
                         // before AddNewPorts inserts into Ports. The query is enumerated twice,
@@ -242,7 +242,7 @@ namespace Controllers
                         UsbPort[] newUsbPorts = ConnectionUtils.GetUsbPorts();
                         IEnumerable<IPort> oldUsbPorts = Ports.Where(p => p.Port.Type == ConnectionChannelType.USB).Select(c => c.Port);
                         IEnumerable<IPort> removeUsbPorts = oldUsbPorts.Where(l2 => !newUsbPorts.Any(l1 => l1.Descriptor == (l2 as UsbPort)?.Descriptor));
-                        RemoveNewPorts(removeUsbPorts.ToList());
+                        RemoveOldPorts(removeUsbPorts.ToList());
                         IOrderedEnumerable<UsbPort> addedUsbPorts = newUsbPorts.Where(l2 => !oldUsbPorts.Any(l1 => (l1 as UsbPort)?.Descriptor == l2.Descriptor)).OrderBy(x => x);
                         AddNewPorts(addedUsbPorts);
                         break;
@@ -250,7 +250,7 @@ namespace Controllers
             }
         }
 
-        public void RemoveNewPorts(IEnumerable<IPort> oldPorts)
+        public void RemoveOldPorts(IEnumerable<IPort> oldPorts)
         {
             foreach (IPort p in oldPorts)
             {

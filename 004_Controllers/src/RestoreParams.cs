@@ -29,7 +29,6 @@ namespace Controllers
         {
             get
             {
-                var delay = 0;
                 if (Count == 0)
                 {
                     _lastDelay = FirstDelay;
@@ -37,14 +36,12 @@ namespace Controllers
                 }
                 if (_lastDelay <= Timeout)
                 {
-                    delay = Timeout;
-                    return delay;
+                    return Timeout;
                 }
                 _lastDelay = _lastDelay / 2;
                 if (_lastDelay <= Timeout)
                 {
-                    delay = Timeout;
-                    return delay;
+                    return Timeout;
                 }
                 return _lastDelay;
             }

@@ -125,7 +125,7 @@ namespace Controllers.Connections
 			get
 			{
 			 if (Driver == SerialDriver.JungoUsb)
-					return DeviceID.ToString().Split('\\').LastOrDefault();
+					return DeviceID.Split('\\').LastOrDefault();
 				return _gnssId;
 			}
 			set { _gnssId = value; }
@@ -158,7 +158,7 @@ namespace Controllers.Connections
 		{
 			get
 			{
-				var match = regexPortName.Match(Name.ToString());
+				var match = regexPortName.Match(Name);
 				string port = "";
 				if (match.Success)
 				{

@@ -124,8 +124,8 @@ namespace Controllers.Receiver
 
         public async Task<bool> GetInitInfo()
         {
-            var i = await Session.GetReplyAsync(GreisParamUtilities.MainInfoPacket);
-            var info = RcUtils.GetStaticInfo(i);
+            var replies = await Session.GetReplyAsync(GreisParamUtilities.MainInfoPacket);
+            var info = RcUtils.GetStaticInfo(replies);
             // Without an ID the reply is treated as no receiver, and the identity fields keep
             // their earlier values.
             if (string.IsNullOrEmpty(info.ID))

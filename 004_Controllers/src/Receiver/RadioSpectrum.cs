@@ -38,8 +38,7 @@ namespace Controllers.Receiver
             Transformation =
                 new TransformBlock<IGnssMessage, ISpectrumValue[]>(x =>
                 {
-                    var i = CollectSpecValue(GnssMsgDecoder.DecodeRadioSpecMessage(x.Body, x.Header));
-                    return i;
+                    return CollectSpecValue(GnssMsgDecoder.DecodeRadioSpecMessage(x.Body, x.Header));
                 });
         }
 

@@ -217,7 +217,7 @@ namespace Controllers.Receiver
 		protected override bool LastMessage(ISpectrumValue spectrumValue)
 		{
 			var value = spectrumValue as SpectrumValue;
-			return value != null && value.Num == ((SpectrumParams)SpectrumParams).LastNum;
+			return value != null && value.Num == SpectrumParams.LastNum;
 		}
 
 		protected override bool CheckValues()

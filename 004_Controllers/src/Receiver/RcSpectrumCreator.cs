@@ -17,9 +17,9 @@ namespace Controllers.Receiver
             // when construction threw partway.
             try {
                 specto = new RcSpectrum(model);
-                var type = specto;
+                var spectrum = specto;
                 specto = null;
-                return type; }
+                return spectrum; }
             catch (Exception ex)
 			{
 				Logger.TraceError(ex);
