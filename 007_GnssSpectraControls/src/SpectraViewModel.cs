@@ -312,7 +312,7 @@ namespace GnssSpectraControls
         {
             // Presentation is reapplied after every load so the axis limits, overlays and harmonic
             // markers survive the plot refresh.
-            NewMethod(receiverSpectrum, 0);
+            ShowBandPlots(receiverSpectrum, 0);
             AjustPresentation();
         }
 
@@ -322,11 +322,11 @@ namespace GnssSpectraControls
         /// </summary>
         public virtual void FileLoaded(ReceiverSpectrumBands receiverSpectrum, int ant = 0)
         {
-            NewMethod(receiverSpectrum, ant);
+            ShowBandPlots(receiverSpectrum, ant);
             AjustPresentation();
         }
 
-        protected void NewMethod(ReceiverSpectrumBands receiverSpectrum, int ant = 0)
+        protected void ShowBandPlots(ReceiverSpectrumBands receiverSpectrum, int ant = 0)
         {
             ShowPlots(receiverSpectrum, SpectrumDataFolder, ant);
         }

@@ -91,7 +91,7 @@ namespace GnssSpectraControls
 
         public SmartCollection<string> InnerBands { get; } = new SmartCollection<string>();
 
-        public SpectrumC1ChartControl(bool newSpec = false, int nAver = 5)
+        public SpectrumC1ChartControl(bool newSpec = false, int nAver = SpectrumInitParams.MinNAver)
         {
             InitializeComponent();
             _isNew = newSpec;

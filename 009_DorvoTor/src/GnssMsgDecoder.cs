@@ -669,13 +669,13 @@ namespace DorvoTor
     public static SatMessage<UInt16> DecodeSatUShortMessage(byte[] rawData, string header)
     {
       var values = new List<UInt16>();
-      int CrcPos = 0;
+      int offset = 0;
       // Two bytes are read per value while at least two remain. With an odd body, the single
       // checksum byte is left out; a 7-byte body gives 3 values.
-      while (CrcPos <= rawData.Length - 2)
+      while (offset <= rawData.Length - 2)
       {
-        values.Add(BitConverter.ToUInt16(rawData.Skip(CrcPos).Take(2).ToArray(), 0));
-        CrcPos += 2;
+        values.Add(BitConverter.ToUInt16(rawData.Skip(offset).Take(2).ToArray(), 0));
+        offset += 2;
       }
       var result = new SatMessage<UInt16>(header, rawData.Last())
       {
@@ -687,11 +687,11 @@ namespace DorvoTor
     public static SatMessage<Int16> DecodeSatShortMessage(byte[] rawData, string header)
     {
       var values = new List<Int16>();
-      int CrcPos = 0;
-      while (CrcPos <= rawData.Length - 2)
+      int offset = 0;
+      while (offset <= rawData.Length - 2)
       {
-        values.Add(BitConverter.ToInt16(rawData.Skip(CrcPos).Take(2).ToArray(), 0));
-        CrcPos += 2;
+        values.Add(BitConverter.ToInt16(rawData.Skip(offset).Take(2).ToArray(), 0));
+        offset += 2;
       }
       var result = new SatMessage<Int16>(header, rawData.Last())
       {
@@ -703,12 +703,12 @@ namespace DorvoTor
     public static SatMessage<Int32> DecodeSatIntMessage(byte[] rawData, string header)
     {
       var values = new List<Int32>();
-      int CrcPos = 0;
+      int offset = 0;
       // Four bytes are read per value while at least four remain, so the checksum byte is left out.
-      while (CrcPos <= rawData.Length - 4)
+      while (offset <= rawData.Length - 4)
       {
-        values.Add(BitConverter.ToInt32(rawData.Skip(CrcPos).Take(4).ToArray(), 0));
-        CrcPos += 4;
+        values.Add(BitConverter.ToInt32(rawData.Skip(offset).Take(4).ToArray(), 0));
+        offset += 4;
       }
       var result = new SatMessage<Int32>(header, rawData.Last())
       {
@@ -805,8 +805,8 @@ namespace DorvoTor
     {
       // A 4-byte time of day, then the checksum at index 4.
       var result = new ReceiverTimeMessage(header, rawData[4]);
-      var yearBytes = rawData.Take(4).ToArray();
-      result.Tod = BitConverter.ToUInt32(yearBytes, 0);
+      var todBytes = rawData.Take(4).ToArray();
+      result.Tod = BitConverter.ToUInt32(todBytes, 0);
       return result;
     }
 

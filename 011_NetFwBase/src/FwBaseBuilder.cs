@@ -8,34 +8,19 @@ namespace NetFwBase {
   public class FwBaseBuilder {
     private readonly XmlBaseReader _xmlBaseReader;
     public FwBaseBuilder (XContainer doc) {
-      var docElement = doc;
-      var mainElement = (XContainer)docElement.Elements ().ToList ()[0];
-      var descriptionElement = (XContainer)mainElement.Elements ().ToList ()[0];
+      var mainElement = doc.Elements ().ToList ()[0];
+      var descriptionElement = mainElement.Elements ().ToList ()[0];
       // The first child holds the replace rules and the second the parameter description; the
       // reader takes the description first.
-      var markoupElement = (XContainer)mainElement.Elements ().ToList ()[1];
+      var markoupElement = mainElement.Elements ().ToList ()[1];
       _xmlBaseReader = new XmlBaseReader (markoupElement, descriptionElement);
     }
     /// <summary>
     /// Each access builds a new tree, so keep the result if you need it more than once.
     /// </summary>
     public Data RulesTree => _xmlBaseReader.GetRulesTree ();
-    public FwPath DesctiptionTree
-    {
-      get
-      {
-        var tree = _xmlBaseReader.GetDescriptionTree ();
-        return tree;
-      }
-    }
+    public FwPath DesctiptionTree => _xmlBaseReader.GetDescriptionTree ();
 
-    public FwPath FullTree
-    {
-      get
-      {
-        var tree = _xmlBaseReader.GetFullTree ();
-        return tree;
-      }
-    }
+    public FwPath FullTree => _xmlBaseReader.GetFullTree ();
   }
 }

@@ -27,23 +27,23 @@ namespace NetFwBase
         public List<object> Replace(List<object> list)
         {
             var res = ReplaceRec(list);
-            var new2Items = new List<object>();
+            var expandedItems = new List<object>();
             foreach(var item in res)
             {
                 if (item is FwPath)
                 {
-                    var new3Items = ReplacePathSearch((FwPath) item);
-                    foreach (var ii in new3Items)
+                    var expandedPaths = ReplacePathSearch((FwPath) item);
+                    foreach (var ii in expandedPaths)
                     {
                         MergePath(ii);
-                        new2Items.Add(ii);
+                        expandedItems.Add(ii);
                     }
                 }
                 else
-                    new2Items.Add(item);
+                    expandedItems.Add(item);
             }
 
-            return new2Items;
+            return expandedItems;
         }
 
         public List<object> ReplaceRec(List<object> input)
@@ -168,8 +168,7 @@ namespace NetFwBase
             var lst = new List<FwPath>();
             if (!string.IsNullOrEmpty(path.ReplaceRule))
             {
-                var locP = ReplacePath(path);
-                lst.AddRange(locP);
+                lst.AddRange(ReplacePath(path));
             }
             else
                 lst.Add(path);
@@ -181,7 +180,7 @@ namespace NetFwBase
                 foreach (var ji in li.Items)
                 {
                     if (ji is FwPath)
-                        locL.AddRange(ReplacePathSearch((FwPath)ji).Cast<object>());
+                        locL.AddRange(ReplacePathSearch((FwPath)ji));
                     else
                         locL.Add(ji);
                 }
@@ -200,20 +199,20 @@ namespace NetFwBase
             {
                 if (item is FwParameter)
                 {
-                    var pathPar1 = (FwParameter)item;
-                    var dup = FwParameter.Dup(pathPar1);
-                    dup.Name = pathPar1.Name.Replace(searchString, replaceString);
+                    var parameter = (FwParameter)item;
+                    var dup = FwParameter.Dup(parameter);
+                    dup.Name = parameter.Name.Replace(searchString, replaceString);
                     list.Add(dup);
                 }
                 if (item is FwPath)
                 {
-                    var path1 = (FwPath)item;
+                    var sourcePath = (FwPath)item;
                     var path = new FwPath
                     {
-                        Title = path1.Title,
-                        Name = path1.Name,
-                        ReplaceRule = path1.ReplaceRule,
-                        Items = BiuldReplaceTree(path1.Items, searchString, replaceString)
+                        Title = sourcePath.Title,
+                        Name = sourcePath.Name,
+                        ReplaceRule = sourcePath.ReplaceRule,
+                        Items = BiuldReplaceTree(sourcePath.Items, searchString, replaceString)
                     };
                     list.Add(path);
                 }
@@ -229,11 +228,11 @@ namespace NetFwBase
         private static void MergePath(FwPath path)
         {
             var localItems = new Dictionary<string, object>();
-            foreach (var item1 in path.Items)
+            foreach (var item in path.Items)
             {
-                if (item1 is FwPath)
+                if (item is FwPath)
                 {
-                    var subPath = (FwPath)item1;
+                    var subPath = (FwPath)item;
                     if (localItems.ContainsKey(subPath.Title))
                     {
                         ((FwPath)localItems[subPath.Title]).Items.AddRange(subPath.Items);
@@ -242,7 +241,7 @@ namespace NetFwBase
                         localItems.Add(subPath.Title, subPath);
                 }
                 else
-                    localItems.Add(((FwParameter)item1).Name, item1);
+                    localItems.Add(((FwParameter)item).Name, item);
             }
             // Dictionary value order is not guaranteed, so the final order relies on Sort running
             // afterwards.

@@ -72,8 +72,7 @@ namespace NetInterfaces
             }
             // InnerXml has no XML declaration, so the root stays the first node and the result
             // reads back through DeserializePropertiesFromXml.
-            string retVal = xml.InnerXml;
-            return retVal;
+            return xml.InnerXml;
         }
     }
 }

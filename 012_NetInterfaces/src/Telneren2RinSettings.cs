@@ -38,7 +38,7 @@ namespace NetInterfaces
         /// rules unless a caller adds a path.
         /// </summary>
         public override string Convertor
-        { get; set; } = "telneren2rin.exe";
+        { get; set; } = Constants.Telneren2Rin;
 
         /// <summary>
         /// Help text listing the converter's switches, each in a short dash form and a slash form.

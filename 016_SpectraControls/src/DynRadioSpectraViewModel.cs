@@ -116,12 +116,12 @@ namespace SpectraControls
 						_meanSpectrum.Where(sp => sp.CurFrq == point.CurFrq))
 					meanSp.CurAmp = ((meanSp.CurAmp * (aver - 1)) + point.CurAmp) / aver;
 				foreach (
-					var lastSpectrum in
-						_maxSpectrum.OfType<ModemSpectrum>()
+					var maxPoint in
+						_maxSpectrum
 							.Where(sp => sp.CurFrq == point.CurFrq)
-							.Where(lastSpectrum => lastSpectrum.CurAmp < point.CurAmp)
+							.Where(maxPoint => maxPoint.CurAmp < point.CurAmp)
 						)
-					lastSpectrum.CurAmp = point.CurAmp;
+					maxPoint.CurAmp = point.CurAmp;
 			}
 		}
 
@@ -194,11 +194,11 @@ namespace SpectraControls
 				date = DynSpecControl.StartDate,
 				EndDate = date,
 				Spectrums = DynSpecControl.SpectrumData.Cast<ModemSpectrum>().ToArray(),
-				MaxSpectrum = _maxSpectrum.Cast<ModemSpectrum>().ToArray(),
-				MeanSpectrum = _meanSpectrum.Cast<ModemSpectrum>().ToArray(),
+				MaxSpectrum = _maxSpectrum.ToArray(),
+				MeanSpectrum = _meanSpectrum.ToArray(),
 				Settings = _radioParams,
 			};
-			return receiverSpectra as SpectrumInfoBase;
+			return receiverSpectra;
 		}
 
 		public override ISpectrumInfo LoadSpectrumFromFile(string filePath)
@@ -208,7 +208,7 @@ namespace SpectraControls
 			// When the file holds a LastSpectrum with points, it replaces Spectrums for display.
 			if (receiverSpectra != null && receiverSpectra.LastSpectrum != null && receiverSpectra.LastSpectrum.Length > 0)
 				receiverSpectra.Spectrums = receiverSpectra.LastSpectrum;
-			return receiverSpectra as ISpectrumInfo;
+			return receiverSpectra;
 		}
 
 		public override async Task Complete()
