@@ -648,7 +648,7 @@ namespace ReceiverControls
             bands.UpdateAjm(ajmMode, ajmBands);
         }
 
-        private void UpdateAOldjm(bool[] ajmBands, bool ajmMode)
+        private void UpdateOldAjm(bool[] ajmBands, bool ajmMode)
         {
             bands.UpdateAjm(ajmMode, ajmBands);
         }

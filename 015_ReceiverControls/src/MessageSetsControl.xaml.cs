@@ -235,7 +235,7 @@ namespace ReceiverControls
 			var commands = mess.GetApplyPacket();
 
 			model.StartAction(RcParameterAction.Set);
-			var resSend = await ((IGreisCommander)model).SendCommands(commands);
+			var resSend = await model.SendCommands(commands);
 			// The set is reread from the receiver before the send result is checked, so the
 			// display is refreshed even when sending failed.
 			var resGet = await this.Refresh(model, mess);

@@ -32,7 +32,7 @@ namespace ReceiverControls
       get
       {
         // A fixed subfolder under the roaming application data folder of the current user.
-        var appData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), @"DRAVIRIX NET\Radio_Spectra");
+        var appData = Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ReceiverControls.Constants.RadioSpecPath);
         return appData;
       }
     }

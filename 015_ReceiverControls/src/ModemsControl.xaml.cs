@@ -283,7 +283,7 @@ namespace ReceiverControls
             if (string.IsNullOrEmpty(gsm_model))
                 return default;
             else
-                return ModemDescription.GetGsmUpdateUuid(ModemDescription.GetInResourcePath("Resources\\gsm_updates.json"), 
+                return ModemDescription.GetGsmUpdateUuid(ModemDescription.GetInResourcePath(ReceiverControls.Constants.GsmUpdatesPath), 
                     model, gsm_model, vendor, modOperator);
         }
 
@@ -389,7 +389,7 @@ namespace ReceiverControls
             if(!string.IsNullOrEmpty(modemServerId))
                 uuid = new UUID(modemServerId);
             else
-                uuid = ModemDescription.GetRadioUpdateUuid(ModemDescription.GetInResourcePath("Resources\\radio_updates.json"), model.Model);
+                uuid = ModemDescription.GetRadioUpdateUuid(ModemDescription.GetInResourcePath(ReceiverControls.Constants.RadioUpdatesPath), model.Model);
 
             // As for GSM: no entry means no firmware (LoadFwFromWeb would fail on a null uuid).
             if (uuid == default)

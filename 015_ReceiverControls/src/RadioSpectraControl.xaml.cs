@@ -25,7 +25,7 @@ namespace ReceiverControls
 		/// Recomputed on every read, under the current user's roaming application-data folder.
 		/// </summary>
 		public string SpectrumFolder => Path.Combine(
-			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "DRAVIRIX NET\\Radio_Spectra");
+			Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), ReceiverControls.Constants.RadioSpecPath);
 
 		#endregion
 

@@ -174,60 +174,60 @@ namespace ReceiverControls
             // An elevation of e degrees becomes gradient offset 1 - e/90, so 90° gives 0, 15°
             // gives about 0.833 and 0° gives 1. A negative elevation gives an offset above 1,
             // which the branches below treat as that mask being off.
-            var pos = 1 - lockElm / 90d;
-            var @lock = 1 - posElm / 90d;
+            var lockOffset = 1 - lockElm / 90d;
+            var posOffset = 1 - posElm / 90d;
 
             // None
-            if (pos > 1 && @lock > 1)
+            if (lockOffset > 1 && posOffset > 1)
             {
             }
             // Pos
-            else if (pos >= 1)
+            else if (lockOffset >= 1)
             {
-                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = @lock;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = @lock;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = posOffset;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = posOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[1].Color = _posColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = @lock;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = posOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[2].Color = _posColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _posColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = @lock;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = posOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _posColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[4].Color = _posColor;
             }
             // Lock
-            else if (@lock >= 1)
+            else if (posOffset >= 1)
             {
-                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = pos;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = pos;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = lockOffset;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = lockOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[1].Color = _lockColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = pos;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = lockOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[2].Color = _lockColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _lockColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = pos;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = lockOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _lockColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[4].Color = _lockColor;
             }
-            else if (pos >= @lock)
+            else if (lockOffset >= posOffset)
             {
-                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = @lock;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = @lock;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = posOffset;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = posOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[1].Color = _posColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = pos;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = lockOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[2].Color = _posColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _posColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = pos;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = lockOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _lockColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[4].Color = _lockColor;
             }
             else
             {
-                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = pos;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = pos;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[0].Offset = lockOffset;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[1].Offset = lockOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[1].Color = _lockColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = @lock;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[2].Offset = posOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[2].Color = _lockColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _lockColor;
-                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = @lock;
+                (backDs.ConnectionFill as GradientBrush).GradientStops[3].Offset = posOffset;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[3].Color = _posColor;
                 (backDs.ConnectionFill as GradientBrush).GradientStops[4].Color = _posColor;
             }

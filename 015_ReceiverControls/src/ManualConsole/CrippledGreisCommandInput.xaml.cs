@@ -151,7 +151,7 @@ namespace ReceiverControls.ManualConsole {
             var commands = new List<IGreisCommand>();
 
             for (int i = 0; i < matches.Count; i++)
-                commands.Add( ((IGreisCommand)GreisParamUtilities.Parse(matches[i].Value)) );
+                commands.Add( GreisParamUtilities.Parse(matches[i].Value) );
 
             // All commands go in one request, and replies are shown together after it completes.
             IGreisReply[] res = await model.GetParams( commands.ToArray() );
@@ -196,7 +196,7 @@ namespace ReceiverControls.ManualConsole {
                             Dispatcher.Invoke( (Action) (() => Output( new[] { line } )) );
                         }
                         else {
-                            commands.Add( (GreisCommand) GreisParamUtilities.Parse( line ) );
+                            commands.Add( GreisParamUtilities.Parse( line ) );
                         }
                     }
                 }

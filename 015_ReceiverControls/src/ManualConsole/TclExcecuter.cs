@@ -130,7 +130,7 @@ namespace ReceiverControls.ManualConsole
                 }
 
                 string[] formatedReplies = new string[0];
-                var timeouted = true;
+                var repliedInTime = true;
                 using (var resultReady = new System.Threading.ManualResetEvent(false))
                 {
                     resultReady.Reset();
@@ -160,12 +160,12 @@ namespace ReceiverControls.ManualConsole
                         resultReady.Set();
                     }).ConfigureAwait(false);
                     // Waits at most 20000 ms (20 s). True here means the replies arrived in time.
-                    timeouted = resultReady.WaitOne(20000);
+                    repliedInTime = resultReady.WaitOne(20000);
                 }
 
                 // One reply per line.
                 result = string.Join(Environment.NewLine, formatedReplies);
-                if (timeouted)
+                if (repliedInTime)
                     return ReturnCode.Ok;
 
                 // Hit maximum TIP #431 command execution time, ReturnCode.TimeoutException
@@ -189,17 +189,14 @@ namespace ReceiverControls.ManualConsole
 
             public async Task<IGreisReply[]> SendCommands(string[] commands)
             {
-                var tasks = new System.Collections.Generic.List<IGreisCommand>();
-                // Empty strings are skipped. Every other line must parse to an IGreisCommand, or
-                // the cast throws.
+                var parsed = new System.Collections.Generic.List<IGreisCommand>();
+                // Empty strings are skipped; every other line is parsed into a command.
                 foreach (var commandStr in commands.Where(c => !string.IsNullOrEmpty(c)))
                 {
-                    GreisParamUtilities.Parse(commandStr);
-                    tasks.Add((IGreisCommand)GreisParamUtilities.Parse(commandStr));
+                    parsed.Add(GreisParamUtilities.Parse(commandStr));
                 }
                 // All parsed commands go to the receiver in a single GetParams call.
-                var t = _model.GetParams(tasks.ToArray());
-                return await t.ConfigureAwait(false);
+                return await _model.GetParams(parsed.ToArray()).ConfigureAwait(false);
             }
         }
 

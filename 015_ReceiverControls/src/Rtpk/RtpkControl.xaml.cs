@@ -132,7 +132,7 @@ namespace ReceiverControls.Rtpk
       if (string.IsNullOrEmpty(report))
         return OperationResult.Error;
 
-      var path = AuxControls.UIUtilities.GetSaveFilePath(reportName, LocalResources.Properties.Resources.SaveRtpkReportString, Config.Instance.LastPathDownload, "JSON file|*.json");
+      var path = AuxControls.UIUtilities.GetSaveFilePath(reportName, LocalResources.Properties.Resources.SaveRtpkReportString, Config.Instance.LastPathDownload, ReceiverControls.Constants.JsonFilterString);
 
       if (string.IsNullOrEmpty(path))
         return OperationResult.Cancel;

@@ -163,10 +163,10 @@ namespace ReceiverControls.Spoofing
 					this.SetTbBackground(stat, bdr);
 					break;
 				case 2:
-					// Reads the value in the column just left of the delta, in the same slot.
+					// Reads the second peak, in the column just left of the delta, in the same slot.
 					// Under 100, the delta is greyed.
-					int mainPeak = (int)(grid.Rows[row].DataItem as DataRowView).Row.ItemArray[range.Column - 1];
-					if (mainPeak < 100)
+					int secondPeak = (int)(grid.Rows[row].DataItem as DataRowView).Row.ItemArray[range.Column - 1];
+					if (secondPeak < 100)
 					{
 						tbox.Foreground = greyBrushes;
 					}

@@ -530,7 +530,7 @@ namespace ReceiverControls.Timing
             var assemblyFolder = System.IO.Path.GetDirectoryName(Assembly.GetExecutingAssembly().Location);
             if (assemblyFolder != null)
             {
-                ((StringListParamViewModel)AntennaId).AvailValues = HubDbUtilities.GetAntennasType(System.IO.Path.Combine(assemblyFolder, @"Resources\antennas.db3"));
+                ((StringListParamViewModel)AntennaId).AvailValues = HubDbUtilities.GetAntennasType(System.IO.Path.Combine(assemblyFolder, ReceiverControls.Constants.AntDbName));
             }
         }
 
