@@ -349,15 +349,15 @@ namespace ParametersBuilder
                     }
                     return container;
                 case "BltSerB":
-                    var sbe = (ControlContainer)container;
+                    var serB = (ControlContainer)container;
                     if (!bltPorts.Contains(@"/dev/ser/b"))
                     {
-                        sbe.Style = (Style)Resources["Invisible"];
+                        serB.Style = (Style)Resources["Invisible"];
                     }
                     return container;
                 case "BltSerE":
-                    var sb = (ControlContainer)container;
-                    if (!bltPorts.Contains(@"/dev/ser/e")) sb.Style = (Style)Resources["Invisible"];
+                    var serE = (ControlContainer)container;
+                    if (!bltPorts.Contains(@"/dev/ser/e")) serE.Style = (Style)Resources["Invisible"];
                     return container;
                 case "BltHw":
                     var hw = (ControlContainer)container;

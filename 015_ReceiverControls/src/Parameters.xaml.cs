@@ -986,11 +986,11 @@ namespace ReceiverControls
 
     private void PushActionSelectionChanged(object sender, RoutedEventArgs e)
       {
-      var button = sender as System.Windows.Controls.ComboBox;
-      if(button == null)
+      var comboBox = sender as System.Windows.Controls.ComboBox;
+      if(comboBox == null)
         return;
-      var cb = AuxControls.UiHelper.FindVisualParent<ParametersBuilder.ControlBase>(button);
-      var container = AuxControls.UiHelper.FindVisualParent<StackPanel>(button).Children.Cast<UIElement>().Where(child => child != cb);
+      var cb = AuxControls.UiHelper.FindVisualParent<ParametersBuilder.ControlBase>(comboBox);
+      var container = AuxControls.UiHelper.FindVisualParent<StackPanel>(comboBox).Children.Cast<UIElement>().Where(child => child != cb);
       foreach(var elem in container)
         {
         // Sibling controls in the same panel are disabled while this parameter is "on".
