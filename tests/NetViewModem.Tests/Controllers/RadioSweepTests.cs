@@ -11,7 +11,7 @@ using Xunit;
 namespace NetViewModem.Tests.ControllersTests
 {
     /// <summary>
-    /// The radio spectrum as the modem spectrum page (015 ModemSpectraControl) collects it
+    /// The radio spectrum as the modem spectrum page (ReceiverControls.ModemSpectraControl) collects it
     /// through GnssViewModel from the receiver stand-in's inner modem on driver c, scanning two
     /// frequencies.
     /// </summary>

@@ -15,7 +15,7 @@ using StandIn = ReceiverStandIn.Receiver;
 namespace NetViewModem.Tests.ControllersTests
 {
     /// <summary>
-    /// The spectrum collectors against the receiver stand-in, run as 015 runs them: Init,
+    /// The spectrum collectors against the receiver stand-in, run as ReceiverControls runs them: Init,
     /// LinkActionBlock, CollectBands (or Collect), Stop, CompleteAction.
     /// </summary>
     public class SpectrumTests

@@ -11,7 +11,7 @@ namespace NetViewModem.Tests.DorvoTorTests
 {
     public class TelnerenFramingTests
     {
-        // The header mask 006 GnssChunkHandler gives the handler: replies and wrapped messages.
+        // The header mask the Gnss GnssChunkHandler gives the handler: replies and wrapped messages.
         private static readonly Regex ReplyOrWrap = new Regex(@"(RE|ER|>>)([0-9a-fA-F]{3})");
         // Plain binary messages: any other id is framed as RawMess and its checksum is checked.
         private static readonly Regex BinaryMessage = new Regex(@"([A-Za-z~:]{2})([0-9a-fA-F]{3})");

@@ -8,7 +8,7 @@ using Xunit;
 namespace NetViewModem.Tests.GnssTests
 {
     /// <summary>
-    /// The calibration screen's calls (015 CalibrateControl) replayed in order through
+    /// The calibration screen's calls (ReceiverControls.CalibrateControl) replayed in order through
     /// GnssViewModel against the receiver stand-in: Load reads the sensor states, InitCaliProcess
     /// makes the processes from them, then a command's handler runs.
     /// </summary>

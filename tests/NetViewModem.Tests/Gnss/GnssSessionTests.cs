@@ -13,7 +13,7 @@ using Xunit;
 namespace NetViewModem.Tests.GnssTests
 {
     /// <summary>
-    /// GnssSession against the receiver stand-in, in the steps 004's GnssConnectionModel takes.
+    /// GnssSession against the receiver stand-in, in the steps Controllers' GnssConnectionModel takes.
     /// </summary>
     public class GnssSessionTests
     {

@@ -9,7 +9,7 @@ namespace NetViewModem.Tests.GnssTests
 {
     /// <summary>
     /// The stand-in (its params.txt with the given lines put over it; "-path" drops one), a
-    /// detected session to it, and the GnssReceiver holding that session, made as 004 makes it.
+    /// detected session to it, and the GnssReceiver holding that session, made as Controllers makes it.
     /// </summary>
     internal sealed class ReceiverRig : IDisposable
     {

@@ -16,7 +16,7 @@ using Xunit;
 namespace NetViewModem.Tests.GnssTests
 {
     /// <summary>
-    /// GnssReceiver against the receiver stand-in, made as 004 makes it: the session detects the
+    /// GnssReceiver against the receiver stand-in, made as Controllers makes it: the session detects the
     /// receiver, then the receiver object takes the session.
     /// </summary>
     public class ReceiverTests

@@ -15,7 +15,7 @@ using Xunit;
 namespace NetViewModem.Tests.ResourcesTests
 {
     /// <summary>
-    /// The data files shipped under Resources (015_ReceiverControls/Resources), read from the
+    /// The data files shipped under Resources (ReceiverControls/Resources), read from the
     /// program's output folder by the readers the screens use.
     /// </summary>
     public class ShippedResourcesTests

@@ -18,7 +18,7 @@ using Xunit;
 namespace NetViewModem.Tests.SpectraControlsTests
 {
     /// <summary>
-    /// A live GNSS spectrum through DynSpectraViewModel as the spectrum page (015
+    /// A live GNSS spectrum through DynSpectraViewModel as the spectrum page (ReceiverControls
     /// CollectSpecToolGroup) drives it: values posted to SpecAction, epochs, receiver statistic,
     /// then the capture and its band files.
     /// </summary>

@@ -16,7 +16,7 @@ using Xunit;
 namespace NetViewModem.Tests.SpectraControlsTests
 {
     /// <summary>
-    /// A radio modem spectrum through DynRadioSpectraViewModel as the modem spectrum page (015
+    /// A radio modem spectrum through DynRadioSpectraViewModel as the modem spectrum page (ReceiverControls
     /// ModemSpectraControl) drives it: sweeps posted to SpecAction reach the radio plot, with max
     /// and mean traces; the capture is saved and opened again.
     /// </summary>
