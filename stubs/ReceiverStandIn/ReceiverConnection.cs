@@ -349,7 +349,7 @@ namespace ReceiverStandIn
                         _stream.Write(bytes, 0, bytes.Length);
                 }
             }
-            catch (IOException)
+            catch (Exception ex) when (ex is IOException || ex is ObjectDisposedException)
             {
                 Close();
             }
