@@ -421,14 +421,14 @@ namespace Utilities
         #region CONVERSION TO OBJECT
 
         /// <summary>
-        /// Columns are matched by caption. Every value is turned into a string, and DBNull becomes
-        /// an empty string.
+        /// Columns are matched by caption. Every value is turned into a string in the invariant
+        /// culture, as StringToObject reads it, and DBNull becomes an empty string.
         /// </summary>
         static IEnumerable<FieldValue> GetFieldsFromDataRow(DataRow dataRow)
         {
             return
                 from DataColumn column in dataRow.Table.Columns
-                select new FieldValue(column.Caption, dataRow[column.Caption].ToString()) into fieldValue
+                select new FieldValue(column.Caption, Convert.ToString(dataRow[column.Caption], CultureInfo.InvariantCulture)) into fieldValue
                 select fieldValue;
         }
 
@@ -453,7 +453,7 @@ namespace Utilities
                     }
                     var value = propertyInfo.GetValue(obj, null);
                     // A null value is stored as an empty string.
-                    var strVal = (value != null) ? value.ToString() : String.Empty;
+                    var strVal = (value != null) ? Convert.ToString(value, CultureInfo.InvariantCulture) : String.Empty;
                     //Check for array
                     var baseType = propertyInfo.PropertyType.BaseType;
                     // Arrays are joined with StringArraySeparator. For example, {1, 2} becomes
@@ -472,7 +472,7 @@ namespace Utilities
             }
             catch (Exception exception)
             {
-                Debug.WriteLine(exception);
+                throw new DravirixNetException(string.Format(CultureInfo.CurrentCulture, "Reading the fields of {0} failed.", obj.GetType().FullName), exception);
             }
             return propertiesList.ToArray();
         }
@@ -559,7 +559,7 @@ namespace Utilities
         public static string ArrayToString(Array array)
         {
             if (array == null) throw new ArgumentNullException("array");
-            return String.Join(StringArraySeparator.ToString(CultureInfo.InvariantCulture), array.Cast<object>().Select(obj => obj.ToString()).ToArray());
+            return String.Join(StringArraySeparator.ToString(CultureInfo.InvariantCulture), array.Cast<object>().Select(obj => Convert.ToString(obj, CultureInfo.InvariantCulture)).ToArray());
         }
 
         public static Array StringToArray(string str, Type type, char[] separator)
@@ -621,7 +621,8 @@ namespace Utilities
                 switch (type.FullName)
                 {
                     case "System.Int32":
-                        // Numbers use invariant culture, so "1.5" always parses as one and a half.
+                        // Numbers and dates use invariant culture, as they are written, so "1.5" always parses
+                        // as one and a half.
                         return int.Parse(val, CultureInfo.InvariantCulture);
                     case "System.Int64":
                         return long.Parse(val, CultureInfo.InvariantCulture);
@@ -632,8 +633,7 @@ namespace Utilities
                         // surrounding spaces allowed.
                         return bool.Parse(val);
                     case "System.DateTime":
-                        // DateTime uses the current culture here, unlike the numbers above.
-                        return DateTime.Parse(val);
+                        return DateTime.Parse(val, CultureInfo.InvariantCulture);
                     case "Utilities.UUID":
                         return new UUID(val);
                     // Unknown types are returned as the raw string.

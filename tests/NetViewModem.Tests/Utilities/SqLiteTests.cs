@@ -3,6 +3,7 @@ using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.SQLite;
 using System.Globalization;
+using System.Threading;
 using Utilities;
 using Xunit;
 
@@ -31,6 +32,12 @@ namespace NetViewModem.Tests.UtilitiesTests
             public string NotStored { get; set; }
         }
 
+        public class Unreadable
+        {
+            [Db]
+            public string Name => throw new System.InvalidOperationException("not loaded");
+        }
+
         private static readonly Collection<Field> ReceiverFields = new Collection<Field>
         {
             new Field("Uuid", "TEXT", true, true, false),
@@ -40,12 +47,12 @@ namespace NetViewModem.Tests.UtilitiesTests
             new Field("Commands", "TEXT", false, false, false),
         };
 
-        private static void Insert(SQLiteConnection connection, object obj)
+        private static void Insert(SQLiteConnection connection, object obj, string table = "Receivers")
         {
             var fields = HubDbUtilities.GetDbFieldsFromProperties(obj);
-            var query = string.Format(CultureInfo.InvariantCulture, "INSERT INTO [Receivers] ({0}) VALUES ({1})",
+            var query = string.Format(CultureInfo.InvariantCulture, "INSERT INTO [{2}] ({0}) VALUES ({1})",
                 string.Join(",", System.Array.ConvertAll(fields, f => f.Name)),
-                string.Join(",", System.Array.ConvertAll(fields, f => "@" + f.Name)));
+                string.Join(",", System.Array.ConvertAll(fields, f => "@" + f.Name)), table);
             HubDbUtilities.ExecuteParamQuery(connection, query, System.Array.ConvertAll(fields, f => new FieldValue("@" + f.Name, f.Value)));
         }
 
@@ -92,6 +99,46 @@ namespace NetViewModem.Tests.UtilitiesTests
             }
         }
 
+        /// <summary>
+        /// Numbers go into the database and come back in the invariant culture, whatever the
+        /// user's decimal mark: an antenna's REAL columns and a number array alike.
+        /// </summary>
+        [Fact]
+        public void NumbersReadBackAlikeUnderACommaCulture()
+        {
+            var culture = Thread.CurrentThread.CurrentCulture;
+            Thread.CurrentThread.CurrentCulture = new CultureInfo("de-DE");
+            try
+            {
+                using (var temp = new TempFolder())
+                {
+                    var dbPath = temp.File("antennas.db3");
+                    HubDbUtilities.CreateDb(dbPath);
+                    using (var connection = new SQLiteConnection(string.Format(CultureInfo.InvariantCulture, Constants.SqLiteConnectString, dbPath)))
+                    {
+                        HubDbUtilities.AddTable(connection, "tab_Antennas", new Collection<Field>
+                        {
+                            new Field("Id", "TEXT", true, true, false),
+                            new Field("Radius", "REAL", false, false, false),
+                            new Field("MeasurePointHeight", "REAL", false, false, false),
+                        });
+                        Insert(connection, new Antenna { Id = "A1", Radius = 0.5, MeasurePointHeight = 1.25 }, "tab_Antennas");
+                    }
+
+                    var antenna = Assert.Single(HubDbUtilities.GetAntennas(dbPath));
+                    Assert.Equal(0.5, antenna.Radius);
+                    Assert.Equal(1.25, antenna.MeasurePointHeight);
+                }
+
+                var values = HubDbUtilities.ArrayToString(new[] { 1.5, -0.25 });
+                Assert.Equal(new[] { 1.5, -0.25 }, HubDbUtilities.StringToArray(values, typeof(double), "|\r\n".ToCharArray()));
+            }
+            finally
+            {
+                Thread.CurrentThread.CurrentCulture = culture;
+            }
+        }
+
         [Fact]
         public void BadSqlIsReportedAsDravirixNetException()
         {
@@ -116,6 +163,12 @@ namespace NetViewModem.Tests.UtilitiesTests
             Assert.Equal(DbType.Int32, parameter.DbType);
             Assert.Equal(4, parameter.Size);
             Assert.Equal("Port", parameter.SourceColumn);
+        }
+
+        [Fact]
+        public void AFieldThatCannotBeReadIsReportedNotLeftOut()
+        {
+            Assert.Throws<DravirixNetException>(() => HubDbUtilities.GetDbFieldsFromProperties(new Unreadable()));
         }
 
         [Fact]
