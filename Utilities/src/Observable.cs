@@ -23,9 +23,9 @@ namespace Utilities
         {
             lock (_locker)
             {
-                // Iterates the live list, so an observer that subscribes or unsubscribes from
-                // inside OnNext ends the loop with an InvalidOperationException.
-                foreach (var observer in observers)
+                // Walks a snapshot copy, so an observer may subscribe or unsubscribe from inside
+                // OnNext without breaking the loop.
+                foreach (var observer in observers.ToList())
                 {
                     observer.OnNext(obj);
                 }
@@ -36,7 +36,7 @@ namespace Utilities
         {
             lock (_locker)
             {
-                foreach (var observer in observers)
+                foreach (var observer in observers.ToList())
                 {
                     observer.OnError(ex);
                 }
