@@ -16,10 +16,10 @@ namespace NetInterfaces
         [LocalizedEnum("1,31,3(10)")]
         dgps_rtcm_1_31_3,
 
-        [LocalizedEnum("41,3(10)")]
+        [LocalizedEnum("9,34,3(10)")]
         dgps_rtcm_9_34_3,
 
-        [LocalizedEnum("9,34,3(10)")]
+        [LocalizedEnum("41,3(10)")]
         dgps_rtcm_41_3,
 
         [LocalizedEnum("18,19,22(10),3(10)")]

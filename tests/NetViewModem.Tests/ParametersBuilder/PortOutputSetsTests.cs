@@ -18,5 +18,12 @@ namespace NetViewModem.Tests.ParametersBuilderTests
             Assert.Equal(Gnss.Constants.OutputNone, none.Name);
             Assert.Equal(0, none.SetMaxLength);
         }
+
+        [Fact]
+        public void DgpsSetsSendTheMessagesTheirNamesList()
+        {
+            Assert.Equal("{/msg/rtcm/9:1,/msg/rtcm/34:1,/msg/rtcm/3:10}", new OutMsgSet(SetType.dgps_rtcm_9_34_3).BuildCustomRequest("1"));
+            Assert.Equal("{/msg/rtcm/41:1,/msg/rtcm/3:10}", new OutMsgSet(SetType.dgps_rtcm_41_3).BuildCustomRequest("1"));
+        }
     }
 }
