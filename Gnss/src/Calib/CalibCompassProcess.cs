@@ -151,8 +151,8 @@ namespace Gnss.Calib
                 if (string.IsNullOrEmpty(errorMsg))
                 {
                     errorMsg = await Receiver.SendSingleParam(GreisParamUtilities.ImuDriverOnSendPack);
-                    if (!string.IsNullOrEmpty(errorMsg)) return errorMsg;
                 }
+                if (!string.IsNullOrEmpty(errorMsg)) return errorMsg;
             }
             if (Receiver.SpecificModel.HasMagDriver)
             {
@@ -161,12 +161,12 @@ namespace Gnss.Calib
                 if (string.IsNullOrEmpty(errorMsg))
                 {
                     errorMsg = await Receiver.SendSingleParam(GreisParamUtilities.MagDriverOnSendPack);
-                    if (!string.IsNullOrEmpty(errorMsg)) return errorMsg;
                 }
+                if (!string.IsNullOrEmpty(errorMsg)) return errorMsg;
 
             }
-            // An empty string means success; a failed rate command skips that driver's switch-on
-            // without reporting it.
+            // An empty string means success; a failed rate or switch-on command is returned as
+            // the error.
             return string.Empty;
         }
 

@@ -134,6 +134,22 @@ namespace NetViewModem.Tests.GnssTests
         /// The IMU-aided baseline run: the intervals and heading mode it changes come back, and the
         /// length found is the receiver's; there is nothing to save.
         /// </summary>
+        /// <summary>
+        /// A driver rate the receiver refuses leaves the driver off, and the refusal is the
+        /// result the screen shows.
+        /// </summary>
+        [Fact]
+        public async Task CompassDriverWhoseRateIsRefusedReportsIt()
+        {
+            using (var rig = await Open(TimeSpan.FromMilliseconds(300), "ro /par/imu/msint 100"))
+            {
+                var compass = new QuickCompass { Receiver = rig.Receiver };
+
+                Assert.NotEqual(string.Empty, await compass.StartDriver());
+                Assert.Equal("off", rig.Param("/par/imu/mode"));
+            }
+        }
+
         [Fact]
         public async Task BaselineCalibrationRunsToTheLength()
         {
