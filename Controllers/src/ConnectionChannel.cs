@@ -90,14 +90,15 @@ namespace Controllers
             var comPort = Port as ComPort;
             if (comPort == null)
                 return;
-            // The description match is case-sensitive. Matching receivers get 3,000,000 baud with
-            // the FTDI driver and 1,500,000 otherwise; every other COM device gets 115200.
+            // The description match is case-sensitive. Matching receivers get the port's own
+            // default: 1,500,000 baud with the single-port FTDI driver and 3,000,000 otherwise;
+            // every other COM device gets 115200.
             if (comPort.Service == "FTSER2K"
             && comPort.Description.Contains("GNSS Receiver"))
             {
                 BaudRate = comPort.Driver == SerialDriver.Ftdi
-                    ? 3000000 
-                    : 1500000;
+                    ? 1500000
+                    : 3000000;
             }
             else
             {
