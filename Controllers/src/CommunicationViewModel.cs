@@ -427,9 +427,16 @@ namespace Controllers
                         //сохранили данные на модеме - нет смысла пытаться заново соединиться
                         break;
                     }
-                    // Selects the modem strategy for the nested ConnectAsync.
+                    // Selects the modem strategy for the nested ConnectAsync. The flag is off
+                    // meanwhile, so a nested call that fails starts no loop of its own; one that
+                    // connected has run its session and its own retries, and this loop ends.
                     CurrentProtocol = ConnectionProtocolType.Modem;
+                    var session = channel.Session;
+                    channel.IsModemRestorable = false;
                     await ConnectAsync(channel);
+                    if (channel.Session != session)
+                        break;
+                    channel.IsModemRestorable = true;
                 }
             }
         }
