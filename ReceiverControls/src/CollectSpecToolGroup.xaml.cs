@@ -414,8 +414,10 @@ namespace ReceiverControls
                 model.FinishAction(OperationResult.Ok);
                 return res;
             }
-            catch (Exception)
+            catch (Exception ex)
             {
+                // The caller reports the collector's error.
+                rcSpec.Error = ex.Message;
                 return false;
             }
         }
@@ -589,7 +591,8 @@ namespace ReceiverControls
                 var ants = RcUtils.ListParse(repl.Reply.Trim()).Select(r => GreisParamUtilities.GetBool(r)).ToArray();
 
                 // Antennas are lettered from 'a' in reply order. The letter in Value is what
-                // SetSpectrAnt sends back.
+                // SetSpectrAnt sends back. A new fill replaces the antennas of the last one.
+                Antennas.Clear();
                 char ch = 'a';
                 foreach (var a in ants)
                     Antennas.Add(new TemplateOption<char>()
