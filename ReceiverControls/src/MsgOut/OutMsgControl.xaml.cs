@@ -97,8 +97,9 @@ namespace ReceiverControls.MsgOut
         }
 
         /// <summary>
-        /// Clears the Edited flag when the control loads. This undoes flags set by TextChanged
-        /// while bound text was first filled in.
+        /// Clears the Edited flag when the control first loads. This undoes flags set by
+        /// TextChanged while bound text was first filled in; a later load (a tab switch) keeps
+        /// the user's edits.
         /// </summary>
         private void UserControl_Loaded(object sender, RoutedEventArgs e)
         {
@@ -112,6 +113,7 @@ namespace ReceiverControls.MsgOut
             {
                 return;
             }
+            uc.Loaded -= UserControl_Loaded;
             editableMsg.Edited = false;
         }
     }
