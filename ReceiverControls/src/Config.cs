@@ -57,6 +57,8 @@ namespace ReceiverControls
         private readonly string DefaultTilesPosition = "Left";
         private readonly string KeySpoofVisible = "SpoofVisible";
         private readonly bool DefaultSpoofVisible = false;
+        private readonly string KeyWlanPassword = "WlanPassword";
+        private readonly string DefaultWlanPassword = "1234";
 
         private const string KeySpectraLastPathFile = "LastPathFile";
         private const string KeySpectraLastPathFolder = "LastPathFolder";
@@ -429,6 +431,30 @@ namespace ReceiverControls
                 try
                 {
                     Configuration.Set(KeySpoofVisible, value);
+                }
+                catch (UnauthorizedAccessException)
+                {
+                    Configuration.ConfigSource.AutoSave = false;
+                }
+            }
+        }
+
+        /// <summary>
+        /// The receiver's network password that the ad-hoc WLAN setup writes.
+        /// </summary>
+        public string WlanPassword
+        {
+            get
+            {
+                if (!KeyExists(KeyWlanPassword))
+                    WlanPassword = DefaultWlanPassword;
+                return Configuration.GetString(KeyWlanPassword);
+            }
+            set
+            {
+                try
+                {
+                    Configuration.Set(KeyWlanPassword, value);
                 }
                 catch (UnauthorizedAccessException)
                 {

@@ -238,7 +238,7 @@ namespace ReceiverControls
       dic["/par/net/wlan/ip/gw"].Value = "192.168.0.1";
       dic["/par/net/wlan/ip/mask"].Value = "255.255.255.192";
       dic["/par/net/wlan/mode"].Value = "adhoc";
-      dic["/par/net/passwd"].Value = "\"1234\"";
+      dic["/par/net/passwd"].Value = "\"" + Config.Instance.WlanPassword + "\"";
       dic["/par/dev/tcp/a/imode"].Value = "cmd";
       dic["/par/dev/tcp/b/imode"].Value = "cmd";
       // When no edits result, the receiver already has the ad-hoc setup, and the method only
