@@ -243,8 +243,8 @@ namespace Communication.Gnss
 
       _waitForResponseFromReceiver.Reset();
 
-      // An empty packet is not sent, so a file that fills its blocks exactly ends with no LAST
-      // frame.
+      // An empty packet is not sent. A full packet is held back until more bytes need room, so a
+      // file that fills its blocks exactly still ends with a full LAST frame.
       if(_numUserDataBytesAddedToCurrentPacket>0){
         TransmitPacket ();
 
