@@ -701,7 +701,9 @@ namespace Communication.Gnss
         {
         _lastSendBlock = true;
 
-        if (_numUserDataBytesAddedToCurrentPacket > 0)
+        // A transfer already ended (a cancel, a failed block) sends nothing more; a cancel would
+        // otherwise wait again for a receiver that has stopped answering.
+        if (_numUserDataBytesAddedToCurrentPacket > 0 && !_terminateSend)
           {
           TransmitPacket ();
           TotalUserDataBytesSent += _numUserDataBytesAddedToCurrentPacket;

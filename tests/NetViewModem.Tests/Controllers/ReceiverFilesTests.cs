@@ -73,6 +73,42 @@ namespace NetViewModem.Tests.ControllersTests
             }
         }
 
+        /// <summary>
+        /// Cancels the transfer at its first progress.
+        /// </summary>
+        private class CancelAtFirstBlock : IObserver<IFileLoadStatus>
+        {
+            private readonly Controllers.Receiver.GnssViewModel _model;
+
+            public CancelAtFirstBlock(Controllers.Receiver.GnssViewModel model)
+            {
+                _model = model;
+            }
+
+            public void OnNext(IFileLoadStatus value) => _model.CancelFileTransfer();
+            public void OnError(Exception error) { }
+            public void OnCompleted() { }
+        }
+
+        /// <summary>
+        /// The receiver answers the abort with silence, so the cancel waits out the sender's
+        /// watchdog (20 s) once, and then the upload ends cancelled with the session free.
+        /// </summary>
+        [Fact]
+        public async Task CancelledUploadEndsWithTheSessionFree()
+        {
+            using (var rig = await GnssViewModelTests.Rig.OpenAsync())
+            using (var temp = new TempFolder())
+            {
+                File.WriteAllBytes(temp.File("big.bin"), new byte[100000]);
+
+                var result = await Within(rig.Model.StartUploadFile(temp.File("big.bin"), "big.bin", new CancelAtFirstBlock(rig.Model)), 40);
+
+                Assert.Equal(OperationResult.Cancel, result);
+                Assert.True(await rig.Model.CheckFileExists("log1213a.jps"));
+            }
+        }
+
         [Fact]
         public async Task RefusedDownloadEndsAtOnceWithTheSessionFree()
         {
