@@ -115,7 +115,7 @@ namespace Gnss.Calib
             // Intervals are restored after polling, on timeout as well.
             await RetoreMsint();
 
-            return IsTimeout ? Resources.OperationTimeoutString : string.Empty;
+            return IsTimeout ? Resources.OperationTimeoutString : IsError ? Resources.CalibrationErrorString : string.Empty;
         }
 
         public async Task<string> SwitchCalibration()
