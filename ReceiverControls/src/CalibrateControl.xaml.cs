@@ -263,7 +263,9 @@ namespace ReceiverControls
 
     public async Task<OperationResult> ApplyBl(IGnssViewModel model)
     {
-      await model.SendCommands(GreisParamUtilities.BaseLineSetPack(model.BlState.FixedLen, model.BlState.UserUse));
+      var error = await model.SendCommands(GreisParamUtilities.BaseLineSetPack(model.BlState.FixedLen, model.BlState.UserUse));
+      if (!String.IsNullOrEmpty(error))
+        return model.GetActionResult(error);
       if (String.IsNullOrEmpty(model.BlState.Error))
         return OperationResult.Success;
       else
