@@ -132,6 +132,9 @@ namespace ReceiverControls
             {
                 await model.GetSpecParams();
                 InitBands(model);
+                // InitBands does not wait for the antennas, which the check below needs.
+                if (model.IsMultiAnt)
+                    await FillAntennas(model);
             }
 
             if (model.IsNewSpectrum)
@@ -224,7 +227,7 @@ namespace ReceiverControls
             // When the control is not loaded, a separate window is built from the cached .spm file
             // to produce the plots.
             if (IsLoaded)
-                await model.SavePlotsAsync(Path.ChangeExtension(fileName, "pdf"));
+                await model.SavePlotsAsync(fileName + ".pdf");
             else
             {
                 var header = model.RecInfo == null ? string.Empty
@@ -240,7 +243,7 @@ namespace ReceiverControls
 
             // The PDF is named after the last start's timestamp and loads that start's .spm file,
             // so it relies on StarSpec having set _lastPath and _lastFile.
-            var pathToSave = Path.ChangeExtension(Path.Combine(path, _lastPath), "pdf");
+            var pathToSave = Path.Combine(path, _lastPath + ".pdf");
 
             var window = new SpectraControls.SpectrumPlotsWindow();
             var fullPath = Path.Combine(model.SpectrumFolder, _lastFile);
