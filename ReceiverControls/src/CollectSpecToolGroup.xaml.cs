@@ -131,10 +131,8 @@ namespace ReceiverControls
             if (_bands == null && model.IsNewSpectrum)
             {
                 await model.GetSpecParams();
-                InitBands(model);
-                // InitBands does not wait for the antennas, which the check below needs.
-                if (model.IsMultiAnt)
-                    await FillAntennas(model);
+                // The antennas are awaited, as the check below needs them.
+                await InitBands(model);
             }
 
             if (model.IsNewSpectrum)
@@ -532,7 +530,7 @@ namespace ReceiverControls
             bands.Init(bandList, bandsFreqs[0].IsAjmSupported, bandsFreqs[0].IsChanSupported, ajmMode);
         }
 
-        public void InitBands(IGnssViewModel model)
+        public async Task InitBands(IGnssViewModel model)
         {
             _isNew = model.IsNewSpectrum;
 
@@ -557,7 +555,7 @@ namespace ReceiverControls
                     InitFreqStep(model);
 
                 if (_isNew && model.IsMultiAnt)
-                    FillAntennas(model);
+                    await FillAntennas(model);
             }
         }
 
