@@ -4,7 +4,6 @@ using System.Collections.Generic;
 using System.Collections.ObjectModel;
 using System.Data;
 using System.Data.SQLite;
-using System.Diagnostics;
 using System.Globalization;
 using System.IO;
 using System.Linq;
@@ -621,8 +620,8 @@ namespace Utilities
                 switch (type.FullName)
                 {
                     case "System.Int32":
-                        // Numbers and dates use invariant culture, as they are written, so "1.5" always parses
-                        // as one and a half.
+                        // Numbers and dates use invariant culture, as they are written, so "1.5"
+                        // always parses as one and a half.
                         return int.Parse(val, CultureInfo.InvariantCulture);
                     case "System.Int64":
                         return long.Parse(val, CultureInfo.InvariantCulture);
